@@ -1,0 +1,29 @@
+using ProtoBuf;
+using System.Runtime.Serialization;
+
+
+namespace CommonNetCore.CommunicationInterfaces.GRPCServices
+{
+  
+  
+    [DataContract]
+    [ProtoContract]
+    public enum ApplicationStates
+    {
+        [EnumMember]
+        [ProtoEnum]
+        Unknown = 0,
+
+        [EnumMember]
+        [ProtoEnum]
+        Running = 1,
+
+        [EnumMember]
+        [ProtoEnum]
+        Stopped = 2,
+
+        [EnumMember]
+        [ProtoEnum]
+        Error = 3,
+    }
+}

@@ -1,0 +1,10 @@
+using CommonNetCore.CommunicationInterfaces.UDP;
+
+namespace CommonNetCore.CommunicationInterfaces.TCP
+{
+    // Service interface
+    public interface iTCPServer
+    {
+        ServerInfo GetServerInfoTCP();
+    }
+}

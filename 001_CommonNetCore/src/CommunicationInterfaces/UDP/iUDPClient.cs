@@ -1,0 +1,8 @@
+namespace CommonNetCore.CommunicationInterfaces.UDP
+{
+
+    public interface iUDPClient
+    {
+        void SendServerInfo(ServerInfo p_ServerInfo);
+    }
+}

@@ -1,0 +1,8 @@
+namespace CommonNetCore.CommunicationInterfaces.UDP
+{
+
+    public interface iUDPServer
+    {
+        void GetServerInfo(ServerInfo p_Device);
+    }
+}

@@ -1,0 +1,4 @@
+namespace CommonNetCore.Logwriter
+{
+    public delegate void ProgressStreamReportDelegate(object sender, ProgressStreamReportEventArgs args);
+}

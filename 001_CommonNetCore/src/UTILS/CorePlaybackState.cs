@@ -1,0 +1,10 @@
+namespace CommonNetCore.UTILS
+{
+    [Serializable]
+    public enum CorePlaybackState
+    {
+        Stopped,
+        Playing,
+        Paused
+    }
+}

@@ -1,0 +1,11 @@
+namespace CommonNetCore.UTILS
+{
+    [Serializable]
+    public enum PlaylistTypes
+    {
+        Actual,
+        RecentPlayedContent,
+        Stream,
+        File
+    }
+}

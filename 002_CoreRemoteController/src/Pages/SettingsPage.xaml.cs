@@ -1,0 +1,86 @@
+/*
+ * Drives the settings page's side menu. The constructor binds the injected view model, sizes the
+ * menu for the device idiom and selects the version-update entry as the first view. Each menu
+ * button's click handler goes through SetView, which clears the checked state of all four menu
+ * buttons. The back button navigates to the core server page by an absolute Shell route.
+ */
+using CoreRemoteController.SRC.Models;
+using CoreRemoteController.SRC.Pages.ViewModels;
+using CoreRemoteController.SRC.Pages.ViewModels.Settings;
+using CoreRemoteController.SRC.Pages.Views;
+using CoreRemoteController.SRC.Pages.Views.Controls;
+using CoreRemoteController.SRC.Utils;
+using Microsoft.Maui.Controls;
+using System;
+using Microsoft.Maui.Layouts;
+
+namespace CoreRemoteController.SRC.Pages
+{
+    public partial class SettingsPage : ContentPage
+    {
+        private SettingsPageViewModel m_SettingsPageViewModel;
+        public SettingsPage(SettingsPageViewModel p_SettingsViewModel)
+        {
+            InitializeComponent();
+            m_SettingsPageViewModel = p_SettingsViewModel;
+            BindingContext = m_SettingsPageViewModel;
+            
+            // Desktop gets a minimum width of 300 so the menu can still grow. Tablets get a fixed
+            // width of 200. Phones keep the size set in XAML.
+            if (DeviceIdiom.Desktop.Equals(DeviceInfo.Current.Idiom))
+            {
+                this.slyMenu.MinimumWidthRequest = 300;
+            }
+            else if (DeviceIdiom.Tablet.Equals(DeviceInfo.Current.Idiom))
+            {
+                this.slyMenu.WidthRequest = 200;
+            }
+
+            // Null sender and args are fine here because the handler reads neither; the call only
+            // applies the first menu selection.
+            btnVersionUpdate_Clicked(null, null);
+        }
+
+        private async void btnBack_Clicked(object sender, EventArgs e)
+        {
+            // The triple-slash absolute route replaces the Shell navigation stack instead of
+            // pushing onto it.
+            await Shell.Current.GoToAsync($"///{ViewLocator.CoreServerPageRef}");
+            return;
+        }
+
+        private void ClearChecked()
+        {
+            btn3RDSettings.IsChecked = false;
+            btnSettings.IsChecked = false;
+            btnVersionUpdater.IsChecked = false;
+            btnUser.IsChecked = false;
+        }
+
+        private void SetView( CheckedButton p_SettingsButton)
+        {
+            ClearChecked();
+
+        }
+
+        private void btnVersionUpdate_Clicked(object sender, EventArgs e)
+        {
+            SetView(btnVersionUpdater);
+        }
+
+        private void btnSettings_Clicked(object sender, EventArgs e)
+        {
+            SetView(btnSettings);
+        }
+
+        private void btn3RDSettings_Clicked(object sender, EventArgs e)
+        {
+            SetView(btn3RDSettings);
+        }
+
+        private void btnUser_Clicked(object sender, EventArgs e)
+        {
+            SetView(btnUser);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace CoreRemoteController.SRC.Pages.ViewModels;
+
+public class BaseViewModel : ObservableObject
+{
+}

@@ -1,0 +1,7 @@
+namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
+{
+    public interface ISettingsViewService
+    {
+        void SetCurrentSettingsViewModel(SettingsViewModel p_CurrentSettingsView);
+    }
+}

@@ -1,0 +1,9 @@
+namespace CoreRemoteController.SRC.Pages.ViewModels
+{
+    public interface iBaseQuerryViewModel
+    {
+        void OKCommand();
+        void NoCommand();
+        void CancelCommand();
+    }
+}

@@ -1,0 +1,10 @@
+namespace CoreRemoteController.SRC.Pages.Views
+{
+    public enum QueryViewResult
+    {
+        Unknown,
+        OK,
+        No,
+        Cancel
+    }
+}

@@ -1,0 +1,8 @@
+namespace CoreRemoteController.SRC.Pages.Views.Settings
+{
+    public interface ISettingsUILoader
+    {
+        void LoadfromUISetup();
+        void UpdateUISetup();
+    }
+}

@@ -1,0 +1,38 @@
+namespace CoreRemoteController.SRC.Pages.Views.Settings.Server;
+
+using Microsoft.Maui.Controls.Xaml;
+
+
+[global::Microsoft.Maui.Controls.Xaml.XamlFilePathAttribute("SRC\\Pages\\Views\\Settings\\Server\\OCXOClockStatusView.xaml")]
+[global::WinRT.WinRTExposedTypeAttribute(typeof(global::WinRT.CoreRemoteControllerVtableClasses.CoreRemoteController_SRC_Pages_Views_Settings_Server_RefOCXOClockStatusViewWinRTTypeDetails))]
+[global::WinRT.WinRTRuntimeClassNameAttribute("Microsoft.UI.Xaml.Data.INotifyPropertyChanged")]
+public partial class OCXOClockStatusView : global::Microsoft.Maui.Controls.ContentView
+{
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Maui.Controls.SourceGen", "1.0.0.0")]
+    private global::Microsoft.Maui.Controls.Label lblClockName;
+
+    public string ClockName
+    {
+        get => (string)this.GetValue(ClockNameProperty);
+        set
+        {
+            this.SetValue(ClockNameProperty, value);
+        }
+    }
+
+    public void SetClockName(string p_ClockName)
+    {
+        this.lblClockName.Text = p_ClockName;
+    }
+
+    public OCXOClockStatusView()
+    {
+        this.InitializeComponent();
+    }
+
+    private static void ClockNameChanged(global::Microsoft.Maui.Controls.BindableObject bindable, object oldValue, object newValue)
+    {
+        ((CoreRemoteController.SRC.Pages.Views.Settings.Server.OCXOClockStatusView)bindable).SetClockName((string)newValue);
+    }
+    public static readonly global::Microsoft.Maui.Controls.BindableProperty ClockNameProperty = global::Microsoft.Maui.Controls.BindableProperty.Create("ClockName", typeof(string), typeof(CoreRemoteController.SRC.Pages.Views.Settings.Server.OCXOClockStatusView), default, global::Microsoft.Maui.Controls.BindingMode.OneWay, null, global::CoreRemoteController.SRC.Pages.Views.Settings.Server.OCXOClockStatusView.ClockNameChanged, null, null, null);
+}

@@ -1,0 +1,7 @@
+namespace CoreRemoteController.SRC.Utils
+{
+    public interface IFileSystemHelper
+    {
+        string GetDownloadsFolder();
+    }
+}

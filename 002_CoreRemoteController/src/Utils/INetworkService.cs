@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace CoreRemoteController.SRC.Utils
+{
+    public interface INetworkService
+    {
+        List<string> GeAdaptersIpAddress();
+    }
+}

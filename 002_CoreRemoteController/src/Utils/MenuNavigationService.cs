@@ -1,0 +1,42 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using CoreRemoteController.SRC.Pages.ViewModels;
+
+namespace CoreRemoteController.SRC.Utils
+{
+    public partial class MenuNavigationService : ObservableObject
+    {
+        [ObservableProperty]
+        BaseViewModel m_CurrentSettingsViewModel;
+        private static List<BaseViewModel> MenuHistory { get; set; }
+        public MenuNavigationService()
+        {
+            MenuHistory = new List<BaseViewModel>();
+        }
+        public void Naviagte(BaseViewModel p_View)
+        {
+            if (null != p_View)
+            {
+                MenuHistory.Add(p_View);
+            }
+            CurrentSettingsViewModel = p_View;
+        }
+
+        public void NavigateBack()
+        {
+            var currentView = MenuHistory.LastOrDefault();
+            if (null != currentView)
+            {
+                MenuHistory.Remove(currentView);
+                CurrentSettingsViewModel = MenuHistory.LastOrDefault();
+            }
+        }
+
+        public void ClearHistory()
+        {
+            if (MenuHistory != null)
+            {
+                MenuHistory.Clear();
+            }
+        }
+    }
+}

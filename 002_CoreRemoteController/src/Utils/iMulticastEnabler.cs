@@ -1,0 +1,7 @@
+namespace CoreRemoteController.SRC.Utils
+{
+    public interface iMulticastEnabler
+    {
+        void EnableMulticast();
+    }
+}
