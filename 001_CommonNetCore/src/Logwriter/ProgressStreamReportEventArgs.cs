@@ -1,0 +1,6 @@
+namespace CommonNetCore.Logwriter
+{
+    public class ProgressStreamReportEventArgs : EventArgs
+    {
+    }
+}
