@@ -11,7 +11,11 @@ using System.Threading.Tasks;
 using CoreRemoteController.SRC.Models;
 using CoreRemoteController.SRC.Pages;
 using CoreRemoteController.SRC.Utils;
+#if WINDOWS
 using CoreRemoteController.Platforms.Windows.Native;
+#elif ANDROID
+using CoreRemoteController.Platforms.Android.Native;
+#endif
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.IO;
@@ -30,9 +34,20 @@ public partial class App : Microsoft.Maui.Controls.Application
     {
         InitializeComponent();
 
-        DependencyService.Register<ExternalAppHandler>();
+        AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
+        TaskScheduler.UnobservedTaskException += TaskScheduler_UnobservedTaskException;
+
+#if WINDOWS
+        DependencyService.Register<CoreRemoteController.Platforms.Windows.Native.ExternalAppHandler>();
         DependencyService.Register<WindowControl>();
         DependencyService.Register<NetworkService>();
+        DependencyService.Register<FileSystemHelper>();
+#elif ANDROID
+        DependencyService.Register<CoreRemoteController.Platforms.Android.Native.ExternalAppHandler>();
+        DependencyService.Register<NetworkService>();
+        DependencyService.Register<FileSystemHelper>();
+        DependencyService.Register<MulticastEnabler>();
+#endif
         DependencyService.Register<DialogService>();
 
 

@@ -97,7 +97,7 @@ public class StreamInformation: NotifyBase
 
         if (dt.Hour > 0)
         {
-            strTime = dt.ToString("hh:mm:ss");
+            strTime = dt.ToString("HH:mm:ss");
         }
         else
         {

@@ -11,6 +11,7 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using CommonNetCore.CommunicationInterfaces.GRPCServices;
 using CommonNetCore.CommunicationInterfaces.GRPCServices.ServerDevice;
+using CommonNetCore.CommunicationInterfaces.GRPCServices.ThirdParty;
 using CommonNetCore.Logwriter;
 using CoreRemoteController.SRC.Models;
 using Grpc.Core;
@@ -21,7 +22,6 @@ using System;
 using System.Net.Http;
 using CommonNetCore.Devices;
 using CoreRemoteController.SRC.Pages.Models;
-using CommunityToolkit.Maui.Alerts;
 using CoreRemoteController.SRC.Pages;
 using CoreRemoteController.SRC.Pages.ViewModels;
 

@@ -1,22 +1,6 @@
 namespace CoreRemoteController.SRC.Pages;
 
-using CoreRemoteController.MVVM.ViewModels;
-using CoreRemoteController.MVVM.Models;
-using CoreRemoteController.Services;
-using CoreRemoteController.SRC.Pages.Models;
-using CommunityToolkit.Maui.Core.Extensions;
 using CommonNetCore.AppManager;
-using CommonNetCore.FNV1A;
-using static CoreRemoteController.SRC.Pages.CoreClientPage;
-using CoreRemoteController.SRC.AppSettings;
-using CommonNetCore.CoreSettings;
-using CommonNetCore;
-using CoreRemoteController.MVVM.Views;
-using System.Collections.Concurrent;
-using CommonNetCore.ClientServer;
-using CommonNetCore.CoreSettings.ThirdParty;
-using ArmyAnt;
-using AppPickup;
 
 public partial class CoreServerPage : ContentPage
 {
@@ -28,7 +12,6 @@ public partial class CoreServerPage : ContentPage
     private GridItemsLayout ButtonsLayout;
     private Button btnSaveAppOrder;
 
-    public ChoicePopup? GlobalChoicePopup { get; } = null;
     public bool IsLandscape { get; set; } = false;
     public Boolean UseSimpleList = true;
     public void OrderAppsPerWidth(double width)
@@ -41,14 +24,12 @@ public partial class CoreServerPage : ContentPage
         {
             // Landscape orientation
             VisualStateManager.GoToState(this, "LandscapeServerPage");
-            ButtonsLayout.Span = CoreServerPageViewModel.LandscapeNumberOfColumsInServerAppsView;
             IsLandscape = true;
         }
         else
         {
             // Portrait orientation
             VisualStateManager.GoToState(this, "PortraitServerPage");
-            ButtonsLayout.Span = CoreServerPageViewModel.PortraitNumberOfColumsInServerAppsView;
             IsLandscape = false;
         }
         cowApplications.ItemsLayout = ButtonsLayout;
@@ -67,140 +48,6 @@ public partial class CoreServerPage : ContentPage
     private void SettingsClick(Object? sender, System.EventArgs e)
     {
 
-    }
-
-    public async void btnSettings_Clicked(Object? sender, System.EventArgs e)
-    {
-        await Shell.Current.GoToAsync($"//ServerPage/{nameof(CoreServerPageSettings)}");
-    }
-
-    public CoreServerPage()
-    {
-        Resources.Add("SimpleAppTemplate", new DataTemplate(() =>
-        {
-            var sl = new StackLayout()
-            {
-                Orientation = StackOrientation.Horizontal,
-                HorizontalOptions = LayoutOptions.Fill,
-                MinimumHeightRequest = 30,
-            };
-
-            var item = new Frame()
-            {
-                WidthRequest = 100,
-                HeightRequest = 30,
-                Content = sl,
-                Margin = new Thickness(5, 2, 5, 2),
-                Padding = new Thickness(10, 2, 10, 2),
-                CornerRadius = 10,
-                IsClippedToBounds = true,
-                IsVisible = true,
-                HasShadow = true,
-                Background = (LinearGradientBrush)Application.Current!.Resources["ThirdPartySimpleAppStyle"],
-            };
-
-            var la = new Label();
-            la.FontSize = 18;
-            la.TextColor = (Color)Application.Current!.Resources["CoreColorWhiteGray"];
-            la.HeightRequest = 30;
-            la.SetBinding(Label.TextProperty, new Binding("Name"));
-            la.VerticalOptions = LayoutOptions.Center;
-            la.HorizontalOptions = LayoutOptions.Fill;
-            la.MinimumHeightRequest = 30;
-
-            var tb = new Button();
-            tb.Style = (Style)Application.Current!.Resources["CoreImageButton"];
-
-            tb.FontSize = 20;
-            tb.WidthRequest = 25;
-            tb.HeightRequest = 25;
-            tb.Command = GlobalResources.AutoStartIconButtonTapCommand;
-            tb.SetBinding(Button.BackgroundProperty, new Binding("IsRunning", converter: (IValueConverter)Application.Current.Resources["SelectedColorConverter"]));
-
-            var ib_stop = new Button();
-            ib_stop.Style = (Style)Application.Current!.Resources["CoreImageButton"];
-            ib_stop.FontSize = 15;
-            ib_stop.WidthRequest = 25;
-            ib_stop.HeightRequest = 25;
-            ib_stop.Command = GlobalResources.AutoStopIconButtonTapCommand;
-            ib_stop.SetBinding(Button.BackgroundProperty, new Binding("IsStop", converter: (IValueConverter)Application.Current.Resources["SelectedColorConverter"]));
-
-            sl.Children.Add(la);
-            sl.Children.Add(tb);
-            sl.Children.Add(ib_stop);
-            return item;
-        }));
-
-        Resources.Add("DetailedAppTemplate", new DataTemplate(() =>
-        {
-            var sl = new StackLayout()
-            {
-                Orientation = StackOrientation.Horizontal,
-                HorizontalOptions = LayoutOptions.Fill,
-                MinimumHeightRequest = 30,
-            };
-
-            var item = new Frame()
-            {
-                WidthRequest = 200,
-                HeightRequest = 100,
-                Content = sl,
-                Margin = new Thickness(5, 2, 5, 2),
-                Padding = new Thickness(10, 2, 10, 2),
-                CornerRadius = 10,
-                IsClippedToBounds = true,
-                IsVisible = true,
-                HasShadow = true,
-                Background = (LinearGradientBrush)Application.Current!.Resources["ThirdPartyDetailedAppStyle"]
-            };
-
-            var la = new Label();
-            la.FontSize = 20;
-            la.TextColor = (Color)Application.Current!.Resources["CoreColorWhiteGray"];
-            la.HeightRequest = 30;
-            la.SetBinding(Label.TextProperty, new Binding("SafeName"));
-            la.VerticalOptions = LayoutOptions.Center;
-            la.HorizontalOptions = LayoutOptions.Fill;
-            la.MinimumHeightRequest = 30;
-
-            var im = new Image();
-            im.BindingContext = e_LanguageCodes.EnglishUs;
-            im.HeightRequest = 25;
-            im.WidthRequest = 25;
-            im.Aspect = Aspect.Fill;
-
-            im.SetBinding(Image.SourceProperty, new Binding(nameof(e_LanguageCodes)));
-            
-            var tb = new Button();
-            tb.Style = (Style)Application.Current!.Resources["CoreImageButton"];
-            tb.FontSize = 15;
-            tb.WidthRequest = 25;
-            tb.HeightRequest = 25;
-            tb.Command = GlobalResources.AutoStartIconButtonTapCommand;
-            tb.SetBinding(Button.BackgroundProperty, new Binding("IsRunning", converter: (IValueConverter)Application.Current.Resources["SelectedColorConverter"]));
-
-            var ib_stop = new Button();
-            ib_stop.Style = (Style)Application.Current!.Resources["CoreImageButton"];
-            ib_stop.FontSize = 15;
-            ib_stop.WidthRequest = 25;
-            ib_stop.HeightRequest = 25;
-            ib_stop.Command = GlobalResources.AutoStopIconButtonTapCommand;
-            ib_stop.SetBinding(Button.BackgroundProperty, new Binding("IsStop", converter: (IValueConverter)Application.Current.Resources["SelectedColorConverter"]));
-
-            sl.Children.Add(la);
-            sl.Children.Add(im);
-            sl.Children.Add(tb);
-            sl.Children.Add(ib_stop);
-
-            return item;
-        }));
-
-        Resources.Add("ThirdPartyAppTemplateSelector", new ThirdPartyAppTemplateSelector
-        {
-            SimpleAppTemplate = (DataTemplate)Resources["SimpleAppTemplate"],
-            DetailedAppTemplate = (DataTemplate)Resources["DetailedAppTemplate"]
-        });
-        InitializeComponent();
     }
 
     private static object StaticResource(string key) => Application.Current!.Resources[key];
@@ -531,87 +378,10 @@ public partial class CoreServerPage : ContentPage
         Content = rootGrid;
     }
 
-    private CoreServerPageViewModel? _vm;
-
-    public void SetViewModel(CoreServerPageViewModel vm)
-    {
-        _vm = vm;
-        if (vm.PropertiesWhichNeedToBePassed!.SavedServerSettings != null)
-        {
-            _vm!.CoreServerPageVMInstance.HomePageDataContext = vm.PropertiesWhichNeedToBePassed.SavedServerSettings!.HomePageContext;
-
-            if (vm.PropertiesWhichNeedToBePassed!.SavedServerSettings.HomePageContext!.UseSimpleListInThirdPartyAppPage)
-            {
-                cowApplications.ItemTemplate = (DataTemplate)Resources["SimpleAppTemplate"];
-            }
-            else
-            {
-                cowApplications.ItemTemplate = (DataTemplate)Resources["DetailedAppTemplate"];
-            }
-        }
-
-    }
-
     protected override void OnSizeAllocated(double width, double height)
     {
         // The width and height of the page or view has been calculated
         base.OnSizeAllocated(width, height);
         OrderAppsPerWidth(width);
-    }
-
-    private void CollectionView_ReorderCompleted(object? sender, EventArgs e)
-    {
-        bool actual_state = btnSaveAppOrder.IsVisible;
-        foreach (var _itempltate in cowApplications.ItemsSource)
-        {
-            if(_vm is not null && _vm.ThirdPartyAppTekton.installedBatches.Any(item =>  item!.myUID == ((InstalledBatchMini)_itempltate).myUID))
-            {
-                if(IsLandscape)
-                {
-                    btnSaveAppOrder.IsVisible = actual_state;
-                }
-                else
-                {
-                    btnSaveAppOrder.IsVisible = true;
-                }
-            }
-            else
-            {
-                btnSaveAppOrder.IsVisible = actual_state;
-            }
-        }
-        StaticHelpers.Log("Reorder complete.", (int)e_DebugLevel.Info);
-    }
-
-    public async void btnSaveAppOrder_Clicked(Object? sender, System.EventArgs e)
-    {
-        if (_vm is not null)
-        {
-            if (_vm.ThirdPartyAppTekton.installedBatches is not null)
-            {
-                bool something_has_changed = false;
-                var ordered_items = cowApplications.ItemsSource.OfType<InstalledBatchMini>().Select(item => (InstalledBatchMini)item).ToList();
-                foreach (var item in _vm.ThirdPartyAppTekton.installedBatches)
-                {
-                    var found_item = ordered_items.Where(x => x.myUID == item!.myUID).FirstOrDefault();
-                    bool item_has_diff_pos = ordered_items.Any(x => x.myUID == item!.myUID && x.AutoStartPosition != item.AutoStartPosition);
-                    if (found_item is not null)
-                    {
-                        if(item_has_diff_pos)
-                        {
-                            item.AutoStartPosition = found_item.AutoStartPosition;
-                            something_has_changed = true;
-                        }
-                    }
-                }
-
-                if(something_has_changed)
-                {
-                    _vm.ThirdPartyAppTekton.SaveCoreServerSettings();
-                    btnSaveAppOrder.IsVisible = false;
-                }
-            }
-        }
-        StaticHelpers.Log("Save Reorder complete.", (int)e_DebugLevel.Info);
     }
 }

@@ -3,24 +3,16 @@
  * a template-driven list as a SimpleThirdPartyAppView.
  */
 using CommunityToolkit.Mvvm.Input;
-using CommunityToolkit.Maui;
 using Microsoft.Maui.Controls;
-using CoreRemoteController.SRC.Managers;
 using CoreRemoteController.SRC.Pages.Views.Settings.Server;
 using Microsoft.Maui.Storage;
-using CoreRemoteController.SRC.Network;
 using System.Text.Json;
 using System.Security.Cryptography;
-using CoreRemoteController.SRC.Network.NetworkTypes;
-using CoreRemoteController.SRC.Pages.Views.WebView;
-using CoreRemoteController.SRC.Services;
-using Microsoft.Maui.Controls.Compatibility;
 using CoreRemoteController.SRC.Pages.Views;
 using System.Threading.Channels;
 
 namespace CoreRemoteController.SRC.Pages;
 
-[WinRT.GeneratedBindableCustomProperty]
 public partial class CoreServerPage : ContentPage
 {
     /// <summary>

@@ -12,14 +12,5 @@ namespace CoreRemoteController.SRC.Pages;
 [XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class CoreServerPage : ContentPage
 {
-    public CoreServerPage()
-    {
-        InitializeComponent();
-
-        // Compiled out of release builds, host lookup included.
-        Debug.WriteLine($"Hostname: {Dns.GetHostName()}");
-    }
-
-
     DataTemplate detailedAppViewTemplate = new(() => new DetailedThirdPartyAppView());
 }

@@ -18,9 +18,17 @@ public partial class CoreServerPage : ContentPage {
     public static bool AppbatchAlreadyStarted { get; internal set; } = false;
     
     public CoreServerPage() {
+        Resources.Add("ThirdPartyAppTemplateSelector", new ThirdPartyAppTemplateSelector
+        {
+            SimpleAppTemplate = ThirdPartyAppItemTemplate,
+            DetailedAppTemplate = detailedAppViewTemplate
+        });
         InitializeComponent();
         // Subscribed once, so the handler runs on every appearance, not only the first.
         this.Appearing += CoreServerPage_Appearing;
+
+        // Compiled out of release builds, host lookup included.
+        System.Diagnostics.Debug.WriteLine($"Hostname: {System.Net.Dns.GetHostName()}");
     }
 
     private async void CoreServerPage_Appearing(object? sender, EventArgs e) {
@@ -35,10 +43,10 @@ public partial class CoreServerPage : ContentPage {
         var respGetInfo = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetSytemInfo(new GRPCSimpleGeneric<bool>(true));
         // Any mode other than these two leaves the image unchanged.
         switch (respGetInfo.RunningSystemMode) {
-            case OpMode.HUNDRED100:
+            case OpMode.RAM:
                 imgSystemMode.Source = "mp_ram.png";
                 break;
-            case OpMode.MINI10:
+            case OpMode.SSD:
                 imgSystemMode.Source = "mp_ssd.png";
                 break;
         }

@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Views;
 using CoreRemoteController.SRC.Pages.ViewModels;
 using CoreRemoteController.SRC.Pages.Views;

@@ -25,5 +25,17 @@ namespace CommonNetCore.CommunicationInterfaces.GRPCServices
         [EnumMember]
         [ProtoEnum]
         Error = 3,
+
+        [EnumMember]
+        [ProtoEnum]
+        ProsessTerminated = 4,
+
+        [EnumMember]
+        [ProtoEnum]
+        Terminatied = 5,
+
+        [EnumMember]
+        [ProtoEnum]
+        ErrorOnRun = 6,
     }
 }

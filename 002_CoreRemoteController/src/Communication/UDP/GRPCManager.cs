@@ -72,7 +72,7 @@ namespace CoreRemoteController.SRC.Communication.UDP
         #region Channels        
         public void FindServers()
         {
-            m_UDPGRPCServerFinder.GetServerInfo();
+            m_UDPGRPCServerFinder.GetServerInfo(new ServerInfo());
         }
 
         public ServerInfo? GetServerInfo(IPAddress p_ServerIpAddress)

@@ -1,6 +1,5 @@
 using CommonNetCore.CommunicationInterfaces.TCP;
 using CommonNetCore.CommunicationInterfaces.UDP;
-using CommonNetCore.CommunicationInterfaces.Video;
 using NetCoreRPC;
 using System;
 

@@ -20,7 +20,7 @@ public partial class PopupItemViewModel : ObservableObject
         Selected = false;
     }
 
-    public PopupItemViewModel(string p_Name, object p_Object, bool p_Selected)
+    public PopupItemViewModel(string p_Name, object p_Object, bool p_Selected = false)
     {
         Name = p_Name;
         Item = p_Object;

@@ -1,6 +1,4 @@
 using CommunityToolkit.Mvvm.Input;
-using CommunityToolkit.Maui.Alerts;
-using CommunityToolkit.Maui.Core;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Globalization;

@@ -10,11 +10,8 @@ using CommonNetCore.Logwriter;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CoreRemoteController.SRC.Models;
-using CoreRemoteController.SRC.Models.Services;
 using CoreRemoteController.SRC.Pages.ViewModels.Settings;
-using CoreRemoteController.SRC.Pages.ViewModels.ViewSelector;
 using CoreRemoteController.SRC.Pages.Views;
-using WinRT;
 
 namespace CoreRemoteController.SRC.Pages.ViewModels;
 

@@ -10,6 +10,7 @@
 using CommonNetCore.AppManager;
 using CommonNetCore.CommunicationInterfaces.GRPCServices;
 using CommonNetCore.CommunicationInterfaces.GRPCServices.ServerDevice;
+using CommonNetCore.Devices;
 using CommonNetCore.UTILS;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -104,10 +105,10 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings {
         [RelayCommand]
         public async void InstallDriver(PopupItemViewModel p_SelectedDriver) {
 
-            SYSTEM_INFO l_Info = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetSytemInfo(new GRPCSimpleGeneric<bool>(true));
+            SystemInfo l_Info = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetSytemInfo(new GRPCSimpleGeneric<bool>(true));
             // The mode check runs before the selection check, so outside SSD mode the dialog
             // appears even when no driver is selected.
-            if (l_Info.RunningSystemMode != OpMode.OPMODE_SSD) {
+            if (l_Info.RunningSystemMode != OpMode.SSD) {
                 string l_Mess = "The application update can only be performed in SSD mode.To install, go to CoreSettings → System Settings → System Mode, select SSD mode, and then restart the server.";
                 QueryViewResult l_Resp = await GlobalModel.Instance.DialogService.ShowMessageBoxAsync("SSD mode is required ...", l_Mess, "OK", "Cancel");
                 // Only OK opens System Settings, and both answers return without installing.

@@ -1,7 +1,6 @@
 using CoreRemoteController.SRC.Models;
 using CoreRemoteController.SRC.Pages.Views;
 using CoreRemoteController.SRC.Pages.Views.Settings;
-using CoreRemoteController.SRC.Pages.Views.Utils;
 using CoreRemoteController.SRC.Utils;
 
 using System;

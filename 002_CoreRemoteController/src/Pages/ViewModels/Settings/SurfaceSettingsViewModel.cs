@@ -1,10 +1,8 @@
-using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CoreRemoteController.SRC.Models;
 using CoreRemoteController.SRC.Pages.Views.Settings;
 using CoreRemoteController.SRC.Utils;
-using Microsoft.UI.Xaml.Markup;
 using System;
 using System.Net.Http.Headers;
 
@@ -14,7 +12,6 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
     /// <summary>
     /// Surface settings
     /// </summary>
-    [GeneratedBindableCustomProperty]
     public partial class SurfaceSettingsViewModel : SettingsViewModel, iBaseQuerryViewModel, ISettingsUILoader
     {
         [ObservableProperty]

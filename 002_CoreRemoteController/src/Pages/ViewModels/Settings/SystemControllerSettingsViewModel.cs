@@ -1,20 +1,11 @@
 using CommonNetCore.CommunicationInterfaces.GRPCServices;
-using CommonNetCore.Core;
-using CommonNetCore.Core.Utils;
 using CommonNetCore.Devices;
-using CommonNetCore.Drivers;
-using CommonNetCore.Drivers.GenericDevices;
-using CommonNetCore.ObjectModels;
-using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using CoreRemoteController.SRC.FixPages;
 using CoreRemoteController.SRC.Models;
 using CoreRemoteController.SRC.Pages.Views.Settings;
-using CoreRemoteController.SRC.Pages.Views.Settings.Client;
 using CoreRemoteController.SRC.Pages.Views.Settings.Server;
 using CoreRemoteController.SRC.Utils;
-using Microsoft.UI.Xaml.Markup;
 using System;
 using System.Linq;
 using System.Net.Http.Headers;
@@ -26,7 +17,6 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
     /// <summary>
     /// System controller settings
     /// </summary>
-    [GeneratedBindableCustomProperty]
     public partial class SystemControllerSettingsViewModel : SettingsViewModel, iBaseQuerryViewModel, ISettingsUILoader
     {
         [ObservableProperty]

@@ -71,6 +71,31 @@ namespace CoreRemoteController.Platforms.Windows.Native
             }
         }
 
+        /// <summary>
+        /// Windows has no store mapping for the remote-control applications.
+        /// </summary>
+        public ExternalAppLauncherStatus InstallStore(string packageName)
+        {
+            return ExternalAppLauncherStatus.NotSupported;
+        }
+
+        /// <summary>
+        /// Starts the downloaded installer.
+        /// </summary>
+        public bool ExternalAppInstaller(string packagePath)
+        {
+            try
+            {
+                ProcessUtils.StartAppProcess(packagePath, false, false, true);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("ExternalAppInstaller : " + ex.Message);
+                return false;
+            }
+        }
+
         public static bool VerifyLocalServerConnection()
         {
             bool isLocal = false;

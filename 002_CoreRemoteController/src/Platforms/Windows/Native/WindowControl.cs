@@ -3,7 +3,6 @@
  * method looks the presenter up again and does nothing when the window uses another presenter
  * kind, so no state is kept between calls.
  */
-using CommonNetCore.LOGGING;
 using CoreRemoteController.SRC.Utils;
 using Microsoft.UI.Windowing;
 using Microsoft.UI;

@@ -1,5 +1,4 @@
 using CommonNetCore.AppManager;
-using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CoreRemoteController.SRC.Models;

@@ -36,7 +36,7 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings.ThirdApp
         public async void Update(ApplicationBatch p_Batch)
         {
             var ss = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetSytemInfo(new CommonNetCore.CommunicationInterfaces.GRPCServices.GRPCSimpleGeneric<bool>(true));
-            if (ss.RunningSystemMode == CommonNetCore.UTILS.OpMode.Full)
+            if (ss.RunningSystemMode == CommonNetCore.UTILS.OpMode.SSD)
             {
 
 
