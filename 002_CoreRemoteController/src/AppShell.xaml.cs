@@ -73,7 +73,7 @@ namespace CoreRemoteController
 
         private async void WWW_Clicked(object sender, EventArgs e)
         {
-            var result = await GlobalModel.Instance.DialogService.ShowItemSelectorPopup("Please select a website to open it.", AppManager.AllowedWebsites.Websites, null, null, "Cancel", "Open", false);
+            var result = await GlobalModel.Instance.DialogService.ShowItemSelectorPopup("Please select a website to open it.", CommonNetCore.AppManager.AllowedWebsites.Websites, null, null, "Cancel", "Open", false);
             if (result is PopupItemViewModel url)
             {
                 await GlobalModel.Instance.GRPC.CallFunction(async () =>

@@ -6,12 +6,8 @@
  * at construction, after a successful restart and on demand, and each of these depends on a
  * running batch existing.
  */
-using CoreRemoteController.SRC.App;
 using CoreRemoteController.SRC.Models;
-using CoreRemoteController.SRC.Models.Connections;
-using CoreRemoteController.SRC.Pages.ViewModels.Server;
 using CoreRemoteController.SRC.Utils;
-using CoreRemoteController.SRC.Utils.GRPC;
 using System;
 using System.Runtime;
 

@@ -59,6 +59,7 @@ public partial class ProgressIndicatorPopup : BasePopup
 
 	void UserCancel()
 	{
+		m_CloseByUser = true;
 		m_cancellationTokenSource?.Cancel();
 		imgIndicator.CancelAnimations();
 	}

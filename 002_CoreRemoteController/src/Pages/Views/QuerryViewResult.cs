@@ -1,8 +1,6 @@
 /*
  * Defines the answers a question view can report to its caller.
  */
-using CoreRemoteController.SRC.Helpers;
-using Microsoft.UI.Xaml.Data;
 using System.Runtime.CompilerServices;
 
 namespace CoreRemoteController.SRC.Pages.Views;

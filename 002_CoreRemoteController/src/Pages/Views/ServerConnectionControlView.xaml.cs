@@ -1,16 +1,11 @@
 using CoreRemoteController.SRC.Pages.ViewModels;
-using CommunityToolkit.Maui.Alerts;
 using CoreRemoteController.SRC.Models;
-using CommonNetCore.QRCode;
-using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Views;
 using Microsoft.Maui;
 using System.Diagnostics.CodeAnalysis;
-using CommonNetCore.JSon;
 using CommonNetCore.AppManager;
 using Microsoft.Maui.Devices;
 using Microsoft.VisualBasic;
-using CommunityToolkit.Maui.Extensions;
 
 namespace CoreRemoteController.SRC.Pages.Views
 {

@@ -2,7 +2,6 @@ using CoreRemoteController.SRC.Models;
 using CommonNetCore.AppManager;
 using CommunityToolkit.Mvvm.Input;
 using System.Diagnostics.CodeAnalysis;
-using static CoreRemoteController.SRC.Pages.ViewModels.InventoryViewModel;
 
 namespace CoreRemoteController.SRC.Pages.Views;
 [ExcludeFromCodeCoverage]

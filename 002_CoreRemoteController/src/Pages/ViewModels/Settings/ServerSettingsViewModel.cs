@@ -16,7 +16,7 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
         public ServerSettingsViewModel(MenuNavigationService p_NavigationService)
         {
             m_NavigationService = p_NavigationService;
-            ControllerCardAvailable = GlobalModel.Instance.ConnectedServerDeviceDescriptor.SystemControllerInfo.Name != null;
+            ControllerCardAvailable = (GlobalModel.Instance.ConnectedServerDeviceDescriptor.SystemControllerInfo as CommonNetCore.Devices.AACardDeviceInfo)?.Name != null;
         }
 
         #endregion

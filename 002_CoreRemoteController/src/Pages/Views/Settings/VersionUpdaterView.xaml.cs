@@ -5,10 +5,7 @@ using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 
 using CoreRemoteController.SRC.Models;
-using CommunityToolkit.Maui.Core.Extensions;
-using CoreRemoteController.SRC.DataBaseClasses.Sample.Server;
 
-using Microsoft.UI.Xaml;
 using View = Microsoft.Maui.Controls.View;
 
 namespace CoreRemoteController.SRC.Pages.Views.Settings

@@ -39,7 +39,7 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings.Server
             {
                 await GlobalModel.Instance.GRPC.CallFunction(async () =>
                 {
-                    await GlobalModel.Instance.GRPC.ServerSetup.SetServerNetwork(selected);
+                    GlobalModel.Instance.GRPC.ServerSetup.SetServerNetwork(selected);
                     GlobalModel.Instance.ConnectedServersetup.DeviceSettings.ControlNetworkCardName = selected.ServerNetworkCardName;
                     GlobalModel.Instance.ConnectedServersetup.DeviceSettings.ControlNetworkCardMAC = selected.ServerMACAddress;
                     MarkControlNetwork(selected.ServerNetworkCardName);
