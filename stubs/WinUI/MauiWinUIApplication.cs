@@ -50,7 +50,7 @@ namespace Microsoft.Maui
 
             // The window: its MauiContext is a scope of the application's services, as on WinUI.
             var platformWindow = new Microsoft.UI.Xaml.Window();
-            var windowContext = new MauiContext(Services.CreateScope().ServiceProvider);
+            var windowContext = new MauiContext(new HostWindowServices(Services.CreateScope().ServiceProvider));
             var window = Application.CreateWindow(new ActivationState(windowContext));
             var windowHandler = new HostWindowHandler(platformWindow);
             windowHandler.SetMauiContext(windowContext);
@@ -164,6 +164,18 @@ namespace Microsoft.Maui.WinUIHost
     sealed class HostDispatcherProvider(HostDispatcher dispatcher) : IDispatcherProvider
     {
         public IDispatcher? GetForCurrentThread() => dispatcher.IsDispatchRequired ? null : dispatcher;
+    }
+
+    /// <summary>
+    /// The window scope's services plus the animation manager the Windows layer gives each window
+    /// (its ticker runs animations such as RotateTo).
+    /// </summary>
+    sealed class HostWindowServices(IServiceProvider scope) : IServiceProvider
+    {
+        readonly Microsoft.Maui.Animations.AnimationManager m_Animations = new(new Microsoft.Maui.Animations.Ticker());
+
+        public object? GetService(Type serviceType) =>
+            serviceType == typeof(Microsoft.Maui.Animations.IAnimationManager) ? m_Animations : scope.GetService(serviceType);
     }
 
     /// <summary>The application handler: its platform view is the WinUI application object.</summary>

@@ -1,0 +1,118 @@
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+
+namespace CoreRemoteController.Tests;
+
+/// <summary>
+/// Runs the app as its README start does (the Windows flavour through the WinUI host stand-in) in
+/// a child process: typed commands in, the text screen out. Discovery is pointed at 127.0.0.1 and
+/// the app data and downloads folders at a temporary home.
+/// </summary>
+sealed class AppRun : IDisposable
+{
+    static string Meta(string key) => typeof(AppRun).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == key).Value!;
+
+    public static string Built(string project, string assembly) =>
+        Path.Combine(Meta("RepoRoot"), project, "bin", Meta("Configuration"), "net10.0", assembly + ".dll");
+
+    public static int FreePort(SocketType type = SocketType.Stream)
+    {
+        using var socket = new Socket(AddressFamily.InterNetwork, type, type == SocketType.Stream ? ProtocolType.Tcp : ProtocolType.Udp);
+        socket.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+        return ((IPEndPoint)socket.LocalEndPoint!).Port;
+    }
+
+    readonly Process m_Process;
+    readonly StringBuilder m_Output = new();
+    readonly SemaphoreSlim m_Done = new(0);
+
+    public string Home { get; }
+
+    public string Downloads => Path.Combine(Home, "Downloads");
+
+    public AppRun(Ports ports, string? home = null)
+    {
+        Home = home ?? Directory.CreateTempSubdirectory("core-app-").FullName;
+        var start = new ProcessStartInfo("dotnet", Built("002_CoreRemoteController", "CoreRemoteController"))
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+        };
+        ports.Apply(start.Environment);
+        start.Environment["CORE_APPDATA_DIR"] = Path.Combine(Home, "AppData");
+        start.Environment["HOME"] = Home;
+        m_Process = Process.Start(start)!;
+        m_Process.OutputDataReceived += (_, e) =>
+        {
+            if (e.Data == null) return;
+            lock (m_Output) m_Output.AppendLine(e.Data);
+            if (e.Data == "> done") m_Done.Release();
+        };
+        m_Process.ErrorDataReceived += (_, _) => { };
+        m_Process.BeginOutputReadLine();
+        m_Process.BeginErrorReadLine();
+    }
+
+    /// <summary>Types one command and returns what the screen printed for it.</summary>
+    public string Send(string command, int timeoutSeconds = 60)
+    {
+        lock (m_Output) m_Output.Clear();
+        m_Process.StandardInput.WriteLine(command);
+        if (!m_Done.Wait(TimeSpan.FromSeconds(timeoutSeconds)))
+            throw new TimeoutException($"'{command}' did not finish: {Output}");
+        return Output;
+    }
+
+    /// <summary>Repeats `screen` until its text holds the expected text.</summary>
+    public string WaitFor(string expected, int timeoutSeconds = 30)
+    {
+        var until = DateTime.UtcNow.AddSeconds(timeoutSeconds);
+        string screen;
+        do
+        {
+            screen = Send("screen");
+            if (screen.Contains(expected)) return screen;
+            Thread.Sleep(300);
+        } while (DateTime.UtcNow < until);
+        throw new Xunit.Sdk.XunitException($"'{expected}' never shown; last screen:\n{screen}");
+    }
+
+    public string Output { get { lock (m_Output) return m_Output.ToString(); } }
+
+    public bool WaitForExit(int seconds) => m_Process.WaitForExit(seconds * 1000);
+
+    public void Dispose()
+    {
+        try
+        {
+            if (!m_Process.HasExited)
+            {
+                m_Process.StandardInput.WriteLine("quit");
+                if (!m_Process.WaitForExit(5000)) m_Process.Kill(true);
+            }
+        }
+        catch (InvalidOperationException) { }
+        m_Process.Dispose();
+    }
+}
+
+/// <summary>Free ports and the loopback discovery addresses for one app and server pair.</summary>
+sealed class Ports
+{
+    public int Grpc { get; } = AppRun.FreePort();
+    public int Server { get; } = AppRun.FreePort(SocketType.Dgram);
+    public int Client { get; } = AppRun.FreePort(SocketType.Dgram);
+
+    public void Apply(IDictionary<string, string?> env)
+    {
+        env["CORE_MULTICAST_SERVER_IP"] = "127.0.0.1";
+        env["CORE_MULTICAST_CLIENT_IP"] = "127.0.0.1";
+        env["CORE_GRPC_PORT"] = Grpc.ToString();
+        env["CORE_SERVER_PORT"] = Server.ToString();
+        env["CORE_CLIENT_PORT"] = Client.ToString();
+    }
+}
