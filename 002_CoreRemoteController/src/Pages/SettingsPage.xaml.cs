@@ -7,6 +7,7 @@
 using CoreRemoteController.SRC.Models;
 using CoreRemoteController.SRC.Pages.ViewModels;
 using CoreRemoteController.SRC.Pages.ViewModels.Settings;
+using CoreRemoteController.SRC.Pages.ViewModels.TemplateSelector;
 using CoreRemoteController.SRC.Pages.Views;
 using CoreRemoteController.SRC.Pages.Views.Controls;
 using CoreRemoteController.SRC.Utils;
@@ -19,6 +20,7 @@ namespace CoreRemoteController.SRC.Pages
     public partial class SettingsPage : ContentPage
     {
         private SettingsPageViewModel m_SettingsPageViewModel;
+        private readonly SettingsViewTemplateSelector m_SettingsViewTemplateSelector = new SettingsViewTemplateSelector();
         public SettingsPage(SettingsPageViewModel p_SettingsViewModel)
         {
             InitializeComponent();
@@ -60,7 +62,16 @@ namespace CoreRemoteController.SRC.Pages
         private void SetView( CheckedButton p_SettingsButton)
         {
             ClearChecked();
+            // Marked after the click's own Released toggle (WinUI raises it after Clicked).
+            Dispatcher.Dispatch(() => p_SettingsButton.IsChecked = true);
+        }
 
+        // Shows the view the selector chooses for the current settings view model; the view
+        // inherits the view model as its BindingContext.
+        private void cvSettingsView_BindingContextChanged(object sender, EventArgs e)
+        {
+            object l_ViewModel = cvSettingsView.BindingContext;
+            cvSettingsView.Content = l_ViewModel == null ? null : m_SettingsViewTemplateSelector.SelectTemplate(l_ViewModel, cvSettingsView)?.CreateContent() as View;
         }
 
         private void btnVersionUpdate_Clicked(object sender, EventArgs e)

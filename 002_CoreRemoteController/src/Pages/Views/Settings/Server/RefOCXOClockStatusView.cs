@@ -3,14 +3,8 @@ namespace CoreRemoteController.SRC.Pages.Views.Settings.Server;
 using Microsoft.Maui.Controls.Xaml;
 
 
-[global::Microsoft.Maui.Controls.Xaml.XamlFilePathAttribute("SRC\\Pages\\Views\\Settings\\Server\\RefOCXOClockStatusView.xaml")]
-[global::WinRT.WinRTExposedTypeAttribute(typeof(global::WinRT.CoreRemoteControllerVtableClasses.CoreRemoteController_SRC_Pages_Views_Settings_Server_RefOCXOClockStatusViewWinRTTypeDetails))]
-[global::WinRT.WinRTRuntimeClassNameAttribute("Microsoft.UI.Xaml.Data.INotifyPropertyChanged")]
 public partial class RefOCXOClockStatusView : global::Microsoft.Maui.Controls.ContentView
 {
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Maui.Controls.SourceGen", "1.0.0.0")]
-    private global::Microsoft.Maui.Controls.Label lblClockName;
-
     public string ClockName
     {
         get => (string)this.GetValue(ClockNameProperty);

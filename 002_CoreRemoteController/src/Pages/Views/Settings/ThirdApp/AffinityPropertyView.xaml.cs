@@ -1,4 +1,3 @@
-using CoreRemoteController.SRC.CurrentSystem;
 using CoreRemoteController.SRC.Pages.Views.Controls;
 using Microsoft.Maui.Graphics;
 

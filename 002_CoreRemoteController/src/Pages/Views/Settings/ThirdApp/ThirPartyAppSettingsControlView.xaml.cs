@@ -6,8 +6,6 @@ using Microsoft.Maui.Graphics.Text;
 using Microsoft.Maui.Layouts;
 using Microsoft.Maui.Controls.PlatformConfiguration;
 using Microsoft.Maui.Controls.PlatformConfiguration.WindowsSpecific;
-using Windows.UI.ViewManagement;
-using WinRT;
 using Microsoft.Maui.Devices;
 
 namespace CoreRemoteController.SRC.Pages.Views.Settings.ThirdApp;

@@ -1,6 +1,4 @@
 using CommonNetCore.AppManager;
-using CoreRemoteController.Commons.Enums;
-using CoreRemoteController.Pages.ViewModels.OBROREL.Settings;
 
 namespace CoreRemoteController.SRC.Pages.Views.Settings.ThirdApp;
 

@@ -1,0 +1,9 @@
+namespace CoreRemoteController.SRC.Pages.Views.Settings.ThirdApp;
+
+public partial class ThirdAppSetupSettingsView : BaseQueryView
+{
+    public ThirdAppSetupSettingsView()
+    {
+        InitializeComponent();
+    }
+}
