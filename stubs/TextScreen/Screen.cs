@@ -36,6 +36,11 @@ public sealed class ScreenHooks
     public Action? Resume { get; init; }
     /// <summary>Closes the window and ends the UI thread's loop.</summary>
     public Action? Quit { get; init; }
+    /// <summary>
+    /// The platform's order of a button's events: WinUI raises Clicked before Released (the
+    /// default), Android Released before Clicked.
+    /// </summary>
+    public bool ReleasedBeforeClicked { get; init; }
 }
 
 /// <summary>A command the screen cannot carry out (no such element, ...): printed as "error: ...".</summary>
@@ -160,7 +165,7 @@ public static class Screen
             case "screen":
                 return ScreenLines(hooks);
             case "click":
-                Click(Find(rest));
+                Click(Find(rest), hooks);
                 return [];
             case "type":
                 {
@@ -573,7 +578,7 @@ public static class Screen
         _ => null,
     };
 
-    static void Click(Node node)
+    static void Click(Node node, ScreenHooks hooks)
     {
         var e = node.E;
         if (e is VisualElement { IsEnabled: false })
@@ -593,10 +598,13 @@ public static class Screen
                 r.IsChecked = true;
                 return;
             case IButtonController button:
-                // As the platform does for a mouse click: pressed, released, clicked.
+                // As the platform does for a click, in its own order.
                 button.SendPressed();
-                button.SendReleased();
+                if (hooks.ReleasedBeforeClicked)
+                    button.SendReleased();
                 button.SendClicked();
+                if (!hooks.ReleasedBeforeClicked)
+                    button.SendReleased();
                 return;
         }
         // A tap: the nearest view (the element or one around it) with a tap recognizer.
