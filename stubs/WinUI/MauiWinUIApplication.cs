@@ -56,8 +56,7 @@ namespace Microsoft.Maui
             windowHandler.SetMauiContext(windowContext);
             window.Handler = windowHandler;
 
-            window.Created();
-            window.Activated();
+            // The window's content is built (its page shown) before WinUI raises Created.
             if (window is MauiControls.Window controlsWindow)
             {
                 controlsWindow.PropertyChanged += (_, e) =>
@@ -67,6 +66,8 @@ namespace Microsoft.Maui
                 };
                 WatchShell(controlsWindow.Page);
             }
+            window.Created();
+            window.Activated();
 
             var presenter = platformWindow.AppWindow.Presenter;
             Screen.Start(dispatcher, new ScreenHooks

@@ -27,6 +27,7 @@ sealed class AppRun : IDisposable
 
     readonly Process m_Process;
     readonly StringBuilder m_Output = new();
+    readonly StringBuilder m_Errors = new();
     readonly SemaphoreSlim m_Done = new(0);
 
     public string Home { get; }
@@ -52,7 +53,7 @@ sealed class AppRun : IDisposable
             lock (m_Output) m_Output.AppendLine(e.Data);
             if (e.Data == "> done") m_Done.Release();
         };
-        m_Process.ErrorDataReceived += (_, _) => { };
+        m_Process.ErrorDataReceived += (_, e) => { lock (m_Errors) m_Errors.AppendLine(e.Data); };
         m_Process.BeginOutputReadLine();
         m_Process.BeginErrorReadLine();
     }
@@ -78,10 +79,12 @@ sealed class AppRun : IDisposable
             if (screen.Contains(expected)) return screen;
             Thread.Sleep(300);
         } while (DateTime.UtcNow < until);
-        throw new Xunit.Sdk.XunitException($"'{expected}' never shown; last screen:\n{screen}");
+        throw new Xunit.Sdk.XunitException($"'{expected}' never shown; last screen:\n{screen}\nlog:\n{Errors}");
     }
 
     public string Output { get { lock (m_Output) return m_Output.ToString(); } }
+
+    public string Errors { get { lock (m_Errors) return m_Errors.ToString(); } }
 
     public bool WaitForExit(int seconds) => m_Process.WaitForExit(seconds * 1000);
 
@@ -100,19 +103,69 @@ sealed class AppRun : IDisposable
     }
 }
 
-/// <summary>Free ports and the loopback discovery addresses for one app and server pair.</summary>
-sealed class Ports
+/// <summary>
+/// Free ports and the discovery addresses for one app and server pair. The server answers at
+/// ServerIP: 127.0.0.1 is the loopback server the app connects to by itself (J4); another
+/// loopback address, such as 127.0.0.2, is a server on the network that the app only lists.
+/// </summary>
+sealed class Ports(string serverIP = "127.0.0.1")
 {
+    public string ServerIP { get; } = serverIP;
     public int Grpc { get; } = AppRun.FreePort();
     public int Server { get; } = AppRun.FreePort(SocketType.Dgram);
     public int Client { get; } = AppRun.FreePort(SocketType.Dgram);
 
     public void Apply(IDictionary<string, string?> env)
     {
-        env["CORE_MULTICAST_SERVER_IP"] = "127.0.0.1";
+        env["CORE_MULTICAST_SERVER_IP"] = ServerIP;
         env["CORE_MULTICAST_CLIENT_IP"] = "127.0.0.1";
         env["CORE_GRPC_PORT"] = Grpc.ToString();
         env["CORE_SERVER_PORT"] = Server.ToString();
         env["CORE_CLIENT_PORT"] = Client.ToString();
+    }
+}
+
+/// <summary>The audio server stand-in (stubs/CoreAudioServer) on this machine, with its own copy of the data file.</summary>
+sealed class ServerRun : IDisposable
+{
+    readonly Process m_Process;
+    readonly StringBuilder m_Output = new();
+
+    public ServerRun(Ports ports)
+    {
+        string dll = AppRun.Built("stubs/CoreAudioServer", "CoreAudioServer");
+        string data = Path.Combine(Directory.CreateTempSubdirectory("core-server-").FullName, "data.json");
+        File.Copy(Path.Combine(Path.GetDirectoryName(dll)!, "data.json"), data);
+        var start = new ProcessStartInfo("dotnet")
+        {
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+        };
+        foreach (var arg in new[] { dll, "--Bind", ports.ServerIP, "--GRPCServicePort", ports.Grpc.ToString(),
+                     "--ServerPort", ports.Server.ToString(), "--ClientPort", ports.Client.ToString(),
+                     "--MulticastServerIP", ports.ServerIP, "--MulticastClientIP", "127.0.0.1", "--DataFile", data })
+            start.ArgumentList.Add(arg);
+        m_Process = Process.Start(start)!;
+        using var ready = new ManualResetEventSlim();
+        m_Process.OutputDataReceived += (_, e) =>
+        {
+            if (e.Data == null) return;
+            lock (m_Output) m_Output.AppendLine(e.Data);
+            if (e.Data.Contains("ready")) ready.Set();
+        };
+        m_Process.ErrorDataReceived += (_, e) => { lock (m_Output) m_Output.AppendLine(e.Data); };
+        m_Process.BeginOutputReadLine();
+        m_Process.BeginErrorReadLine();
+        if (!ready.Wait(TimeSpan.FromSeconds(30)))
+            throw new TimeoutException("server not ready: " + Output);
+    }
+
+    public string Output { get { lock (m_Output) return m_Output.ToString(); } }
+
+    public void Dispose()
+    {
+        try { if (!m_Process.HasExited) m_Process.Kill(true); m_Process.WaitForExit(5000); }
+        catch (InvalidOperationException) { }
+        m_Process.Dispose();
     }
 }
