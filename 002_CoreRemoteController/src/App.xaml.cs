@@ -140,12 +140,12 @@ public partial class App : Microsoft.Maui.Controls.Application
     {
         // Runs on every activation, so the window is maximized and borderless again whenever it
         // regains focus.
-        GlobalModel.Instance.WindowControl.MaximizeWindow();
-        GlobalModel.Instance.WindowControl.HideBorderAndTitle();
+        GlobalModel.Instance.WindowControl?.MaximizeWindow();
+        GlobalModel.Instance.WindowControl?.HideBorderAndTitle();
 
         // Always-on-top is applied only when no debugger is attached.
         if (!System.Diagnostics.Debugger.IsAttached)
-            GlobalModel.Instance.WindowControl.SetAlwaysOnTop(true);
+            GlobalModel.Instance.WindowControl?.SetAlwaysOnTop(true);
     }
 
     private void Window_Resumed(object? sender, EventArgs e)

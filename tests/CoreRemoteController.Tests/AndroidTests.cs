@@ -22,16 +22,16 @@ public class AndroidTests
         Assert.Contains("window: MainActivity resumed, phone", screen);
         // Printed while the app starts, before the first screen and before discovery finds the server.
         Assert.StartsWith("android: wifi multicast lock acquired", app.Log);
-        app.WaitFor("page: CoreServerPage");
+        app.WaitFor("lblServerName \"COREAUDIO-LIVING\"");
     }
 
     [Fact]
     public void J29_MappedInstalledPackage_IsLaunched()
     {
-        using var server = new AndroidServerRun(new Ports(), "Audirvana", "AUDIRVANA");
-        using var app = new AndroidRun(server.Ports, installed: "com.audirvana.aremote");
-        StartAndOpenRemote(app, "Audirvana Studio");
-        Assert.Contains("android: start activity android.intent.action.MAIN package=com.audirvana.aremote category=android.intent.category.LAUNCHER flags=NewTask", app.Log);
+        using var server = new AndroidServerRun(new Ports(), "Roon", "ROON");
+        using var app = new AndroidRun(server.Ports, installed: "com.roon.mobile");
+        StartAndOpenRemote(app, "Roon");
+        Assert.Contains("android: start activity android.intent.action.MAIN package=com.roon.mobile category=android.intent.category.LAUNCHER flags=NewTask", app.Log);
     }
 
     [Fact]
@@ -57,17 +57,20 @@ public class AndroidTests
     [Fact]
     public void J29_UnknownName_Fails()
     {
-        // The stock server names its batch "Audirvana", which the Android mapping does not hold.
+        // The stock server names its batch "Roon", which the Android mapping (ROON) does not hold.
         using var server = new AndroidServerRun(new Ports());
-        using var app = new AndroidRun(server.Ports, installed: "com.audirvana.aremote");
-        StartAndOpenRemote(app, "Audirvana Studio");
-        app.WaitFor("Failed to open Audirvana Studio remote control application!");
+        using var app = new AndroidRun(server.Ports, installed: "com.roon.mobile");
+        StartAndOpenRemote(app, "Roon");
+        app.WaitFor("Failed to open Roon remote control application!");
         Assert.DoesNotContain("android: start activity", app.Log);
     }
 
-    /// <summary>Starts the application on the server from its startup list, then taps Remote Control.</summary>
+    /// <summary>Connects to the found server, starts the application from its startup list, then taps Remote Control.</summary>
     static void StartAndOpenRemote(AndroidRun app, string item)
     {
+        app.WaitFor("lblServerName \"COREAUDIO-LIVING\"");
+        app.Send("pick lsvServers 0");
+        app.Send("click Connect");
         app.WaitFor("page: CoreServerPage");
         app.WaitFor($"Label \"{item}\"");
         app.Send("click " + item);

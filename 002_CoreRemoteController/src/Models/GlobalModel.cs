@@ -106,6 +106,8 @@ namespace CoreRemoteController.SRC.Models
             // settings.
             ClientSetup = ClientSetup.Load();
 
+            // Android filters multicast unless a lock is held: it is taken before discovery starts.
+            DependencyService.Get<iMulticastEnabler>()?.EnableMulticast();
             // Constructing the manager starts multicast listening and the sender at once.
             GRPCManager = new GRPCManager();
             GRPC = new GRPC();

@@ -5,12 +5,10 @@ using Android.Net;
 using Android.OS;
 using Android.Provider;
 using Android.Runtime;
-using Android.Util;
 using AndroidX.Core.Content;
 using CoreRemoteController.SRC.Utils;
 using CoreRemoteController.Platforms.Android;
 using Java.IO;
-using Java.Security;
 using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
@@ -20,6 +18,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using String = System.String;
+using File = Java.IO.File;
 
 using Java.Lang;
 

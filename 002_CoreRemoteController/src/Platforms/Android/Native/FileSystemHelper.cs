@@ -1,5 +1,6 @@
 using System.IO;
 using Android.OS;
+using Environment = Android.OS.Environment;
 using CoreRemoteController.SRC.Utils;
 using Microsoft.Maui.Storage;
 

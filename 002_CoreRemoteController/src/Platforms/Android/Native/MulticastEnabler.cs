@@ -1,6 +1,7 @@
 using Android.App;
 using Android.Content;
 using Android.Net.Wifi;
+using Application = Android.App.Application;
 using CoreRemoteController.SRC.Utils;
 using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel;
