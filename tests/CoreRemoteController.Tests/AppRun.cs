@@ -131,11 +131,12 @@ sealed class ServerRun : IDisposable
     readonly Process m_Process;
     readonly StringBuilder m_Output = new();
 
-    public ServerRun(Ports ports)
+    public ServerRun(Ports ports, Func<string, string>? editData = null)
     {
         string dll = AppRun.Built("stubs/CoreAudioServer", "CoreAudioServer");
         string data = Path.Combine(Directory.CreateTempSubdirectory("core-server-").FullName, "data.json");
-        File.Copy(Path.Combine(Path.GetDirectoryName(dll)!, "data.json"), data);
+        string json = File.ReadAllText(Path.Combine(Path.GetDirectoryName(dll)!, "data.json"));
+        File.WriteAllText(data, editData == null ? json : editData(json));
         var start = new ProcessStartInfo("dotnet")
         {
             RedirectStandardOutput = true,

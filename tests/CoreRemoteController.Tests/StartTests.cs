@@ -13,3 +13,24 @@ public class StartTests
         Assert.Contains("window: maximized, borderless, no title bar, always on top", screen);
     }
 }
+
+public class ExceptionLogTests
+{
+    [Fact]
+    public void J27_AnUnhandledExceptionIsAppendedToExceptionTxtInTheDownloadsFolder()
+    {
+        // The server reports a keyboard that is no culture: the user settings view fails on it.
+        var ports = new Ports();
+        using var server = new ServerRun(ports, data => data.Replace("\"Keyboard\": \"hu-HU\"", "\"Keyboard\": \"no keyboard!\""));
+        using var app = new AppRun(ports);
+        app.Send("flyout");
+        app.WaitFor("item: SETTINGS");
+        app.Send("click SETTINGS");
+        app.WaitFor("USER SETTINGS");
+        app.Send("click USER SETTINGS", 5);
+        Assert.True(app.WaitForExit(30));
+        string log = File.ReadAllText(Path.Combine(app.Downloads, "exception.txt"));
+        Assert.Contains("Unhandled exception in CoreRemoteController", log);
+        Assert.Contains("CultureNotFoundException", log);
+    }
+}
