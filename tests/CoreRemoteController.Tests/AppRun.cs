@@ -34,10 +34,12 @@ sealed class AppRun : IDisposable
 
     public string Downloads => Path.Combine(Home, "Downloads");
 
-    public AppRun(Ports ports, string? home = null)
+    public AppRun(Ports ports, string? home = null, string? netns = null)
     {
         Home = home ?? Directory.CreateTempSubdirectory("core-app-").FullName;
-        var start = new ProcessStartInfo("dotnet", Built("002_CoreRemoteController", "CoreRemoteController"))
+        string dll = Built("002_CoreRemoteController", "CoreRemoteController");
+        // Inside a network namespace the test made, when one is given.
+        var start = new ProcessStartInfo(netns == null ? "dotnet" : "ip", netns == null ? [dll] : ["netns", "exec", netns, "dotnet", dll])
         {
             RedirectStandardInput = true,
             RedirectStandardOutput = true,
@@ -108,16 +110,17 @@ sealed class AppRun : IDisposable
 /// ServerIP: 127.0.0.1 is the loopback server the app connects to by itself (J4); another
 /// loopback address, such as 127.0.0.2, is a server on the network that the app only lists.
 /// </summary>
-sealed class Ports(string serverIP = "127.0.0.1")
+sealed class Ports(string serverIP = "127.0.0.1", string? discoveryIP = null)
 {
     public string ServerIP { get; } = serverIP;
+    public string DiscoveryIP { get; } = discoveryIP ?? serverIP;
     public int Grpc { get; } = AppRun.FreePort();
     public int Server { get; } = AppRun.FreePort(SocketType.Dgram);
     public int Client { get; } = AppRun.FreePort(SocketType.Dgram);
 
     public void Apply(IDictionary<string, string?> env)
     {
-        env["CORE_MULTICAST_SERVER_IP"] = ServerIP;
+        env["CORE_MULTICAST_SERVER_IP"] = DiscoveryIP;
         env["CORE_MULTICAST_CLIENT_IP"] = "127.0.0.1";
         env["CORE_GRPC_PORT"] = Grpc.ToString();
         env["CORE_SERVER_PORT"] = Server.ToString();
