@@ -81,8 +81,7 @@ public class ConnectionTests
         app.Send("flyout");
         app.WaitFor("item: SERVER");
         app.Send("click Disconnect");
-        app.Send("flyout");
-        app.WaitFor("item: CONNECTION");
+        app.WaitFor("page: ConnectionPage");
 
         app.Send("stop");
         app.Send("resume");
