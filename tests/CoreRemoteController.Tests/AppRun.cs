@@ -3,20 +3,22 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Text.Json.Nodes;
 
 namespace CoreRemoteController.Tests;
 
 /// <summary>
-/// Runs the app as its README start does (the Windows flavour through the WinUI host stand-in) in
-/// a child process: typed commands in, the text screen out. Discovery is pointed at 127.0.0.1 and
-/// the app data and downloads folders at a temporary home.
+/// Runs the app as its README start does (the Windows flavour through the WinUI host stand-in, or
+/// the Android flavour through the Android host with its device settings file edited by
+/// <c>android</c>) in a child process: typed commands in, the text screen out. Discovery is
+/// pointed at 127.0.0.1 and the app data and downloads folders at a temporary home.
 /// </summary>
 sealed class AppRun : IDisposable
 {
     static string Meta(string key) => typeof(AppRun).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == key).Value!;
 
-    public static string Built(string project, string assembly) =>
-        Path.Combine(Meta("RepoRoot"), project, "bin", Meta("Configuration"), "net10.0", assembly + ".dll");
+    public static string Built(string project, string assembly, string flavour = "") =>
+        Path.Combine(Meta("RepoRoot"), project, "bin", flavour, Meta("Configuration"), "net10.0", assembly + ".dll");
 
     public static int FreePort(SocketType type = SocketType.Stream)
     {
@@ -27,17 +29,21 @@ sealed class AppRun : IDisposable
 
     readonly Process m_Process;
     readonly StringBuilder m_Output = new();
+    readonly StringBuilder m_Log = new();
     readonly StringBuilder m_Errors = new();
     readonly SemaphoreSlim m_Done = new(0);
 
     public string Home { get; }
 
-    public string Downloads => Path.Combine(Home, "Downloads");
+    public string Downloads => Path.Combine(Home, m_Android ? "storage/emulated/0/Download" : "Downloads");
 
-    public AppRun(Ports ports, string? home = null, string? netns = null)
+    readonly bool m_Android;
+
+    public AppRun(Ports ports, string? home = null, string? netns = null, Action<JsonObject>? android = null)
     {
         Home = home ?? Directory.CreateTempSubdirectory("core-app-").FullName;
-        string dll = Built("002_CoreRemoteController", "CoreRemoteController");
+        m_Android = android != null;
+        string dll = Built("002_CoreRemoteController", "CoreRemoteController", m_Android ? "Android" : "");
         // Inside a network namespace the test made, when one is given.
         var start = new ProcessStartInfo(netns == null ? "dotnet" : "ip", netns == null ? [dll] : ["netns", "exec", netns, "dotnet", dll])
         {
@@ -48,11 +54,19 @@ sealed class AppRun : IDisposable
         ports.Apply(start.Environment);
         start.Environment["CORE_APPDATA_DIR"] = Path.Combine(Home, "AppData");
         start.Environment["HOME"] = Home;
+        if (android != null)
+        {
+            // The stock device settings beside the Android build, as the test edits them.
+            var device = JsonNode.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(dll)!, "device.json")))!.AsObject();
+            android(device);
+            start.Environment["ANDROID_DEVICE_FILE"] = Path.Combine(Home, "device.json");
+            File.WriteAllText(start.Environment["ANDROID_DEVICE_FILE"]!, device.ToJsonString());
+        }
         m_Process = Process.Start(start)!;
         m_Process.OutputDataReceived += (_, e) =>
         {
             if (e.Data == null) return;
-            lock (m_Output) m_Output.AppendLine(e.Data);
+            lock (m_Output) { m_Output.AppendLine(e.Data); m_Log.AppendLine(e.Data); }
             if (e.Data == "> done") m_Done.Release();
         };
         m_Process.ErrorDataReceived += (_, e) => { lock (m_Errors) m_Errors.AppendLine(e.Data); };
@@ -85,6 +99,9 @@ sealed class AppRun : IDisposable
     }
 
     public string Output { get { lock (m_Output) return m_Output.ToString(); } }
+
+    /// <summary>Everything printed since the start.</summary>
+    public string Log { get { lock (m_Output) return m_Log.ToString(); } }
 
     public string Errors { get { lock (m_Errors) return m_Errors.ToString(); } }
 
