@@ -8,7 +8,6 @@ using System.Collections.Concurrent;
 using System.Reflection;
 using Android.Runtime;
 using Microsoft.Maui.AndroidHost;
-using Microsoft.Maui.Dispatching;
 using TextScreen;
 
 namespace Android.App
@@ -19,10 +18,10 @@ namespace Android.App
         {
             Screen.TakeStdout();
             var looper = Android.OS.Looper.PrepareMainLooper();
-            SynchronizationContext.SetSynchronizationContext(new HostSynchronizationContext(looper));
-            var dispatcher = new HostDispatcher(looper);
-            DispatcherProvider.SetCurrent(new HostDispatcherProvider(dispatcher));
-            HostEssentials.Install(looper);
+            var thread = new UiThread(looper.Post, () => looper.IsCurrentThread);
+            SynchronizationContext.SetSynchronizationContext(new HostSynchronizationContext(thread));
+            var dispatcher = new HostDispatcher(thread);
+            AndroidEssentials.Install(thread);
 
             looper.Post(() =>
             {
@@ -92,89 +91,5 @@ namespace Android.OS
         }
 
         internal void Quit() => m_Messages.CompleteAdding();
-    }
-}
-
-namespace Microsoft.Maui.AndroidHost
-{
-    using Android.OS;
-
-    /// <summary>The main thread's SynchronizationContext: continuations go back to the loop.</summary>
-    sealed class HostSynchronizationContext(Looper looper) : SynchronizationContext
-    {
-        public override void Post(SendOrPostCallback d, object? state) => looper.Post(() => d(state));
-
-        public override void Send(SendOrPostCallback d, object? state)
-        {
-            if (looper.IsCurrentThread)
-            {
-                d(state);
-                return;
-            }
-            using var done = new ManualResetEventSlim();
-            looper.Post(() => { try { d(state); } finally { done.Set(); } });
-            done.Wait();
-        }
-
-        public override SynchronizationContext CreateCopy() => new HostSynchronizationContext(looper);
-    }
-
-    /// <summary>The MAUI dispatcher of the main thread (MAUI's Android Dispatcher over the Looper).</summary>
-    sealed class HostDispatcher(Looper looper) : IDispatcher
-    {
-        public bool IsDispatchRequired => !looper.IsCurrentThread;
-
-        public bool Dispatch(Action action) => looper.Post(action);
-
-        public bool DispatchDelayed(TimeSpan delay, Action action)
-        {
-            var timer = CreateTimer();
-            timer.Interval = delay;
-            timer.IsRepeating = false;
-            timer.Tick += (_, _) => action();
-            timer.Start();
-            return true;
-        }
-
-        public IDispatcherTimer CreateTimer() => new HostDispatcherTimer(looper);
-    }
-
-    sealed class HostDispatcherTimer(Looper looper) : IDispatcherTimer
-    {
-        Timer? m_Timer;
-
-        public TimeSpan Interval { get; set; }
-        public bool IsRepeating { get; set; } = true;
-        public bool IsRunning => m_Timer != null;
-
-        public event EventHandler? Tick;
-
-        public void Start()
-        {
-            Stop();
-            var period = IsRepeating ? Interval : Timeout.InfiniteTimeSpan;
-            m_Timer = new Timer(_ => looper.Post(OnTick), null, Interval, period);
-        }
-
-        void OnTick()
-        {
-            if (m_Timer == null)
-                return;
-            if (!IsRepeating)
-                Stop();
-            Tick?.Invoke(this, EventArgs.Empty);
-        }
-
-        public void Stop()
-        {
-            m_Timer?.Dispose();
-            m_Timer = null;
-        }
-    }
-
-    /// <summary>The main thread's dispatcher on the main thread, none elsewhere (as on Android).</summary>
-    sealed class HostDispatcherProvider(HostDispatcher dispatcher) : IDispatcherProvider
-    {
-        public IDispatcher? GetForCurrentThread() => dispatcher.IsDispatchRequired ? null : dispatcher;
     }
 }

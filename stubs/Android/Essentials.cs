@@ -1,34 +1,24 @@
 // Stands in for the Android implementations of the MAUI Essentials the app calls (on plain net10.0
 // they throw): DeviceInfo (Android, phone or tablet, from the device settings file), AppInfo (the
 // package name from the device, the version from the app's assembly), Clipboard (kept in memory;
-// what is set is printed), DeviceDisplay (the device's screen), FileSystem (the app's private
+// TextScreen's shared one), DeviceDisplay (the device's screen), FileSystem (the app's private
 // files under CORE_APPDATA_DIR, else data/<package>/files beside the settings file's storage) and
-// MainThread (the main Looper). Their SetCurrent / SetDefault are internal, so they are set
-// through reflection.
+// MainThread (the main Looper, TextScreen's shared one).
 using System.Reflection;
-using Android.OS;
 using Microsoft.Maui.ApplicationModel;
-using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Storage;
+using TextScreen;
 
 namespace Microsoft.Maui.AndroidHost;
 
-static class HostEssentials
+static class AndroidEssentials
 {
-    internal static void Install(Looper looper)
-    {
-        Set(typeof(DeviceInfo), "SetCurrent", new HostDeviceInfo());
-        Set(typeof(AppInfo), "SetCurrent", new HostAppInfo());
-        Set(typeof(Clipboard), "SetDefault", new HostClipboard());
-        Set(typeof(DeviceDisplay), "SetCurrent", new HostDeviceDisplay());
-        Set(typeof(FileSystem), "SetCurrent", new HostFileSystem());
-        typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.NonPublic | BindingFlags.Static)!
-            .Invoke(null, [(Func<bool>)(() => looper.IsCurrentThread), (Action<Action>)(a => looper.Post(a))]);
-    }
-
-    static void Set(Type type, string method, object implementation)
-        => type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, [implementation]);
+    internal static void Install(UiThread thread) => HostEssentials.Install(thread,
+        (typeof(DeviceInfo), "SetCurrent", new HostDeviceInfo()),
+        (typeof(AppInfo), "SetCurrent", new HostAppInfo()),
+        (typeof(DeviceDisplay), "SetCurrent", new HostDeviceDisplay()),
+        (typeof(FileSystem), "SetCurrent", new HostFileSystem()));
 }
 
 sealed class HostDeviceInfo : IDeviceInfo
@@ -56,25 +46,6 @@ sealed class HostAppInfo : IAppInfo
     public AppTheme RequestedTheme => AppTheme.Dark;
     public AppPackagingModel PackagingModel => AppPackagingModel.Packaged;
     public LayoutDirection RequestedLayoutDirection => LayoutDirection.LeftToRight;
-}
-
-sealed class HostClipboard : IClipboard
-{
-    string? m_Text;
-
-    public bool HasText => !string.IsNullOrEmpty(m_Text);
-
-    public event EventHandler<EventArgs>? ClipboardContentChanged;
-
-    public Task SetTextAsync(string? text)
-    {
-        m_Text = text;
-        TextScreen.Screen.Print("clipboard: " + text);
-        ClipboardContentChanged?.Invoke(this, EventArgs.Empty);
-        return Task.CompletedTask;
-    }
-
-    public Task<string?> GetTextAsync() => Task.FromResult(m_Text);
 }
 
 sealed class HostDeviceDisplay : IDeviceDisplay

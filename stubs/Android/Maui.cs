@@ -13,6 +13,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui.AndroidHost;
 using Microsoft.Maui.Handlers;
 using Microsoft.Maui.Hosting;
+using TextScreen;
 using MauiControls = Microsoft.Maui.Controls;
 
 namespace Microsoft.Maui
@@ -63,14 +64,7 @@ namespace Microsoft.Maui
             handler.SetMauiContext(context);
             m_Window.Handler = handler;
             if (m_Window is MauiControls.Window window)
-            {
-                window.PropertyChanged += (_, e) =>
-                {
-                    if (e.PropertyName == nameof(MauiControls.Window.Page))
-                        WatchShell(window.Page);
-                };
-                WatchShell(window.Page);
-            }
+                ShellPages.Follow(window);
         }
 
         protected override void OnPostCreate(Bundle? savedInstanceState)
@@ -109,29 +103,6 @@ namespace Microsoft.Maui
             base.OnDestroy();
             m_Window?.Destroying();
         }
-
-        readonly HashSet<MauiControls.Shell> m_Watched = [];
-
-        void WatchShell(MauiControls.Page? page)
-        {
-            if (page is not MauiControls.Shell shell || !m_Watched.Add(shell))
-                return;
-            shell.Navigated += (_, _) => Materialise(shell);
-            // Hiding the current item moves the Shell to another one.
-            shell.PropertyChanged += (_, e) =>
-            {
-                if (e.PropertyName == nameof(MauiControls.Shell.CurrentItem))
-                    Materialise(shell);
-            };
-            Materialise(shell);
-        }
-
-        /// <summary>The page of the current ShellContent, made the way the Shell renderer makes it.</summary>
-        static void Materialise(MauiControls.Shell shell)
-        {
-            if (shell.CurrentItem?.CurrentItem?.CurrentItem is MauiControls.IShellContentController content)
-                content.GetOrCreateContent();
-        }
     }
 }
 
@@ -155,18 +126,6 @@ namespace Microsoft.Maui.ApplicationModel
 
 namespace Microsoft.Maui.AndroidHost
 {
-    /// <summary>
-    /// The window scope's services plus the animation manager MAUI's Android layer gives each window
-    /// (its ticker runs animations such as RotateTo).
-    /// </summary>
-    sealed class HostWindowServices(IServiceProvider scope) : IServiceProvider
-    {
-        readonly Microsoft.Maui.Animations.AnimationManager m_Animations = new(new Microsoft.Maui.Animations.Ticker());
-
-        public object? GetService(Type serviceType) =>
-            serviceType == typeof(Microsoft.Maui.Animations.IAnimationManager) ? m_Animations : scope.GetService(serviceType);
-    }
-
     /// <summary>The application handler: its platform view is the Android application object.</summary>
     sealed class HostApplicationHandler(Android.App.Application platformApplication)
         : ElementHandler<IApplication, Android.App.Application>(new PropertyMapper<IApplication, HostApplicationHandler>())

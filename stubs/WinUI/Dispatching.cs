@@ -21,6 +21,9 @@ public sealed class DispatcherQueue
 
     public bool HasThreadAccess => Thread.CurrentThread == m_Thread;
 
+    /// <summary>This queue as the UI thread the shared dispatcher and context post to.</summary>
+    internal TextScreen.UiThread UiThread => new(a => TryEnqueue(() => a()), () => HasThreadAccess);
+
     /// <summary>Queues callback for the UI thread; false once the loop has ended.</summary>
     public bool TryEnqueue(DispatcherQueueHandler callback)
     {
@@ -49,25 +52,5 @@ public sealed class DispatcherQueue
     internal void Shutdown() => m_Work.CompleteAdding();
 }
 
-public class DispatcherQueueSynchronizationContext : SynchronizationContext
-{
-    readonly DispatcherQueue m_Queue;
-
-    public DispatcherQueueSynchronizationContext(DispatcherQueue dispatcherQueue) => m_Queue = dispatcherQueue;
-
-    public override void Post(SendOrPostCallback d, object? state) => m_Queue.TryEnqueue(() => d(state));
-
-    public override void Send(SendOrPostCallback d, object? state)
-    {
-        if (m_Queue.HasThreadAccess)
-        {
-            d(state);
-            return;
-        }
-        using var done = new ManualResetEventSlim();
-        m_Queue.TryEnqueue(() => { try { d(state); } finally { done.Set(); } });
-        done.Wait();
-    }
-
-    public override SynchronizationContext CreateCopy() => new DispatcherQueueSynchronizationContext(m_Queue);
-}
+public class DispatcherQueueSynchronizationContext(DispatcherQueue dispatcherQueue)
+    : TextScreen.HostSynchronizationContext(dispatcherQueue.UiThread);

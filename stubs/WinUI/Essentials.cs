@@ -1,33 +1,22 @@
 // Stands in for the Windows implementations of the MAUI Essentials the app calls (on plain net10.0
-// they throw): DeviceInfo (WinUI, desktop), AppInfo (from the entry assembly), Clipboard (kept in
-// memory; what is set is printed on the text screen), DeviceDisplay (one landscape display),
-// FileSystem (app data under CORE_APPDATA_DIR or the user's local app data) and MainThread (the
-// UI thread's dispatcher). Their SetCurrent / SetDefault are internal, so they are set through
-// reflection.
+// they throw): DeviceInfo (WinUI, desktop), AppInfo (from the entry assembly), DeviceDisplay (one
+// landscape display), FileSystem (app data under CORE_APPDATA_DIR or the user's local app data);
+// Clipboard and MainThread (the UI thread's dispatcher) are TextScreen's shared ones.
 using System.Reflection;
 using Microsoft.Maui.ApplicationModel;
-using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Storage;
-using Microsoft.UI.Dispatching;
+using TextScreen;
 
 namespace Microsoft.Maui.WinUIHost;
 
-static class HostEssentials
+static class WinUIEssentials
 {
-    internal static void Install(DispatcherQueue queue)
-    {
-        Set(typeof(DeviceInfo), "SetCurrent", new HostDeviceInfo());
-        Set(typeof(AppInfo), "SetCurrent", new HostAppInfo());
-        Set(typeof(Clipboard), "SetDefault", new HostClipboard());
-        Set(typeof(DeviceDisplay), "SetCurrent", new HostDeviceDisplay());
-        Set(typeof(FileSystem), "SetCurrent", new HostFileSystem());
-        typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.NonPublic | BindingFlags.Static)!
-            .Invoke(null, [(Func<bool>)(() => queue.HasThreadAccess), (Action<Action>)(a => queue.TryEnqueue(() => a()))]);
-    }
-
-    static void Set(Type type, string method, object implementation)
-        => type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, [implementation]);
+    internal static void Install(UiThread thread) => HostEssentials.Install(thread,
+        (typeof(DeviceInfo), "SetCurrent", new HostDeviceInfo()),
+        (typeof(AppInfo), "SetCurrent", new HostAppInfo()),
+        (typeof(DeviceDisplay), "SetCurrent", new HostDeviceDisplay()),
+        (typeof(FileSystem), "SetCurrent", new HostFileSystem()));
 }
 
 sealed class HostDeviceInfo : IDeviceInfo
@@ -55,25 +44,6 @@ sealed class HostAppInfo : IAppInfo
     public AppTheme RequestedTheme => AppTheme.Dark;
     public AppPackagingModel PackagingModel => AppPackagingModel.Unpackaged;
     public LayoutDirection RequestedLayoutDirection => LayoutDirection.LeftToRight;
-}
-
-sealed class HostClipboard : IClipboard
-{
-    string? m_Text;
-
-    public bool HasText => !string.IsNullOrEmpty(m_Text);
-
-    public event EventHandler<EventArgs>? ClipboardContentChanged;
-
-    public Task SetTextAsync(string? text)
-    {
-        m_Text = text;
-        TextScreen.Screen.Print("clipboard: " + text);
-        ClipboardContentChanged?.Invoke(this, EventArgs.Empty);
-        return Task.CompletedTask;
-    }
-
-    public Task<string?> GetTextAsync() => Task.FromResult(m_Text);
 }
 
 sealed class HostDeviceDisplay : IDeviceDisplay

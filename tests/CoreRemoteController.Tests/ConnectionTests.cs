@@ -103,8 +103,10 @@ public class ConnectionTests
             app.WaitFor(title);
             app.Send("click Yes");
             app.WaitFor("page: ConnectionPage");
+            // The disconnect closes the flyout from a listener thread: open it once that is done.
+            app.Send("wait 1");
             app.Send("flyout");
-            Assert.Contains("item: CONNECTION", app.Send("screen"));
+            app.WaitFor("item: CONNECTION");
         }
     }
 }
