@@ -492,8 +492,9 @@ public static class Screen
                     continue;
                 }
                 var view = MakeView(list, item);
-                view.Parent = list;
+                // The item first, then the list, as MAUI's item views do.
                 view.BindingContext = item;
+                view.Parent = list;
                 realised.Add((item, view));
             }
         }
