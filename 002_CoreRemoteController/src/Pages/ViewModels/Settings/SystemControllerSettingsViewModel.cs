@@ -112,6 +112,7 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
             Backlight = (GlobalModel.Instance.ConnectedServerDeviceDescriptor.SystemControllerInfo as AACardDeviceInfo)?.Backlight ?? false;
             SetBacklightColorState();
             GlobalModel.Instance.ConnectedServerDeviceDescriptorChanged += OnConnectedServerDeviceDescriptorChanged;
+            OnConnectedServerDeviceDescriptorChanged();
         }
 
 
