@@ -84,7 +84,7 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings.ThirdApp
                         catch (Exception ex)
                         {
                             await GlobalModel.Instance.DialogService.ShowMessageBoxAsync("Update ERROR",
-                           $"Failed to uninstall {p_Batch.UIName} application!{Environment.NewLine}{Environment.NewLine}Error: {ex.Message}", "OK");
+                           $"Failed to update {p_Batch.UIName} application!{Environment.NewLine}{Environment.NewLine}Error: {ex.Message}", "OK");
                         }
                         finally
                         {
