@@ -242,6 +242,7 @@ namespace CoreAudioServer
             lock (p_State.Lock)
             {
                 Card.Backlight = p_On.Value;
+                Console.WriteLine("CoreAudioServer: backlight " + (Card.Backlight ? "on" : "off"));
                 return Done(new GRPCSimpleGeneric<bool>(Card.Backlight));
             }
         }
