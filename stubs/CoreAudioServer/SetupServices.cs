@@ -28,6 +28,9 @@ namespace CoreAudioServer
                 // What runs and the system mode are the server's own, whatever the client last saw.
                 setup.ThirdpartySettings.RunningApplicatonBatch = p_State.Running;
                 setup.ThirdpartySettings.InstalledBatches ??= new();
+                // The web batch is the server's own too: clients leave it out of what they save.
+                if (!setup.ThirdpartySettings.InstalledBatches.Any(b => b.IsWebApp()))
+                    setup.ThirdpartySettings.InstalledBatches.AddRange(p_State.Data.Setup.ThirdpartySettings.InstalledBatches.Where(b => b.IsWebApp()));
                 setup.DeviceSettings.OperationMode = p_State.Data.NextSystemMode;
                 p_State.Data.Setup = setup;
             }

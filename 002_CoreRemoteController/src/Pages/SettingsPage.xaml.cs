@@ -1,6 +1,6 @@
 /*
  * Drives the settings page's side menu. The constructor binds the injected view model, sizes the
- * menu for the device idiom and selects the version-update entry as the first view. Each menu
+ * menu for the device idiom and marks the server-settings entry, the first view. Each menu
  * button's click handler goes through SetView, which clears the checked state of all four menu
  * buttons. The back button navigates to the core server page by an absolute Shell route.
  */
@@ -40,7 +40,7 @@ namespace CoreRemoteController.SRC.Pages
 
             // Null sender and args are fine here because the handler reads neither; the call only
             // applies the first menu selection.
-            btnVersionUpdate_Clicked(null, null);
+            btnSettings_Clicked(null, null);
         }
 
         private async void btnBack_Clicked(object sender, EventArgs e)

@@ -49,7 +49,7 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
                 Shell.Current.Dispatcher.Dispatch(async () =>
                 {
                     await GlobalModel.Instance.DialogService.ShowMessageBoxAsync("Missing data",
-                    "To send an email, please fill in the user details. Username and password are required.", "OK", null, "Cancel", false, false);
+                    "To send an email, please fill in the user details. Username and mail are required.", "OK", null, "Cancel", false, false);
                     m_NavigateService.NavigateBack();
                 });
                
