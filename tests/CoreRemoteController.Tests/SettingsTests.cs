@@ -1,0 +1,314 @@
+namespace CoreRemoteController.Tests;
+
+/// <summary>
+/// The settings page and the server settings views (J13-J19) through the app as it starts,
+/// against the server stand-in; what a view saves is read back from the server.
+/// </summary>
+public class SettingsTests
+{
+    /// <summary>Connected by loopback, opens the settings page from the flyout.</summary>
+    static AppRun OpenSettings(Ports ports)
+    {
+        var app = new AppRun(ports);
+        app.Send("flyout");
+        app.WaitFor("item: SETTINGS");
+        app.Send("click SETTINGS");
+        app.WaitFor("SURFACE SETTINGS");
+        return app;
+    }
+
+    static void Open(AppRun app, string button, string shown)
+    {
+        app.Send("click " + button);
+        app.WaitFor(shown);
+    }
+
+    /// <summary>Repeats `screen` until the text is gone (a popup closed, a view left).</summary>
+    static string WaitGone(AppRun app, string text, int timeoutSeconds = 30)
+    {
+        var until = DateTime.UtcNow.AddSeconds(timeoutSeconds);
+        string screen;
+        while ((screen = app.Send("screen")).Contains(text) && DateTime.UtcNow < until)
+            Thread.Sleep(300);
+        Assert.DoesNotContain(text, screen);
+        return screen;
+    }
+
+    [Fact]
+    public void J13_SettingsPage_MenuSwitchesTheViewAndMarksTheChosenButton_BackReturnsToTheServerPage()
+    {
+        var ports = new Ports();
+        using var server = new ServerRun(ports);
+        using var app = OpenSettings(ports);
+        // The first view is the server settings, and its button is the one marked.
+        string screen = app.Send("screen");
+        Assert.Contains("CheckedButton btnSettings \"SERVER SETTINGS\" (checked)", screen);
+        Assert.Contains("CheckedButton btnVersionUpdater \"VERSION UPDATE\" (unchecked)", screen);
+
+        app.Send("click VERSION UPDATE");
+        screen = app.WaitFor("btnInstallVersion");
+        Assert.Contains("CheckedButton btnVersionUpdater \"VERSION UPDATE\" (checked)", screen);
+        Assert.Contains("CheckedButton btnSettings \"SERVER SETTINGS\" (unchecked)", screen);
+
+        app.Send("click 3RD PARTY SETTINGS");
+        screen = app.WaitFor("APPLICATION SETTINGS");
+        Assert.Contains("CheckedButton btn3RDSettings \"3RD PARTY SETTINGS\" (checked)", screen);
+        Assert.Contains("CheckedButton btnVersionUpdater \"VERSION UPDATE\" (unchecked)", screen);
+        // A sub-view and back through its Cancel.
+        Open(app, "APPLICATION SETTINGS", "SETTINGS APPLICATION");
+        app.Send("click btnCancel");
+        app.WaitFor("INSTALL APPLICATION");
+
+        app.Send("click SERVER SETTINGS");
+        screen = app.WaitFor("SURFACE SETTINGS");
+        Assert.Contains("CheckedButton btnSettings \"SERVER SETTINGS\" (checked)", screen);
+        Assert.Contains("CheckedButton btn3RDSettings \"3RD PARTY SETTINGS\" (unchecked)", screen);
+
+        app.Send("click btnBack");
+        app.WaitFor("page: CoreServerPage");
+    }
+
+    [Fact]
+    public void J14_VersionUpdater_InstallsANewerVersion_ThenOffersTheRestart_AndDisconnects()
+    {
+        var ports = new Ports();
+        using var server = new ServerRun(ports);
+        using var app = OpenSettings(ports);
+        Open(app, "VERSION UPDATE", "btnInstallVersion");
+        app.Send("click Local Update");
+        Assert.Contains("cvItems (2 items)", app.WaitFor("3.9.9101.14400"));
+        app.Send("click Restore");
+        Assert.Contains("cvItems (1 items)", app.WaitFor("4.0.9190.20000"));
+        app.Send("click Online Update");
+        app.WaitFor("4.2.9342.28800");
+
+        app.Send("pick cvItems 0");
+        app.Send("click btnInstallVersion");
+        app.WaitFor("Do you want to install this version");
+        app.Send("click Yes");
+        // Newer than the running version: no warning, straight to the restart offer.
+        string screen = app.WaitFor("Installation successful");
+        Assert.Contains("4.2.9342.28800", screen);
+        Assert.Contains("installed server version 4.2.9342.28800", server.Output);
+        app.Send("click Yes");
+        app.WaitFor("page: ConnectionPage");
+        Assert.True(SpinWait.SpinUntil(() => server.Output.Contains("server software restarting"), 10000));
+    }
+
+    [Fact]
+    public void J14_VersionUpdater_AnOlderVersionIsOnlyInstalledAfterTheWarning()
+    {
+        var ports = new Ports();
+        using var server = new ServerRun(ports);
+        using var app = OpenSettings(ports);
+        Open(app, "VERSION UPDATE", "btnInstallVersion");
+        app.Send("click Online Update");
+        app.WaitFor("4.0.9190.20000");
+        app.Send("pick cvItems 2");
+        app.Send("click btnInstallVersion");
+        app.WaitFor("Do you want to install this version");
+        app.Send("click Yes");
+        string screen = app.WaitFor("older then the actual");
+        Assert.Contains("Actual : 4.1.9280.31200", screen);
+        app.Send("click No");
+        WaitGone(app, "popup:");
+        Assert.DoesNotContain("installed server version", server.Output);
+
+        app.Send("click btnInstallVersion");
+        app.WaitFor("Do you want to install this version");
+        app.Send("click Yes");
+        app.WaitFor("older then the actual");
+        app.Send("click Yes");
+        app.WaitFor("Installation successful");
+        Assert.Contains("installed server version 4.0.9190.20000", server.Output);
+        app.Send("click No");
+        WaitGone(app, "popup:");
+    }
+
+    [Fact]
+    public void J15_Surface_TogglesAreSavedToTheServerSetup_AndLoadFromItAgain()
+    {
+        var ports = new Ports();
+        using var server = new ServerRun(ports);
+        using (var app = OpenSettings(ports))
+        {
+            Open(app, "SURFACE SETTINGS", "btnStartImediately");
+            app.Send("click btnStartImediately");
+            app.Send("click btnHideAppStarted");
+            app.Send("click btnCloseAppClosed");
+            app.Send("click OK");
+            app.WaitFor("AUTOSTART SETTINGS");
+            // The web tile stays on the server page after the save.
+            app.Send("click btnBack");
+            app.WaitFor("cowApplications (3 items)");
+        }
+        // A new app reads the setup from the server.
+        using var again = OpenSettings(ports);
+        Open(again, "SURFACE SETTINGS", "btnStartImediately");
+        string screen = again.Send("screen");
+        Assert.Contains("btnStartImediately \"Start 3rd party application immediately.\" (checked)", screen);
+        Assert.Contains("btnHideAppStarted \"Automatically hide the icon window when the application is Started.\" (checked)", screen);
+        Assert.Contains("btnCloseAppClosed \"Automatically close the icon window when the application is Closed.\" (unchecked)", screen);
+    }
+
+    [Fact]
+    public void J15_Surface_AdminModeStaysOffWithAWrongOrEmptyCode()
+    {
+        var ports = new Ports();
+        using var server = new ServerRun(ports);
+        using var app = OpenSettings(ports);
+        Open(app, "SURFACE SETTINGS", "btnAdminMode");
+        foreach (var code in new[] { "wrong", "" })
+        {
+            app.Send("click btnAdminMode");
+            app.WaitFor("Admin code");
+            app.Send("type tbxText " + code);
+            app.Send("click OK");
+            Assert.Contains("btnAdminMode \"3rd party application force topmost \" (unchecked)", WaitGone(app, "popup:"));
+        }
+        app.Send("click OK");
+        app.WaitFor("AUTOSTART SETTINGS");
+        Open(app, "SURFACE SETTINGS", "btnAdminMode");
+        Assert.Contains("btnAdminMode \"3rd party application force topmost \" (unchecked)", app.Send("screen"));
+    }
+
+    [Fact]
+    public void J16_Autostart_ThePickedApplicationIsSavedToTheServerSetup()
+    {
+        var ports = new Ports();
+        using var server = new ServerRun(ports);
+        using var app = OpenSettings(ports);
+        Open(app, "AUTOSTART SETTINGS", "None application started");
+        app.Send("pick cvItems 1");
+        app.WaitFor("Autostart selected : Roon");
+        app.Send("click OK");
+        app.WaitFor("SURFACE SETTINGS");
+        Open(app, "AUTOSTART SETTINGS", "None application started");
+        Assert.Contains("Label lblMessage \"Roon\"", app.Send("screen"));
+        app.Send("click btnBack");
+        string screen = app.WaitFor("STARTUP:");
+        Assert.Matches("Label \"STARTUP:\"\\s+Label \"Roon\"", screen);
+    }
+
+    [Fact]
+    public void J16_Autostart_NoneIsSaved_AndANewAppShowsNone()
+    {
+        var ports = new Ports();
+        using var server = new ServerRun(ports);
+        using (var app = OpenSettings(ports))
+        {
+            Open(app, "AUTOSTART SETTINGS", "None application started");
+            app.Send("click None application started");
+            app.WaitFor("Label lblMessage \"None\"");
+            app.Send("click OK");
+            app.WaitFor("SURFACE SETTINGS");
+        }
+        using var again = OpenSettings(ports);
+        Open(again, "AUTOSTART SETTINGS", "None application started");
+        Assert.Contains("Label lblMessage \"None\"", again.Send("screen"));
+        again.Send("click btnBack");
+        Assert.DoesNotMatch("Label \"STARTUP:\"\\s+Label \"Audirvana Studio\"", again.WaitFor("STARTUP:"));
+    }
+
+    [Fact]
+    public void J17_Network_ListsTheReachableNetworks_AndChoosingOneSetsTheControlNetwork()
+    {
+        var ports = new Ports();
+        using var server = new ServerRun(ports);
+        using var app = OpenSettings(ports);
+        Open(app, "NETWORK SETTINGS", "Control network : Intel(R) Ethernet I219-V");
+        string screen = app.Send("screen");
+        Assert.Contains("cvItems (2 items)", screen);
+        Assert.DoesNotContain("Realtek", screen);
+        app.Send("pick cvItems 1");
+        app.WaitFor("Control network : Intel(R) Wi-Fi 6 AX201 - 192.168.1.41");
+        app.Send("click btnCancel");
+        app.WaitFor("SURFACE SETTINGS");
+        // The server page shows the server's control network.
+        app.Send("click btnBack");
+        app.WaitFor("192.168.1.41");
+        Assert.Contains("Label \"Intel(R) Wi-Fi 6 AX201\"", app.Send("screen"));
+    }
+
+    [Fact]
+    public void J18_RemoteHelp_SendsTheMail_AndRequestsRemoteAssistance()
+    {
+        var ports = new Ports();
+        using var server = new ServerRun(ports);
+        using var app = OpenSettings(ports);
+        Open(app, "REQUEST REMOTE", "btnSendEmail");
+        app.Send("type txtRemoteHelpDescription The DAC drops out");
+        app.Send("click btnSendEmail");
+        app.WaitFor("Are you sure you want to send the email");
+        app.Send("click OK");
+        app.WaitFor("was sent to anna.kovacs@example.com");
+        Assert.Contains("mail to anna.kovacs@example.com", server.Output);
+        WaitGone(app, "popup:");
+
+        app.Send("click btnRequestRemoteAssistance");
+        app.WaitFor("initiate a request for remote assistance");
+        app.Send("click OK");
+        app.WaitFor("Your remote assistant ID is :");
+        Assert.Contains("mail to support@helpdesk.example", server.Output);
+        app.Send("click btnOK");
+        app.WaitFor("SURFACE SETTINGS");
+    }
+
+    [Fact]
+    public void J18_RemoteHelp_WithoutTheUserMail_ShowsAMessageAndGoesBack()
+    {
+        var ports = new Ports();
+        using var server = new ServerRun(ports, data => data.Replace("\"UserMail\": \"anna.kovacs@example.com\"", "\"UserMail\": \"\""));
+        using var app = OpenSettings(ports);
+        app.Send("click REQUEST REMOTE");
+        app.WaitFor("Username and mail are required");
+        app.Send("click OK");
+        string screen = WaitGone(app, "popup:");
+        Assert.Contains("SURFACE SETTINGS", screen);
+        Assert.DoesNotContain("btnSendEmail", screen);
+    }
+
+    [Fact]
+    public void J19_System_SwitchesTheMode_BacksUpAndRestoresWithProgress_ReadsInfoAndSpeed()
+    {
+        var ports = new Ports();
+        using var server = new ServerRun(ports);
+        using var app = OpenSettings(ports);
+        Open(app, "SYSTEM SETTINGS", "running in RAM mode");
+        app.Send("click btnSSDMode");
+        app.Send("wait 1");
+        app.Send("click btnRequestSysinfo");
+        string screen = app.WaitFor("System Info");
+        Assert.Contains("System mode : RAM (next boot: SSD)", screen);
+        Assert.Contains("Editor lblMessage", screen);
+        app.Send("click OK");
+        WaitGone(app, "popup:");
+
+        foreach (var (button, done) in new[] { ("btnCreatebackup", "User backup UserBackupCoreAudioW11.vhd created"),
+                     ("btnLoadUserbackup", "restored from UserBackupCoreAudioW11.vhd"), ("btnLoadSystembackup", "restored from factory default system") })
+        {
+            app.Send("click " + button);
+            Assert.Contains("[100 %]", app.WaitFor(done));
+            WaitGone(app, "popup:");
+        }
+
+        app.Send("click btnInternetSpeedTest");
+        screen = app.WaitFor("Internet Speed");
+        Assert.Contains("Test Server : Budapest - Magyar Telekom", screen);
+        Assert.Matches(@"Download Speed : [\d.]+ Mbps", screen);
+    }
+
+    [Fact]
+    public void J19_System_InSSDModeTheBackupIsRefused()
+    {
+        var ports = new Ports();
+        using var server = new ServerRun(ports, data => data.Replace("\"RunningSystemMode\": \"RAM\"", "\"RunningSystemMode\": \"SSD\""));
+        using var app = OpenSettings(ports);
+        Open(app, "SYSTEM SETTINGS", "running in SSD mode");
+        app.Send("click btnCreatebackup");
+        app.WaitFor("User backup is only possible in RAM mode");
+        app.Send("click OK");
+        WaitGone(app, "popup:");
+        Assert.DoesNotContain("UserBackup", server.Output);
+    }
+}
