@@ -44,8 +44,13 @@ sealed class AppRun : IDisposable
         Home = home ?? Directory.CreateTempSubdirectory("core-app-").FullName;
         m_Android = android != null;
         string dll = Built("002_CoreRemoteController", "CoreRemoteController", m_Android ? "Android" : "");
-        // Inside a network namespace the test made, when one is given.
-        var start = new ProcessStartInfo(netns == null ? "dotnet" : "ip", netns == null ? [dll] : ["netns", "exec", netns, "dotnet", dll])
+        string storage = Directory.CreateDirectory(Path.Combine(Home, "storage")).FullName;
+        // Inside a network namespace the test made, when one is given. An Android device's storage
+        // is /storage, as the app names it: in a mount namespace of its own, the home's storage.
+        var start = new ProcessStartInfo(netns != null ? "ip" : m_Android ? "unshare" : "dotnet",
+            netns != null ? ["netns", "exec", netns, "dotnet", dll]
+            : m_Android ? ["-m", "sh", "-c", "mkdir -p /storage && mount --bind \"$0\" /storage && exec dotnet \"$1\"", storage, dll]
+            : [dll])
         {
             RedirectStandardInput = true,
             RedirectStandardOutput = true,
@@ -58,6 +63,7 @@ sealed class AppRun : IDisposable
         {
             // The stock device settings beside the Android build, as the test edits them.
             var device = JsonNode.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(dll)!, "device.json")))!.AsObject();
+            device["StorageRoot"] = "/storage/emulated/0";
             android(device);
             start.Environment["ANDROID_DEVICE_FILE"] = Path.Combine(Home, "device.json");
             File.WriteAllText(start.Environment["ANDROID_DEVICE_FILE"]!, device.ToJsonString());
