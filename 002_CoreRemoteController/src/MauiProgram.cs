@@ -25,7 +25,8 @@ public static class MauiProgram
     /// <summary>
     /// The discovery addresses and the ports can be set from the environment
     /// (CORE_MULTICAST_SERVER_IP, CORE_MULTICAST_CLIENT_IP, CORE_GRPC_PORT, CORE_SERVER_PORT,
-    /// CORE_CLIENT_PORT); what is not set keeps the value in the code.
+    /// CORE_CLIENT_PORT) and the remote-desktop releases page (CORE_RDP_RELEASES_URL); what is not
+    /// set keeps the value in the code.
     /// </summary>
     static void ReadNetworkSettings()
     {
@@ -39,5 +40,6 @@ public static class MauiProgram
             ServerNetworkDeviceInfo.ServerPort = serverPort;
         if (int.TryParse(Environment.GetEnvironmentVariable("CORE_CLIENT_PORT"), out var clientPort))
             ServerNetworkDeviceInfo.ClientPort = clientPort;
+        RustdeskExtensions.ReleasesUrl = Environment.GetEnvironmentVariable("CORE_RDP_RELEASES_URL") ?? RustdeskExtensions.ReleasesUrl;
     }
 }

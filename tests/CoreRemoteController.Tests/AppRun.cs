@@ -34,7 +34,7 @@ sealed class AppRun : IDisposable
 
     public string Downloads => Path.Combine(Home, "Downloads");
 
-    public AppRun(Ports ports, string? home = null, string? netns = null)
+    public AppRun(Ports ports, string? home = null, string? netns = null, IDictionary<string, string>? env = null)
     {
         Home = home ?? Directory.CreateTempSubdirectory("core-app-").FullName;
         string dll = Built("002_CoreRemoteController", "CoreRemoteController");
@@ -48,6 +48,7 @@ sealed class AppRun : IDisposable
         ports.Apply(start.Environment);
         start.Environment["CORE_APPDATA_DIR"] = Path.Combine(Home, "AppData");
         start.Environment["HOME"] = Home;
+        foreach (var (key, value) in env ?? new Dictionary<string, string>()) start.Environment[key] = value;
         m_Process = Process.Start(start)!;
         m_Process.OutputDataReceived += (_, e) =>
         {

@@ -7,6 +7,11 @@ namespace CoreRemoteController.SRC.Utils;
 
 public static class RustdeskExtensions
 {
+    /// <summary>
+    /// The releases page read for the newest download link (CORE_RDP_RELEASES_URL at start).
+    /// </summary>
+    public static string ReleasesUrl { get; set; } = "https://github.com/rustdesk/rustdesk/releases";
+
     public static async Task<string> GetLastVersionDownloadLink()
     {
         var packageName = "unknown.xxx";
@@ -25,7 +30,7 @@ public static class RustdeskExtensions
             return "https://testflight.apple.com/join/KBG9EsZW";
         }
 
-        var html = await CommonNetCore.UTILS.WebService.GetHTMLOfURL("https://github.com/rustdesk/rustdesk/releases");
+        var html = await CommonNetCore.UTILS.WebService.GetHTMLOfURL(ReleasesUrl);
 
         string? downloadLink = null;
 
