@@ -85,7 +85,7 @@ namespace CoreRemoteController
                     canceltoken.Cancel();
                     if (!result.Value)
                     {
-                        await GlobalModel.Instance.DialogService.ShowMessageBoxAsync("Start Website Error ", $"{url} is not started successfully ...", "OK", null, null, false, false);
+                        await GlobalModel.Instance.DialogService.ShowMessageBoxAsync("Start Website Error ", $"{url.Name} is not started successfully ...", "OK", null, null, false, false);
                     }
 
                 });

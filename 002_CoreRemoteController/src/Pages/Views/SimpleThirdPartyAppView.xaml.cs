@@ -73,7 +73,7 @@ public partial class SimpleThirdPartyAppView: ContentView
                             if (l_result.Value == false)
                             {
                                 // Show the error message
-                                await GlobalModel.Instance.DialogService.ShowMessageBoxAsync("Start Website Error ", $"{url} is not started successfully ...", "OK", null, null, false, false);
+                                await GlobalModel.Instance.DialogService.ShowMessageBoxAsync("Start Website Error ", $"{url.Name} is not started successfully ...", "OK", null, null, false, false);
                             }
 
                         });
