@@ -1,0 +1,295 @@
+using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using System.Text.Json.Nodes;
+
+namespace CoreRemoteController.Tests;
+
+/// <summary>
+/// The server page, starting applications from their tiles, the running application page and the
+/// flyout's WWW and RDP (J8-J12), with the popups they open, against the server stand-in.
+/// </summary>
+public class ServerPageTests
+{
+    /// <summary>The server's data file with a change made to it.</summary>
+    static Func<string, string> Data(Action<JsonNode> edit) => json =>
+    {
+        var data = JsonNode.Parse(json)!;
+        edit(data);
+        return data.ToJsonString();
+    };
+
+    static JsonNode UISetup(JsonNode data) => data["Setup"]!["DeviceSettings"]!["CoreUISetup"]!;
+
+    static JsonArray Installed(JsonNode data) => data["Setup"]!["ThirdpartySettings"]!["InstalledBatches"]!.AsArray();
+
+    static void WaitGone(AppRun app, string text)
+    {
+        for (int i = 0; i < 60 && app.Send("screen").Contains(text); i++) Thread.Sleep(300);
+        Assert.DoesNotContain(text, app.Send("screen"));
+    }
+
+    static void WaitForServer(ServerRun server, string text)
+    {
+        for (int i = 0; i < 60 && !server.Output.Contains(text); i++) Thread.Sleep(300);
+        Assert.Contains(text, server.Output);
+    }
+
+    [Fact]
+    public void J10_ServerPage_ShowsTheServer_AndSavesTheNewApplicationOrderOnTheServer()
+    {
+        var ports = new Ports();
+        using var server = new ServerRun(ports);
+        using (var app = new AppRun(ports))
+        {
+            string screen = app.WaitFor("CollectionView cowApplications (3 items)");
+            foreach (var shown in new[] { "CPU:", " %\"", "FREE MEM:", " Gb\"", "Intel(R) Ethernet I219-V", "Label \"127.0.0.1\"",
+                         "STARTUP:", "Audirvana Studio", "lblServerTime \"20", "Button \"Int 10\"", "Button \"24\"",
+                         "imgSystemMode mp_ram.png", "Roon music server and player" })
+                Assert.Contains(shown, screen);
+            Assert.DoesNotContain("Save the new application order", screen);
+
+            app.Send("drag cowApplications 2 0");
+            app.WaitFor("btnSaveAppOrder \"Save the new application order\"");
+            app.Send("click btnSaveAppOrder");
+            WaitGone(app, "Save the new application order");
+        }
+        // The server keeps the order: a newly started app shows it.
+        using var again = new AppRun(ports);
+        string tiles = again.WaitFor("CollectionView cowApplications (3 items)");
+        Assert.True(tiles.IndexOf("\"Web\"") < tiles.IndexOf("\"Audirvana Studio\"", tiles.IndexOf("cowApplications")), tiles);
+    }
+
+    [Fact]
+    public void J10_J11_IconTiles_InSsdMode_StartTheTappedApplicationAfterConfirmation()
+    {
+        var ports = new Ports();
+        using var server = new ServerRun(ports, Data(d =>
+        {
+            UISetup(d)["ThirdAppOnlyIcons"] = true;
+            d["SystemInfo"]!["RunningSystemMode"] = "SSD";
+        }));
+        using var app = new AppRun(ports);
+        string screen = app.WaitFor("imgSystemMode mp_ssd.png");
+        Assert.DoesNotContain("Roon music server and player", screen);
+
+        app.Send("click Roon");
+        app.WaitFor("Do you want to start Roon?");
+        app.Send("click Yes");
+        app.WaitFor("lblRunningApp \"Roon\"");
+        WaitForServer(server, "running Roon");
+    }
+
+    [Fact]
+    public void J11_StartAppImmediately_ReportsAFailure_AndTheWwwTileOpensThePickedWebsite()
+    {
+        var ports = new Ports();
+        using var server = new ServerRun(ports, Data(d =>
+        {
+            UISetup(d)["ThirdAppOnlyIcons"] = true;
+            UISetup(d)["StartAppImmediately"] = true;
+            // A batch with nothing in it does not start.
+            Installed(d).First(b => (string)b!["Name"]! == "Roon")!["Batch"] = new JsonArray();
+        }));
+        using var app = new AppRun(ports);
+        app.WaitFor("CollectionView cowApplications (3 items)");
+
+        app.Send("click Roon");
+        string screen = app.WaitFor("Roon is not started successfully");
+        Assert.DoesNotContain("Do you want to start", screen);
+        app.Send("click OK");
+        WaitGone(app, "popup:");
+
+        app.Send("click Web");
+        app.WaitFor("popup: ItemSelectorPopup");
+        app.Send("pick cvItems 1");
+        app.WaitFor("SoundCloud");
+        app.Send("click btnOK");
+        WaitForServer(server, "website https://www.soundcloud.com");
+        app.WaitFor("lblRunningApp \"Web\"");
+    }
+
+    [Fact]
+    public void J12_RunningApplicationPage_RestartRemoteRdpAndStop_ThenTheWindowIsMaximizedAgain()
+    {
+        var ports = new Ports();
+        using var server = new ServerRun(ports);
+        using var app = new AppRun(ports);
+        app.WaitFor("CollectionView cowApplications (3 items)");
+        app.Send("click Roon");
+        app.WaitFor("Do you want to start Roon?");
+        app.Send("click Yes");
+        string screen = app.WaitFor("page: ThirdPartyApplicationPage");
+        Assert.Contains("lblRunningApp \"Roon\"", screen);
+        // HideIconWindowIfAppStarted is off: the remote app is not opened by itself.
+        Assert.Contains("window: maximized", screen);
+
+        app.Send("click Restart");
+        WaitForServer(server, "restarted Roon");
+
+        // The server is this machine: the remote app is the server's own desktop, so the window
+        // steps aside.
+        app.Send("click Remote Control");
+        app.WaitFor("window: minimized, borderless, no title bar, not on top");
+
+        app.Send("click RDP");
+        app.WaitFor("IP address : 127.0.0.1");
+        app.Send("click OK");
+        WaitGone(app, "popup:");
+
+        app.Send("click Stop");
+        WaitForServer(server, "stopped Roon");
+        screen = app.WaitFor("window: maximized, borderless, no title bar, always on top");
+        Assert.Contains("page: CoreServerPage", screen);
+    }
+
+    [Fact]
+    public void J12_HideIconWindowIfAppStarted_TheRemoteAppOpensWithThePage()
+    {
+        var ports = new Ports();
+        using var server = new ServerRun(ports, Data(d => UISetup(d)["HideIconWindowIfAppStarted"] = true));
+        using var app = new AppRun(ports);
+        app.WaitFor("CollectionView cowApplications (3 items)");
+        app.Send("click Roon");
+        app.WaitFor("Do you want to start Roon?");
+        app.Send("click Yes");
+        app.WaitFor("page: ThirdPartyApplicationPage");
+        app.WaitFor("window: minimized");
+
+        app.Send("click Stop");
+        app.WaitFor("window: maximized");
+    }
+
+    [Fact]
+    public void J8_Www_TheServerOpensThePickedWebsite_OrAFailureIsReported()
+    {
+        foreach (bool browser in new[] { true, false })
+        {
+            var ports = new Ports();
+            using var server = new ServerRun(ports, Data(d => { if (!browser) Installed(d).RemoveAt(2); }));
+            using var app = new AppRun(ports);
+            app.Send("flyout");
+            app.WaitFor("Button \"WWW\"");
+            app.Send("click WWW");
+            app.WaitFor("popup: ItemSelectorPopup");
+            app.Send("pick cvItems 1");
+            app.WaitFor("\"Open\nSoundCloud\"");
+            app.Send("click btnOK");
+            if (browser)
+            {
+                WaitForServer(server, "website https://www.soundcloud.com");
+                app.WaitFor("lblRunningApp \"Web\"");
+            }
+            else
+                app.WaitFor("SoundCloud is not started successfully");
+        }
+    }
+
+    [Fact]
+    public void J9_Rdp_ClipboardServerHostMessage_DownloadsTheNewestInstaller_AndStopRdp()
+    {
+        using var site = new ReleasesSite();
+        var ports = new Ports("127.0.0.2");
+        using var server = new ServerRun(ports);
+        string home = Directory.CreateTempSubdirectory("core-app-").FullName;
+        // The installer goes to %PUBLIC%\Downloads, as the code names it.
+        string downloads = Directory.CreateDirectory(Path.Combine(home, "Public") + "\\Downloads").FullName;
+        using var app = new AppRun(ports, home, env: new Dictionary<string, string>
+        {
+            ["CORE_RDP_RELEASES_URL"] = site.Url + "releases",
+            ["SSL_CERT_FILE"] = site.CertificateFile,
+            ["PUBLIC"] = Path.Combine(home, "Public"),
+        });
+        app.WaitFor("127.0.0.2");
+        app.Send("pick lsvServers 0");
+        app.Send("click Connect");
+        app.Send("flyout");
+        string screen = app.WaitFor("item: SERVER");
+        Assert.DoesNotContain("Stop RDP", screen);
+
+        string clicked = app.Send("click RDP");
+        string message = app.WaitFor("IP address : 127.0.0.2");
+        Assert.Contains("clipboard: 127.0.0.2", clicked + message);
+        app.Send("click OK");
+        app.WaitFor("Do you want to download it ?");
+        app.Send("click Yes");
+
+        string installer = Path.Combine(downloads, "rustdesk-1.4.4-x86_64.exe");
+        for (int i = 0; i < 100 && !(File.Exists(installer) && new FileInfo(installer).Length == ReleasesSite.Installer.Length); i++) Thread.Sleep(300);
+        Assert.Equal(ReleasesSite.Installer, File.ReadAllBytes(installer));
+        Assert.Equal(new[] { "/releases", "/download/1.4.4/rustdesk-1.4.4-x86_64.exe" }, site.Requests);
+        // The installer is then started through the shell (ProcessUtils); on this host that fails,
+        // a Windows installer being no program here, and the app logs it.
+        for (int i = 0; i < 30 && !app.Errors.Contains("ExternalAppInstaller"); i++) Thread.Sleep(300);
+        Assert.Contains($"ExternalAppInstaller : An error occurred trying to start process '{installer}'", app.Errors);
+
+        app.Send("flyout");
+        app.WaitFor("Button \"Stop RDP\"");
+        app.Send("click Stop RDP");
+        WaitGone(app, "Stop RDP");
+    }
+
+    /// <summary>
+    /// A releases page and its installer served over HTTPS on 127.0.0.1 (the page's links are
+    /// https ones); the app trusts its certificate through SSL_CERT_FILE.
+    /// </summary>
+    sealed class ReleasesSite : IDisposable
+    {
+        public static readonly byte[] Installer = Encoding.ASCII.GetBytes("MZ installer of rustdesk 1.4.4");
+
+        readonly TcpListener m_Listener = new(IPAddress.Loopback, 0);
+        readonly X509Certificate2 m_Certificate;
+        readonly List<string> m_Requests = new();
+
+        public string Url { get; }
+        public string CertificateFile { get; } = Path.GetTempFileName();
+        public string[] Requests { get { lock (m_Requests) return m_Requests.ToArray(); } }
+
+        public ReleasesSite()
+        {
+            using var key = RSA.Create(2048);
+            var request = new CertificateRequest("CN=127.0.0.1", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+            var names = new SubjectAlternativeNameBuilder();
+            names.AddIpAddress(IPAddress.Loopback);
+            request.CertificateExtensions.Add(names.Build());
+            request.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
+            using var made = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1));
+            m_Certificate = X509CertificateLoader.LoadPkcs12(made.Export(X509ContentType.Pfx), null);
+            File.WriteAllText(CertificateFile, made.ExportCertificatePem());
+            m_Listener.Start();
+            Url = $"https://127.0.0.1:{((IPEndPoint)m_Listener.LocalEndpoint).Port}/";
+            _ = Task.Run(Serve);
+        }
+
+        string Page => string.Join("\n",
+            $"<a href=\"{Url}download/1.4.3/rustdesk-1.4.3-x86_64.exe\">rustdesk-1.4.3-x86_64.exe</a>",
+            $"<a href=\"{Url}download/1.4.4/rustdesk-1.4.4-aarch64-signed.apk\">rustdesk-1.4.4-aarch64-signed.apk</a>",
+            $"<a href=\"{Url}download/1.4.4/rustdesk-1.4.4-x86_64.exe\">rustdesk-1.4.4-x86_64.exe</a>");
+
+        async Task Serve()
+        {
+            while (true)
+            {
+                using var client = await m_Listener.AcceptTcpClientAsync();
+                using var tls = new SslStream(client.GetStream());
+                await tls.AuthenticateAsServerAsync(m_Certificate);
+                using var reader = new StreamReader(tls, leaveOpen: true);
+                string path = (await reader.ReadLineAsync())!.Split(' ')[1];
+                while (!string.IsNullOrEmpty(await reader.ReadLineAsync())) { }
+                lock (m_Requests) m_Requests.Add(path);
+                byte[] body = path == "/releases" ? Encoding.UTF8.GetBytes(Page) : path.EndsWith("1.4.4-x86_64.exe") ? Installer : [];
+                await tls.WriteAsync(Encoding.ASCII.GetBytes($"HTTP/1.1 {(body.Length > 0 ? "200 OK" : "404 Not Found")}\r\nContent-Length: {body.Length}\r\nConnection: close\r\n\r\n"));
+                await tls.WriteAsync(body);
+            }
+        }
+
+        public void Dispose()
+        {
+            m_Listener.Stop();
+            File.Delete(CertificateFile);
+        }
+    }
+}
