@@ -76,8 +76,14 @@ public class ServerPageTests
         string screen = app.WaitFor("imgSystemMode mp_ssd.png");
         Assert.DoesNotContain("Roon music server and player", screen);
 
+        // No starts nothing; Yes starts it.
         app.Send("click Roon");
         app.WaitFor("Do you want to start Roon?");
+        app.Send("click No");
+        WaitGone(app, "popup:");
+        app.Send("click Roon");
+        app.WaitFor("Do you want to start Roon?");
+        Assert.DoesNotContain("running Roon", server.Output);
         app.Send("click Yes");
         app.WaitFor("lblRunningApp \"Roon\"");
         WaitForServer(server, "running Roon");
@@ -173,8 +179,15 @@ public class ServerPageTests
             using var app = new AppRun(ports);
             app.Send("flyout");
             app.WaitFor("Button \"WWW\"");
+            // Cancel opens nothing.
             app.Send("click WWW");
             app.WaitFor("popup: ItemSelectorPopup");
+            app.Send("click Cancel");
+            WaitGone(app, "popup:");
+            app.Send("flyout");
+            app.Send("click WWW");
+            app.WaitFor("popup: ItemSelectorPopup");
+            Assert.DoesNotContain("website", server.Output);
             app.Send("pick cvItems 1");
             app.WaitFor("\"Open\nSoundCloud\"");
             app.Send("click btnOK");
