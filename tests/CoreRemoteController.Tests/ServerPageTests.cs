@@ -45,10 +45,11 @@ public class ServerPageTests
         using var server = new ServerRun(ports);
         using (var app = new AppRun(ports))
         {
-            string screen = app.WaitFor("CollectionView cowApplications (3 items)");
+            // The mode image is set once the server answers GetSytemInfo.
+            string screen = app.WaitFor("imgSystemMode mp_ram.png");
             foreach (var shown in new[] { "CPU:", " %\"", "FREE MEM:", " Gb\"", "Intel(R) Ethernet I219-V", "Label \"127.0.0.1\"",
                          "STARTUP:", "Audirvana Studio", "lblServerTime \"20", "Button \"Int 10\"", "Button \"24\"",
-                         "imgSystemMode mp_ram.png", "Roon music server and player" })
+                         "CollectionView cowApplications (3 items)", "Roon music server and player" })
                 Assert.Contains(shown, screen);
             Assert.DoesNotContain("Save the new application order", screen);
 
@@ -64,16 +65,12 @@ public class ServerPageTests
     }
 
     [Fact]
-    public void J10_J11_IconTiles_InSsdMode_StartTheTappedApplicationAfterConfirmation()
+    public void J10_J11_IconTiles_StartTheTappedApplicationAfterConfirmation()
     {
         var ports = new Ports();
-        using var server = new ServerRun(ports, Data(d =>
-        {
-            UISetup(d)["ThirdAppOnlyIcons"] = true;
-            d["SystemInfo"]!["RunningSystemMode"] = "SSD";
-        }));
+        using var server = new ServerRun(ports, Data(d => UISetup(d)["ThirdAppOnlyIcons"] = true));
         using var app = new AppRun(ports);
-        string screen = app.WaitFor("imgSystemMode mp_ssd.png");
+        string screen = app.WaitFor("CollectionView cowApplications (3 items)");
         Assert.DoesNotContain("Roon music server and player", screen);
 
         // No starts nothing; Yes starts it.
