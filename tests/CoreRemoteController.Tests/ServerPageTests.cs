@@ -47,8 +47,8 @@ public class ServerPageTests
         {
             // The mode image is set once the server answers GetSytemInfo.
             string screen = app.WaitFor("imgSystemMode mp_ram.png");
-            foreach (var shown in new[] { "CPU:", " %\"", "FREE MEM:", " Gb\"", "Intel(R) Ethernet I219-V", "Label \"127.0.0.1\"",
-                         "STARTUP:", "Audirvana Studio", "lblServerTime \"20", "Button \"Int 10\"", "Button \"24\"",
+            foreach (var shown in new[] { "CPU:", " %\"", "FREE MEM:", " Gb\"", "Intel(R) Ethernet I219-V\"\n  Label \"127.0.0.1\"",
+                         "STARTUP:\"\n  Label \"Audirvana Studio\"", "lblServerTime \"20", "Button \"Int 10\"", "Button \"24\"",
                          "CollectionView cowApplications (3 items)", "Roon music server and player" })
                 Assert.Contains(shown, screen);
             Assert.DoesNotContain("Save the new application order", screen);
