@@ -167,6 +167,27 @@ public class ServerPageTests
     }
 
     [Fact]
+    public void J12_RemoteControl_WithNoLocalAppForTheApplication_OffersRdp()
+    {
+        var ports = new Ports("127.0.0.2");
+        using var server = new ServerRun(ports);
+        using var app = new AppRun(ports);
+        app.WaitFor("127.0.0.2");
+        app.Send("pick lsvServers 0");
+        app.Send("click Connect");
+        app.WaitFor("CollectionView cowApplications (3 items)");
+        app.Send("click Roon");
+        app.WaitFor("Do you want to start Roon?");
+        app.Send("click Yes");
+        app.WaitFor("page: ThirdPartyApplicationPage");
+
+        app.Send("click Remote Control");
+        app.WaitFor("Remote control application does not exist to control Roon.");
+        app.Send("click Yes");
+        app.WaitFor("IP address : 127.0.0.2");
+    }
+
+    [Fact]
     public void J8_Www_TheServerOpensThePickedWebsite_OrAFailureIsReported()
     {
         foreach (bool browser in new[] { true, false })
