@@ -39,7 +39,7 @@ sealed class AppRun : IDisposable
 
     readonly bool m_Android;
 
-    public AppRun(Ports ports, string? home = null, string? netns = null, Action<JsonObject>? android = null)
+    public AppRun(Ports ports, string? home = null, string? netns = null, Action<JsonObject>? android = null, IDictionary<string, string>? env = null)
     {
         Home = home ?? Directory.CreateTempSubdirectory("core-app-").FullName;
         m_Android = android != null;
@@ -68,6 +68,7 @@ sealed class AppRun : IDisposable
             start.Environment["ANDROID_DEVICE_FILE"] = Path.Combine(Home, "device.json");
             File.WriteAllText(start.Environment["ANDROID_DEVICE_FILE"]!, device.ToJsonString());
         }
+        foreach (var (key, value) in env ?? new Dictionary<string, string>()) start.Environment[key] = value;
         m_Process = Process.Start(start)!;
         m_Process.OutputDataReceived += (_, e) =>
         {
