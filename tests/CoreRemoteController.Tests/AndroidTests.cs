@@ -83,6 +83,30 @@ public class AndroidTests
         Assert.Contains("CultureNotFoundException", File.ReadAllText(Path.Combine(app.Downloads, "exception.txt")));
     }
 
+    [Fact]
+    public void J29_TheDownloadedApkIsHandedToTheInstaller()
+    {
+        // The remote-desktop app is not installed: RDP offers its download from the releases page.
+        using var site = new ServerPageTests.ReleasesSite();
+        var ports = new Ports();
+        using var server = new ServerRun(ports);
+        using var app = new AppRun(ports, android: Installed(), env: new Dictionary<string, string>
+        {
+            ["CORE_RDP_RELEASES_URL"] = site.Url + "releases",
+            ["SSL_CERT_FILE"] = site.CertificateFile,
+        });
+        StartAndConnect(app);
+        app.Send("flyout");
+        app.Send("click RDP");
+        app.WaitFor("IP address : 127.0.0.1");
+        app.Send("click OK");
+        app.WaitFor("Do you want to download it ?");
+        app.Send("click Yes");
+        Assert.True(SpinWait.SpinUntil(() => app.Log.Contains("android: start activity for result"), 30000), app.Errors);
+        Assert.Equal(ServerPageTests.ReleasesSite.Installer, File.ReadAllBytes(Path.Combine(app.Downloads, "rustdesk-1.4.4-aarch64-signed.apk")));
+        Assert.Contains("android: start activity for result 1: android.intent.action.VIEW content://com.companyname.coreremotecontroller.fileProvider/external/Download/rustdesk-1.4.4-aarch64-signed.apk type=application/vnd.android.package-archive", app.Log);
+    }
+
     /// <summary>The device settings with these packages installed (none of the stock ones).</summary>
     static Action<JsonObject> Installed(params string[] packages) =>
         device => device["InstalledPackages"] = new JsonArray(packages.Select(p => (JsonNode)p).ToArray());

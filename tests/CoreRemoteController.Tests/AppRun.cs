@@ -44,7 +44,9 @@ sealed class AppRun : IDisposable
         Home = home ?? Directory.CreateTempSubdirectory("core-app-").FullName;
         m_Android = android != null;
         string dll = Built("002_CoreRemoteController", "CoreRemoteController", m_Android ? "Android" : "");
-        string storage = Directory.CreateDirectory(Path.Combine(Home, "storage")).FullName;
+        string storage = Path.Combine(Home, "storage");
+        if (m_Android)
+            Directory.CreateDirectory(Downloads); // as on a device
         // Inside a network namespace the test made, when one is given. An Android device's storage
         // is /storage, as the app names it: in a mount namespace of its own, the home's storage.
         var start = new ProcessStartInfo(netns != null ? "ip" : m_Android ? "unshare" : "dotnet",

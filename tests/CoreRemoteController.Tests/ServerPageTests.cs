@@ -264,10 +264,10 @@ public class ServerPageTests
     }
 
     /// <summary>
-    /// A releases page and its installer served over HTTPS on 127.0.0.1 (the page's links are
-    /// https ones); the app trusts its certificate through SSL_CERT_FILE.
+    /// A releases page and its newest installers (Windows and Android) served over HTTPS on
+    /// 127.0.0.1 (the page's links are https ones); the app trusts its certificate through SSL_CERT_FILE.
     /// </summary>
-    sealed class ReleasesSite : IDisposable
+    internal sealed class ReleasesSite : IDisposable
     {
         public static readonly byte[] Installer = Encoding.ASCII.GetBytes("MZ installer of rustdesk 1.4.4");
 
@@ -311,7 +311,7 @@ public class ServerPageTests
                 string path = (await reader.ReadLineAsync())!.Split(' ')[1];
                 while (!string.IsNullOrEmpty(await reader.ReadLineAsync())) { }
                 lock (m_Requests) m_Requests.Add(path);
-                byte[] body = path == "/releases" ? Encoding.UTF8.GetBytes(Page) : path.EndsWith("1.4.4-x86_64.exe") ? Installer : [];
+                byte[] body = path == "/releases" ? Encoding.UTF8.GetBytes(Page) : path.StartsWith("/download/1.4.4/") ? Installer : [];
                 await tls.WriteAsync(Encoding.ASCII.GetBytes($"HTTP/1.1 {(body.Length > 0 ? "200 OK" : "404 Not Found")}\r\nContent-Length: {body.Length}\r\nConnection: close\r\n\r\n"));
                 await tls.WriteAsync(body);
             }
