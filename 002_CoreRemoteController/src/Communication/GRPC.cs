@@ -303,7 +303,7 @@ namespace CoreRemoteController.SRC.Communication
         /// </summary>
         /// <param name="p_Action"></param>
         /// <returns></returns>
-        public async Task CallFunction(Action p_Action)
+        public async Task CallFunction(Func<Task> p_Action)
         {
             try
             {
@@ -316,9 +316,8 @@ namespace CoreRemoteController.SRC.Communication
                         break;
                     case ConnectivityState.Connecting:
                     case ConnectivityState.Ready:
-                        // The action runs synchronously on the caller's thread, so its exceptions
-                        // land in the catch below.
-                        p_Action();
+                        // The action is awaited, so its exceptions land in the catch below.
+                        await p_Action();
                         break;
                     case ConnectivityState.Idle:
                     case ConnectivityState.TransientFailure:
