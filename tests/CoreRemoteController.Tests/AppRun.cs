@@ -107,6 +107,28 @@ sealed class AppRun : IDisposable
         throw new Xunit.Sdk.XunitException($"'{expected}' never shown; last screen:\n{screen}\nlog:\n{Errors}");
     }
 
+    /// <summary>Repeats `screen` until its text no longer holds the text (a popup closed, a view left).</summary>
+    public string WaitGone(string text, int timeoutSeconds = 30)
+    {
+        var until = DateTime.UtcNow.AddSeconds(timeoutSeconds);
+        string screen;
+        while ((screen = Send("screen")).Contains(text) && DateTime.UtcNow < until)
+            Thread.Sleep(300);
+        Assert.DoesNotContain(text, screen);
+        return screen;
+    }
+
+    /// <summary>Starts the app, which connects to the server on this machine by itself, and opens its settings page.</summary>
+    public static AppRun OpenSettings(Ports ports)
+    {
+        var app = new AppRun(ports);
+        app.Send("flyout");
+        app.WaitFor("item: SETTINGS");
+        app.Send("click SETTINGS");
+        app.WaitFor("SURFACE SETTINGS");
+        return app;
+    }
+
     public string Output { get { lock (m_Output) return m_Output.ToString(); } }
 
     /// <summary>Everything printed since the start.</summary>

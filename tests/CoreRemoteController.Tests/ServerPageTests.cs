@@ -26,12 +26,6 @@ public class ServerPageTests
 
     static JsonArray Installed(JsonNode data) => data["Setup"]!["ThirdpartySettings"]!["InstalledBatches"]!.AsArray();
 
-    static void WaitGone(AppRun app, string text)
-    {
-        for (int i = 0; i < 60 && app.Send("screen").Contains(text); i++) Thread.Sleep(300);
-        Assert.DoesNotContain(text, app.Send("screen"));
-    }
-
     static void WaitForServer(ServerRun server, string text)
     {
         for (int i = 0; i < 60 && !server.Output.Contains(text); i++) Thread.Sleep(300);
@@ -56,7 +50,7 @@ public class ServerPageTests
             app.Send("drag cowApplications 2 0");
             app.WaitFor("btnSaveAppOrder \"Save the new application order\"");
             app.Send("click btnSaveAppOrder");
-            WaitGone(app, "Save the new application order");
+            app.WaitGone("Save the new application order");
         }
         // The server keeps the order: a newly started app shows it.
         using var again = new AppRun(ports);
@@ -77,7 +71,7 @@ public class ServerPageTests
         app.Send("click Roon");
         app.WaitFor("Do you want to start Roon?");
         app.Send("click No");
-        WaitGone(app, "popup:");
+        app.WaitGone("popup:");
         app.Send("click Roon");
         app.WaitFor("Do you want to start Roon?");
         Assert.DoesNotContain("running Roon", server.Output);
@@ -104,7 +98,7 @@ public class ServerPageTests
         string screen = app.WaitFor("Roon is not started successfully");
         Assert.DoesNotContain("Do you want to start", screen);
         app.Send("click OK");
-        WaitGone(app, "popup:");
+        app.WaitGone("popup:");
 
         app.Send("click Web");
         app.WaitFor("popup: ItemSelectorPopup");
@@ -141,7 +135,7 @@ public class ServerPageTests
         app.Send("click RDP");
         app.WaitFor("IP address : 127.0.0.1");
         app.Send("click OK");
-        WaitGone(app, "popup:");
+        app.WaitGone("popup:");
 
         app.Send("click Stop");
         WaitForServer(server, "stopped Roon");
@@ -201,7 +195,7 @@ public class ServerPageTests
             app.Send("click WWW");
             app.WaitFor("popup: ItemSelectorPopup");
             app.Send("click Cancel");
-            WaitGone(app, "popup:");
+            app.WaitGone("popup:");
             app.Send("flyout");
             app.Send("click WWW");
             app.WaitFor("popup: ItemSelectorPopup");
@@ -260,7 +254,7 @@ public class ServerPageTests
         app.Send("flyout");
         app.WaitFor("Button \"Stop RDP\"");
         app.Send("click Stop RDP");
-        WaitGone(app, "Stop RDP");
+        app.WaitGone("Stop RDP");
     }
 
     /// <summary>

@@ -6,32 +6,10 @@ namespace CoreRemoteController.Tests;
 /// </summary>
 public class SettingsTests
 {
-    /// <summary>Connected by loopback, opens the settings page from the flyout.</summary>
-    static AppRun OpenSettings(Ports ports)
-    {
-        var app = new AppRun(ports);
-        app.Send("flyout");
-        app.WaitFor("item: SETTINGS");
-        app.Send("click SETTINGS");
-        app.WaitFor("SURFACE SETTINGS");
-        return app;
-    }
-
     static void Open(AppRun app, string button, string shown)
     {
         app.Send("click " + button);
         app.WaitFor(shown);
-    }
-
-    /// <summary>Repeats `screen` until the text is gone (a popup closed, a view left).</summary>
-    static string WaitGone(AppRun app, string text, int timeoutSeconds = 30)
-    {
-        var until = DateTime.UtcNow.AddSeconds(timeoutSeconds);
-        string screen;
-        while ((screen = app.Send("screen")).Contains(text) && DateTime.UtcNow < until)
-            Thread.Sleep(300);
-        Assert.DoesNotContain(text, screen);
-        return screen;
     }
 
     [Fact]
@@ -39,7 +17,7 @@ public class SettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports);
-        using var app = OpenSettings(ports);
+        using var app = AppRun.OpenSettings(ports);
         // The first view is the server settings, and its button is the one marked.
         string screen = app.Send("screen");
         Assert.Contains("CheckedButton btnSettings \"SERVER SETTINGS\" (checked)", screen);
@@ -73,7 +51,7 @@ public class SettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports);
-        using var app = OpenSettings(ports);
+        using var app = AppRun.OpenSettings(ports);
         Open(app, "VERSION UPDATE", "btnInstallVersion");
         app.Send("click Local Update");
         Assert.Contains("cvItems (2 items)", app.WaitFor("3.9.9101.14400"));
@@ -100,7 +78,7 @@ public class SettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports);
-        using var app = OpenSettings(ports);
+        using var app = AppRun.OpenSettings(ports);
         Open(app, "VERSION UPDATE", "btnInstallVersion");
         app.Send("click Online Update");
         app.WaitFor("4.0.9190.20000");
@@ -111,7 +89,7 @@ public class SettingsTests
         string screen = app.WaitFor("older then the actual");
         Assert.Contains("Actual : 4.1.9280.31200", screen);
         app.Send("click No");
-        WaitGone(app, "popup:");
+        app.WaitGone("popup:");
         Assert.DoesNotContain("installed server version", server.Output);
 
         app.Send("click btnInstallVersion");
@@ -122,7 +100,7 @@ public class SettingsTests
         app.WaitFor("Installation successful");
         Assert.Contains("installed server version 4.0.9190.20000", server.Output);
         app.Send("click No");
-        WaitGone(app, "popup:");
+        app.WaitGone("popup:");
     }
 
     [Fact]
@@ -130,7 +108,7 @@ public class SettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports);
-        using (var app = OpenSettings(ports))
+        using (var app = AppRun.OpenSettings(ports))
         {
             Open(app, "SURFACE SETTINGS", "btnStartImediately");
             app.Send("click btnStartImediately");
@@ -143,7 +121,7 @@ public class SettingsTests
             app.WaitFor("cowApplications (3 items)");
         }
         // A new app reads the setup from the server.
-        using var again = OpenSettings(ports);
+        using var again = AppRun.OpenSettings(ports);
         Open(again, "SURFACE SETTINGS", "btnStartImediately");
         string screen = again.Send("screen");
         Assert.Contains("btnStartImediately \"Start 3rd party application immediately.\" (checked)", screen);
@@ -156,7 +134,7 @@ public class SettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports);
-        using var app = OpenSettings(ports);
+        using var app = AppRun.OpenSettings(ports);
         Open(app, "SURFACE SETTINGS", "btnAdminMode");
         foreach (var code in new[] { "wrong", "" })
         {
@@ -164,7 +142,7 @@ public class SettingsTests
             app.WaitFor("Admin code");
             app.Send("type tbxText " + code);
             app.Send("click OK");
-            Assert.Contains("btnAdminMode \"3rd party application force topmost \" (unchecked)", WaitGone(app, "popup:"));
+            Assert.Contains("btnAdminMode \"3rd party application force topmost \" (unchecked)", app.WaitGone("popup:"));
         }
         app.Send("click OK");
         app.WaitFor("AUTOSTART SETTINGS");
@@ -177,7 +155,7 @@ public class SettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports);
-        using var app = OpenSettings(ports);
+        using var app = AppRun.OpenSettings(ports);
         Open(app, "AUTOSTART SETTINGS", "None application started");
         app.Send("pick cvItems 1");
         app.WaitFor("Autostart selected : Roon");
@@ -195,7 +173,7 @@ public class SettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports);
-        using (var app = OpenSettings(ports))
+        using (var app = AppRun.OpenSettings(ports))
         {
             Open(app, "AUTOSTART SETTINGS", "None application started");
             app.Send("click None application started");
@@ -203,7 +181,7 @@ public class SettingsTests
             app.Send("click OK");
             app.WaitFor("SURFACE SETTINGS");
         }
-        using var again = OpenSettings(ports);
+        using var again = AppRun.OpenSettings(ports);
         Open(again, "AUTOSTART SETTINGS", "None application started");
         Assert.Contains("Label lblMessage \"None\"", again.Send("screen"));
         again.Send("click btnBack");
@@ -215,7 +193,7 @@ public class SettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports);
-        using var app = OpenSettings(ports);
+        using var app = AppRun.OpenSettings(ports);
         Open(app, "NETWORK SETTINGS", "Control network : Intel(R) Ethernet I219-V");
         string screen = app.Send("screen");
         Assert.Contains("cvItems (2 items)", screen);
@@ -235,7 +213,7 @@ public class SettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports);
-        using var app = OpenSettings(ports);
+        using var app = AppRun.OpenSettings(ports);
         Open(app, "REQUEST REMOTE", "btnSendEmail");
         app.Send("type txtRemoteHelpDescription The DAC drops out");
         app.Send("click btnSendEmail");
@@ -243,7 +221,7 @@ public class SettingsTests
         app.Send("click OK");
         app.WaitFor("was sent to anna.kovacs@example.com");
         Assert.Contains("mail to anna.kovacs@example.com", server.Output);
-        WaitGone(app, "popup:");
+        app.WaitGone("popup:");
 
         app.Send("click btnRequestRemoteAssistance");
         app.WaitFor("initiate a request for remote assistance");
@@ -259,11 +237,11 @@ public class SettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports, data => data.Replace("\"UserMail\": \"anna.kovacs@example.com\"", "\"UserMail\": \"\""));
-        using var app = OpenSettings(ports);
+        using var app = AppRun.OpenSettings(ports);
         app.Send("click REQUEST REMOTE");
         app.WaitFor("Username and mail are required");
         app.Send("click OK");
-        string screen = WaitGone(app, "popup:");
+        string screen = app.WaitGone("popup:");
         Assert.Contains("SURFACE SETTINGS", screen);
         Assert.DoesNotContain("btnSendEmail", screen);
     }
@@ -273,7 +251,7 @@ public class SettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports);
-        using var app = OpenSettings(ports);
+        using var app = AppRun.OpenSettings(ports);
         Open(app, "SYSTEM SETTINGS", "running in RAM mode");
         app.Send("click btnSSDMode");
         app.Send("wait 1");
@@ -282,14 +260,14 @@ public class SettingsTests
         Assert.Contains("System mode : RAM (next boot: SSD)", screen);
         Assert.Contains("Editor lblMessage", screen);
         app.Send("click OK");
-        WaitGone(app, "popup:");
+        app.WaitGone("popup:");
 
         foreach (var (button, done) in new[] { ("btnCreatebackup", "User backup UserBackupCoreAudioW11.vhd created"),
                      ("btnLoadUserbackup", "restored from UserBackupCoreAudioW11.vhd"), ("btnLoadSystembackup", "restored from factory default system") })
         {
             app.Send("click " + button);
             Assert.Contains("[100 %]", app.WaitFor(done));
-            WaitGone(app, "popup:");
+            app.WaitGone("popup:");
         }
 
         app.Send("click btnInternetSpeedTest");
@@ -303,12 +281,12 @@ public class SettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports, data => data.Replace("\"RunningSystemMode\": \"RAM\"", "\"RunningSystemMode\": \"SSD\""));
-        using var app = OpenSettings(ports);
+        using var app = AppRun.OpenSettings(ports);
         Open(app, "SYSTEM SETTINGS", "running in SSD mode");
         app.Send("click btnCreatebackup");
         app.WaitFor("User backup is only possible in RAM mode");
         app.Send("click OK");
-        WaitGone(app, "popup:");
+        app.WaitGone("popup:");
         Assert.DoesNotContain("UserBackup", server.Output);
     }
 }

@@ -8,25 +8,6 @@ public class ThirdPartySettingsTests
 {
     static string SSD(string data) => data.Replace("\"RAM\"", "\"SSD\"");
 
-    /// <summary>Starts the app, which connects to the server on this machine, and opens its settings page.</summary>
-    static AppRun Settings(Ports ports)
-    {
-        var app = new AppRun(ports);
-        app.Send("flyout");
-        app.WaitFor("item: SETTINGS");
-        app.Send("click SETTINGS");
-        app.WaitFor("USER SETTINGS");
-        return app;
-    }
-
-    /// <summary>Waits until the open popup (the progress) has closed.</summary>
-    static string PopupClosed(AppRun app)
-    {
-        for (var until = DateTime.UtcNow.AddSeconds(30); DateTime.UtcNow < until; Thread.Sleep(300))
-            if (app.Send("screen") is var screen && !screen.Contains("popup:")) return screen;
-        throw new Xunit.Sdk.XunitException("the popup stays open: " + app.Output);
-    }
-
     static void Open(AppRun app, string menu, string view, string title)
     {
         app.Send("click " + menu);
@@ -40,7 +21,7 @@ public class ThirdPartySettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports);
-        using var app = Settings(ports);
+        using var app = AppRun.OpenSettings(ports);
         app.Send("click SERVER SETTINGS");
         app.WaitFor("CONTROLLER SETTINGS");
         app.Send("click CONTROLLER SETTINGS");
@@ -66,7 +47,7 @@ public class ThirdPartySettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports, data => data.Replace("\"Name\": \"AA System Controller MK2\",", ""));
-        using var app = Settings(ports);
+        using var app = AppRun.OpenSettings(ports);
         app.Send("click SERVER SETTINGS");
         string screen = app.WaitFor("AUDIO DRIVERS");
         Assert.DoesNotContain("CONTROLLER SETTINGS", screen);
@@ -77,7 +58,7 @@ public class ThirdPartySettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports, SSD);
-        using var app = Settings(ports);
+        using var app = AppRun.OpenSettings(ports);
         Open(app, "SERVER SETTINGS", "AUDIO DRIVERS", "Add or remove audio drivers.");
         app.Send("click Online drivers");
         app.WaitFor("Teradak X2 USB audio driver");
@@ -87,7 +68,7 @@ public class ThirdPartySettingsTests
         app.Send("click Yes");
         app.WaitFor("INSTALL DRIVER ...");
         app.WaitFor("Teradak X2 USB audio driver 5.12.0.0 installed.");
-        PopupClosed(app);
+        app.WaitGone("popup:");
 
         app.Send("click Uninstall drivers");
         string screen = app.WaitFor("CollectionView cvItems (2 items)");
@@ -100,7 +81,7 @@ public class ThirdPartySettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports);
-        using var app = Settings(ports);
+        using var app = AppRun.OpenSettings(ports);
         Open(app, "3RD PARTY SETTINGS", "INSTALL APPLICATION", "INSTALL : JRiver Media Center");
         app.Send("click btnInstall");
         app.WaitFor("SSD mode is required ...");
@@ -124,7 +105,7 @@ public class ThirdPartySettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports, SSD);
-        using var app = Settings(ports);
+        using var app = AppRun.OpenSettings(ports);
         Open(app, "3RD PARTY SETTINGS", "INSTALL APPLICATION", "INSTALL : JRiver Media Center");
         app.Send("click btnInstall");
         app.WaitFor("INSTALL APPLICATION ...");
@@ -141,7 +122,7 @@ public class ThirdPartySettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports);
-        using var app = Settings(ports);
+        using var app = AppRun.OpenSettings(ports);
         Open(app, "3RD PARTY SETTINGS", "UNINSTALL APPLICATION", "UNINSTALL : Audirvana Studio");
         app.Send("click btnInstall");
         app.WaitFor("Do you want to uninstall Audirvana Studio?");
@@ -159,13 +140,13 @@ public class ThirdPartySettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports, SSD);
-        using var app = Settings(ports);
+        using var app = AppRun.OpenSettings(ports);
         Open(app, "3RD PARTY SETTINGS", "UPDATE APPLICATION", "UPDATE : Audirvana Studio");
         string screen = app.WaitFor("UPDATE VERSION : 2.10.1.0");
         Assert.Contains("INSTALLED VERSION : 2.9.4.0", screen);
         app.Send("click btnInstall");
         app.WaitFor("Audirvana Studio updated to 2.10.1.0.");
-        PopupClosed(app);
+        app.WaitGone("popup:");
         app.WaitFor("INSTALLED VERSION : 2.10.1.0");
 
         app.Send("click btnInstall");
@@ -180,7 +161,7 @@ public class ThirdPartySettingsTests
         var ports = new Ports();
         // Audirvana runs on cores 0 and 2.
         using var server = new ServerRun(ports, data => data.Replace("\"CPUAffinity\": 255, \"Priority\": \"High\"", "\"CPUAffinity\": 5, \"Priority\": \"High\""));
-        using (var app = Settings(ports))
+        using (var app = AppRun.OpenSettings(ports))
         {
             Open(app, "3RD PARTY SETTINGS", "APPLICATION SETTINGS", "SETTINGS APPLICATION");
             Assert.Contains("Button btnInstall \"Cores: 0, 2\"", app.WaitFor("Cores: 0, 2"));
@@ -203,7 +184,7 @@ public class ThirdPartySettingsTests
             app.Send("click OK");
         }
         // A new app reads the server's setup.
-        using var again = Settings(ports);
+        using var again = AppRun.OpenSettings(ports);
         Open(again, "3RD PARTY SETTINGS", "APPLICATION SETTINGS", "SETTINGS APPLICATION");
         string screen = again.WaitFor("Cores: 2\"");
         Assert.Contains("Picker pckPriority = \"RealTime\"", screen);
@@ -217,7 +198,7 @@ public class ThirdPartySettingsTests
     {
         var ports = new Ports();
         using var server = new ServerRun(ports);
-        using (var app = Settings(ports))
+        using (var app = AppRun.OpenSettings(ports))
         {
             app.Send("click USER SETTINGS");
             app.WaitFor("Picker pckRegion = \"Hungary\"");
@@ -235,7 +216,7 @@ public class ThirdPartySettingsTests
             app.WaitFor("Time synchronization completed successfully.");
             app.Send("click OK");
         }
-        using var again = Settings(ports);
+        using var again = AppRun.OpenSettings(ports);
         again.Send("click USER SETTINGS");
         string screen = again.WaitFor("Picker pckRegion = \"Germany\"");
         Assert.Contains("Entry txtUserName = \"Bela Nagy\"", screen);
