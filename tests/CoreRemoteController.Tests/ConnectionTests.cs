@@ -57,6 +57,16 @@ public class ConnectionTests
     }
 
     [Fact]
+    public void J5_Connect_AdminModeOnTheServerReleasesAlwaysOnTop()
+    {
+        var ports = new Ports();
+        using var server = new ServerRun(ports, data => data.Replace("\"SurfaceAdminMode\": false", "\"SurfaceAdminMode\": true"));
+        using var app = new AppRun(ports);
+        app.WaitFor("page: CoreServerPage");
+        app.WaitFor("window: maximized, borderless, no title bar, not on top");
+    }
+
+    [Fact]
     public void J5_Connect_WhenTheServerIsGone_ShowsConnectionFailed()
     {
         var ports = new Ports("127.0.0.2");
