@@ -121,9 +121,7 @@ public class AndroidTests
 
     static void StartAndConnect(AppRun app)
     {
-        app.WaitFor("lblServerName \"COREAUDIO-LIVING\"");
-        app.Send("pick lsvServers 0");
-        app.Send("click Connect");
+        app.Connect("lblServerName \"COREAUDIO-LIVING\"");
         app.WaitFor("page: CoreServerPage");
     }
 

@@ -118,6 +118,14 @@ sealed class AppRun : IDisposable
         return screen;
     }
 
+    /// <summary>Waits until the connection page lists the server, selects it and connects.</summary>
+    public void Connect(string listed)
+    {
+        WaitFor(listed);
+        Send("pick lsvServers 0");
+        Send("click Connect");
+    }
+
     /// <summary>Starts the app, which connects to the server on this machine by itself, and opens its settings page.</summary>
     public static AppRun OpenSettings(Ports ports)
     {

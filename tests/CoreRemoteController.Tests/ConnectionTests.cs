@@ -42,9 +42,7 @@ public class ConnectionTests
         using (var app = new AppRun(ports))
         {
             home = app.Home;
-            app.WaitFor("127.0.0.2");
-            app.Send("pick lsvServers 0");
-            app.Send("click Connect");
+            app.Connect("127.0.0.2");
             app.Send("flyout");
             string screen = app.WaitFor("item: SERVER");
             Assert.Contains("item: SETTINGS", screen);
@@ -85,9 +83,7 @@ public class ConnectionTests
         var ports = new Ports("127.0.0.2");
         using var server = new ServerRun(ports);
         using var app = new AppRun(ports);
-        app.WaitFor("127.0.0.2");
-        app.Send("pick lsvServers 0");
-        app.Send("click Connect");
+        app.Connect("127.0.0.2");
         app.Send("flyout");
         app.WaitFor("item: SERVER");
         app.Send("click Disconnect");

@@ -166,9 +166,7 @@ public class ServerPageTests
         var ports = new Ports("127.0.0.2");
         using var server = new ServerRun(ports);
         using var app = new AppRun(ports);
-        app.WaitFor("127.0.0.2");
-        app.Send("pick lsvServers 0");
-        app.Send("click Connect");
+        app.Connect("127.0.0.2");
         app.WaitFor("CollectionView cowApplications (3 items)");
         app.Send("click Roon");
         app.WaitFor("Do you want to start Roon?");
@@ -228,9 +226,7 @@ public class ServerPageTests
             ["SSL_CERT_FILE"] = site.CertificateFile,
             ["PUBLIC"] = Path.Combine(home, "Public"),
         });
-        app.WaitFor("127.0.0.2");
-        app.Send("pick lsvServers 0");
-        app.Send("click Connect");
+        app.Connect("127.0.0.2");
         app.Send("flyout");
         string screen = app.WaitFor("item: SERVER");
         Assert.DoesNotContain("Stop RDP", screen);
