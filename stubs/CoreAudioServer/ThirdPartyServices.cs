@@ -21,13 +21,8 @@ namespace CoreAudioServer
         public IAsyncEnumerable<GRPCThirdApplicationState> OnApplictionStateChanged()
         {
             p_State.EnsureUp();
-            // A new listener first hears what is running now.
-            return p_State.AppStateChanged.Read(() =>
-            {
-                lock (p_State.Lock)
-                    return p_State.Running == null ? Array.Empty<GRPCThirdApplicationState>()
-                        : new[] { new GRPCThirdApplicationState(ServerState.Clone(p_State.Running), ApplicationStates.Running) };
-            });
+            // Only changes: what runs at the connect is in the server setup the client reads.
+            return p_State.AppStateChanged.Read(Array.Empty<GRPCThirdApplicationState>);
         }
 
         /// <summary>Runs the batch, ending the one running before.</summary>

@@ -81,6 +81,28 @@ public class ServerPageTests
     }
 
     [Fact]
+    public void J12_ConnectingWhileAnApplicationRuns_OpensItsPageOnce_AndDisconnectShowsTheConnectionPage()
+    {
+        var ports = new Ports();
+        using var server = new ServerRun(ports);
+        using (var first = new AppRun(ports))
+        {
+            first.WaitFor("CollectionView cowApplications (3 items)");
+            first.Send("click Roon");
+            first.WaitFor("Do you want to start Roon?");
+            first.Send("click Yes");
+            WaitForServer(server, "running Roon");
+        }
+        using var app = new AppRun(ports);
+        app.WaitFor("lblRunningApp \"Roon\"");
+        app.Send("click Stop");
+        app.WaitFor("page: CoreServerPage");
+        app.Send("flyout");
+        app.Send("click Disconnect");
+        app.WaitFor("page: ConnectionPage");
+    }
+
+    [Fact]
     public void J11_StartAppImmediately_ReportsAFailure_AndTheWwwTileOpensThePickedWebsite()
     {
         var ports = new Ports();
