@@ -21,7 +21,7 @@ namespace Android.App
             var thread = new UiThread(looper.Post, () => looper.IsCurrentThread);
             SynchronizationContext.SetSynchronizationContext(new HostSynchronizationContext(thread));
             var dispatcher = new HostDispatcher(thread);
-            AndroidEssentials.Install(thread);
+            HostEssentials.Install(thread, new HostDeviceInfo(), new HostAppInfo(), new HostDeviceDisplay(), new HostFileSystem());
 
             looper.Post(() =>
             {

@@ -6,7 +6,9 @@
 using System.Reflection;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
+using Microsoft.Maui.Devices;
 using Microsoft.Maui.Dispatching;
+using Microsoft.Maui.Storage;
 using MauiControls = Microsoft.Maui.Controls;
 
 namespace TextScreen;
@@ -100,11 +102,13 @@ sealed class HostDispatcherTimer(UiThread thread) : IDispatcherTimer
 /// <summary>Sets the Essentials' implementations; their SetCurrent / SetDefault are internal, so through reflection.</summary>
 public static class HostEssentials
 {
-    /// <summary>The platform's own (DeviceInfo, AppInfo, ...) and the shared Clipboard and MainThread.</summary>
-    public static void Install(UiThread thread, params (Type Type, string Method, object Implementation)[] platform)
+    /// <summary>The platform's own DeviceInfo, AppInfo, DeviceDisplay and FileSystem, and the shared Clipboard and MainThread.</summary>
+    public static void Install(UiThread thread, IDeviceInfo deviceInfo, IAppInfo appInfo, IDeviceDisplay deviceDisplay, IFileSystem fileSystem)
     {
-        foreach (var (type, method, implementation) in platform)
-            Set(type, method, implementation);
+        Set(typeof(DeviceInfo), "SetCurrent", deviceInfo);
+        Set(typeof(AppInfo), "SetCurrent", appInfo);
+        Set(typeof(DeviceDisplay), "SetCurrent", deviceDisplay);
+        Set(typeof(FileSystem), "SetCurrent", fileSystem);
         Set(typeof(Clipboard), "SetDefault", new HostClipboard());
         typeof(MainThread).GetMethod("SetCustomImplementation", BindingFlags.NonPublic | BindingFlags.Static)!
             .Invoke(null, [thread.HasAccess, (Action<Action>)(a => thread.Post(a))]);

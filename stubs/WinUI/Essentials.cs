@@ -6,18 +6,8 @@ using System.Reflection;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Storage;
-using TextScreen;
 
 namespace Microsoft.Maui.WinUIHost;
-
-static class WinUIEssentials
-{
-    internal static void Install(UiThread thread) => HostEssentials.Install(thread,
-        (typeof(DeviceInfo), "SetCurrent", new HostDeviceInfo()),
-        (typeof(AppInfo), "SetCurrent", new HostAppInfo()),
-        (typeof(DeviceDisplay), "SetCurrent", new HostDeviceDisplay()),
-        (typeof(FileSystem), "SetCurrent", new HostFileSystem()));
-}
 
 sealed class HostDeviceInfo : IDeviceInfo
 {

@@ -36,7 +36,7 @@ namespace Microsoft.Maui
             var queue = DispatcherQueue.GetForCurrentThread();
             var thread = queue.UiThread;
             var dispatcher = new HostDispatcher(thread);
-            WinUIEssentials.Install(thread);
+            HostEssentials.Install(thread, new HostDeviceInfo(), new HostAppInfo(), new HostDeviceDisplay(), new HostFileSystem());
             IPlatformApplication.Current = this;
 
             var mauiApp = CreateMauiApp();
