@@ -222,6 +222,13 @@ sealed class ServerRun : IDisposable
 
     public string Output { get { lock (m_Output) return m_Output.ToString(); } }
 
+    /// <summary>Waits until the server has printed the text.</summary>
+    public void WaitFor(string text, int timeoutSeconds = 18)
+    {
+        SpinWait.SpinUntil(() => Output.Contains(text), timeoutSeconds * 1000);
+        Assert.Contains(text, Output);
+    }
+
     public void Dispose()
     {
         try { if (!m_Process.HasExited) m_Process.Kill(true); m_Process.WaitForExit(5000); }

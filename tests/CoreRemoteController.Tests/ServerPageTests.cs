@@ -26,10 +26,13 @@ public class ServerPageTests
 
     static JsonArray Installed(JsonNode data) => data["Setup"]!["ThirdpartySettings"]!["InstalledBatches"]!.AsArray();
 
-    static void WaitForServer(ServerRun server, string text)
+    /// <summary>Taps the Roon tile of the server page and confirms the start.</summary>
+    static void StartRoon(AppRun app)
     {
-        for (int i = 0; i < 60 && !server.Output.Contains(text); i++) Thread.Sleep(300);
-        Assert.Contains(text, server.Output);
+        app.WaitFor("CollectionView cowApplications (3 items)");
+        app.Send("click Roon");
+        app.WaitFor("Do you want to start Roon?");
+        app.Send("click Yes");
     }
 
     [Fact]
@@ -77,7 +80,7 @@ public class ServerPageTests
         Assert.DoesNotContain("running Roon", server.Output);
         app.Send("click Yes");
         app.WaitFor("lblRunningApp \"Roon\"");
-        WaitForServer(server, "running Roon");
+        server.WaitFor("running Roon");
     }
 
     [Fact]
@@ -87,11 +90,8 @@ public class ServerPageTests
         using var server = new ServerRun(ports);
         using (var first = new AppRun(ports))
         {
-            first.WaitFor("CollectionView cowApplications (3 items)");
-            first.Send("click Roon");
-            first.WaitFor("Do you want to start Roon?");
-            first.Send("click Yes");
-            WaitForServer(server, "running Roon");
+            StartRoon(first);
+            server.WaitFor("running Roon");
         }
         using var app = new AppRun(ports);
         app.WaitFor("lblRunningApp \"Roon\"");
@@ -127,7 +127,7 @@ public class ServerPageTests
         app.Send("pick cvItems 1");
         app.WaitFor("SoundCloud");
         app.Send("click btnOK");
-        WaitForServer(server, "website https://www.soundcloud.com");
+        server.WaitFor("website https://www.soundcloud.com");
         app.WaitFor("lblRunningApp \"Web\"");
     }
 
@@ -137,17 +137,14 @@ public class ServerPageTests
         var ports = new Ports();
         using var server = new ServerRun(ports);
         using var app = new AppRun(ports);
-        app.WaitFor("CollectionView cowApplications (3 items)");
-        app.Send("click Roon");
-        app.WaitFor("Do you want to start Roon?");
-        app.Send("click Yes");
+        StartRoon(app);
         string screen = app.WaitFor("page: ThirdPartyApplicationPage");
         Assert.Contains("lblRunningApp \"Roon\"", screen);
         // HideIconWindowIfAppStarted is off: the remote app is not opened by itself.
         Assert.Contains("window: maximized", screen);
 
         app.Send("click Restart");
-        WaitForServer(server, "restarted Roon");
+        server.WaitFor("restarted Roon");
 
         // The server is this machine: the remote app is the server's own desktop, so the window
         // steps aside.
@@ -160,7 +157,7 @@ public class ServerPageTests
         app.WaitGone("popup:");
 
         app.Send("click Stop");
-        WaitForServer(server, "stopped Roon");
+        server.WaitFor("stopped Roon");
         screen = app.WaitFor("window: maximized, borderless, no title bar, always on top");
         Assert.Contains("page: CoreServerPage", screen);
     }
@@ -171,10 +168,7 @@ public class ServerPageTests
         var ports = new Ports();
         using var server = new ServerRun(ports, Data(d => UISetup(d)["HideIconWindowIfAppStarted"] = true));
         using var app = new AppRun(ports);
-        app.WaitFor("CollectionView cowApplications (3 items)");
-        app.Send("click Roon");
-        app.WaitFor("Do you want to start Roon?");
-        app.Send("click Yes");
+        StartRoon(app);
         app.WaitFor("page: ThirdPartyApplicationPage");
         app.WaitFor("window: minimized");
 
@@ -189,10 +183,7 @@ public class ServerPageTests
         using var server = new ServerRun(ports);
         using var app = new AppRun(ports);
         app.Connect("127.0.0.2");
-        app.WaitFor("CollectionView cowApplications (3 items)");
-        app.Send("click Roon");
-        app.WaitFor("Do you want to start Roon?");
-        app.Send("click Yes");
+        StartRoon(app);
         app.WaitFor("page: ThirdPartyApplicationPage");
 
         app.Send("click Remote Control");
@@ -225,7 +216,7 @@ public class ServerPageTests
             app.Send("click btnOK");
             if (browser)
             {
-                WaitForServer(server, "website https://www.soundcloud.com");
+                server.WaitFor("website https://www.soundcloud.com");
                 app.WaitFor("lblRunningApp \"Web\"");
             }
             else

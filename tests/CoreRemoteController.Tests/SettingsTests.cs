@@ -70,7 +70,7 @@ public class SettingsTests
         Assert.Contains("installed server version 4.2.9342.28800", server.Output);
         app.Send("click Yes");
         app.WaitFor("page: ConnectionPage");
-        Assert.True(SpinWait.SpinUntil(() => server.Output.Contains("server software restarting"), 10000));
+        server.WaitFor("server software restarting", 10);
     }
 
     [Fact]
