@@ -17,33 +17,24 @@ public class Popup : ContentView
         set => SetValue(ColorProperty, value);
     }
 
-    internal PopupPage? Host { get; set; }
+    /// <summary>
+    /// The popups open now, the topmost last: each is a platform window over the page, so no page
+    /// or navigation stack holds them (the text screen shows them).
+    /// </summary>
+    internal static readonly List<Popup> Shown = new();
 
     internal readonly TaskCompletionSource<object?> Result =
         new(TaskCreationOptions.RunContinuationsAsynchronously);
 
-    internal object? CloseResult { get; private set; }
-
-    internal bool IsClosed { get; private set; }
-
-    /// <summary>Closes the popup; the caller of ShowPopupAsync gets result once its page is popped.</summary>
+    /// <summary>Closes the popup's window; the caller of ShowPopupAsync gets result.</summary>
     public Task CloseAsync(object? result = null)
     {
-        if (IsClosed)
-            return Result.Task;
-        IsClosed = true;
-        CloseResult = result;
-        if (Host == null)
+        lock (Shown)
         {
+            Shown.Remove(this);
             Result.TrySetResult(result);
-            return Result.Task;
         }
-        var host = Host;
-        if (host.Dispatcher != null && host.Dispatcher.IsDispatchRequired)
-            host.Dispatcher.Dispatch(() => _ = host.PopClosedAsync());
-        else
-            _ = host.PopClosedAsync();
-        return Result.Task;
+        return Task.CompletedTask;
     }
 
     public void Close(object? result = null) => _ = CloseAsync(result);

@@ -1,22 +1,27 @@
 // Stands in for CommunityToolkit.Maui.Views.PopupExtensions (CommunityToolkit.Maui package, not
-// served here): shows a Popup as a modal page over the current one.
+// served here): shows a Popup in a window of its own over the current page, pushing no page.
 using Microsoft.Maui.Controls;
 
 namespace CommunityToolkit.Maui.Views;
 
 public static class PopupExtensions
 {
-    /// <summary>Shows the popup and completes with its close result after it is popped.</summary>
-    public static async Task<object?> ShowPopupAsync(this Page page, Popup popup)
+    /// <summary>Shows the popup and completes with its close result (at once when it was closed before).</summary>
+    public static Task<object?> ShowPopupAsync(this Page page, Popup popup)
     {
-        var host = new PopupPage(popup, page.Navigation);
-        if (page.Dispatcher != null && page.Dispatcher.IsDispatchRequired)
-            await page.Dispatcher.DispatchAsync(() => page.Navigation.PushModalAsync(host, false));
-        else
-            await page.Navigation.PushModalAsync(host, false);
-        // Closed before it was shown.
-        if (popup.IsClosed)
-            await host.PopClosedAsync();
-        return await popup.Result.Task;
+        if (page.Dispatcher is { IsDispatchRequired: true } dispatcher)
+        {
+            dispatcher.Dispatch(() => page.ShowPopupAsync(popup));
+            return popup.Result.Task;
+        }
+        lock (Popup.Shown)
+        {
+            if (!popup.Result.Task.IsCompleted)
+            {
+                popup.Parent = page;
+                Popup.Shown.Add(popup);
+            }
+        }
+        return popup.Result.Task;
     }
 }

@@ -17,6 +17,8 @@ namespace CoreAudioServer
         public IPAddress MulticastClientIP { get; init; } = IPAddress.Loopback;
         public string DataFile { get; init; }
         public TimeSpan RestartTime { get; init; }
+        /// <summary>How long an application takes to start: the start is answered after its Running state.</summary>
+        public TimeSpan StartTime { get; init; }
 
         public static ServerSettings From(IConfiguration p_Config)
         {
@@ -31,7 +33,8 @@ namespace CoreAudioServer
                 MulticastServerIP = Ip("MulticastServerIP"),
                 MulticastClientIP = Ip("MulticastClientIP"),
                 DataFile = p_Config["DataFile"] ?? Path.Combine(AppContext.BaseDirectory, "data.json"),
-                RestartTime = TimeSpan.FromSeconds(double.TryParse(p_Config["RestartSeconds"], System.Globalization.CultureInfo.InvariantCulture, out double s) ? s : 3)
+                RestartTime = TimeSpan.FromSeconds(double.TryParse(p_Config["RestartSeconds"], System.Globalization.CultureInfo.InvariantCulture, out double s) ? s : 3),
+                StartTime = TimeSpan.FromSeconds(double.TryParse(p_Config["StartSeconds"], System.Globalization.CultureInfo.InvariantCulture, out double start) ? start : 0)
             };
             // The shared statics follow the settings, like on the real server.
             ServerNetworkDeviceInfo.GRPCServicePort = settings.GRPCServicePort;

@@ -39,14 +39,15 @@ namespace CoreAudioServer
             Console.WriteLine("CoreAudioServer: running " + p_Batch.Name);
         }
 
-        public ValueTask<GRPCSimpleBool> StartApplication(string p_BatchName)
+        public async ValueTask<GRPCSimpleBool> StartApplication(string p_BatchName)
         {
             p_State.EnsureUp();
             ApplicationBatch batch;
             lock (p_State.Lock) batch = Apps.GetInstalledBatch(p_BatchName);
-            if (batch == null || batch.Batch.Count == 0) return Done(new GRPCSimpleBool(false));
+            if (batch == null || batch.Batch.Count == 0) return new GRPCSimpleBool(false);
             Run(batch);
-            return Done(new GRPCSimpleBool(true));
+            await Task.Delay(p_State.Settings.StartTime);
+            return new GRPCSimpleBool(true);
         }
 
         public ValueTask<GRPCSimpleBool> StartWebApplication(string p_Url)

@@ -3,10 +3,10 @@
 // stdin, one a line, runs each on the app's UI thread through its MAUI dispatcher, and prints in
 // plain text what a person would see. After each command it prints "> done".
 //
-//   screen                 current page, open popup (top modal page), open flyout, window state
+//   screen                 current page, open popups (the topmost last), open flyout, window state
 //   click NAME|TEXT        button / image button / checked button (Pressed, Released, Clicked),
 //                          check box, tapped view or label (TapGestureRecognizer), list item,
-//                          flyout item
+//                          flyout item; the topmost popup is searched first
 //   type NAME TEXT         entry / editor text
 //   pick NAME ITEM|INDEX   picker item or list selection
 //   drag LIST FROM TO      reorder a list, then ReorderCompleted
@@ -19,6 +19,7 @@
 using System.Collections;
 using System.Globalization;
 using System.Reflection;
+using CommunityToolkit.Maui.Views;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Dispatching;
@@ -49,8 +50,6 @@ public sealed class ScreenException(string message) : Exception(message);
 public static class Screen
 {
     static TextWriter s_Out = Console.Out;
-    static TextReader? s_In;
-    static bool s_OutputChosen;
     static readonly object s_Lock = new();
 
     /// <summary>
@@ -61,24 +60,10 @@ public static class Screen
     {
         lock (s_Lock)
         {
-            if (!s_OutputChosen)
-                s_Out = new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true };
+            s_Out = new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true };
             Console.SetOut(Console.Error);
         }
     }
-
-    /// <summary>Sends the screen's lines to writer (tests running the app in-process).</summary>
-    public static void UseOutput(TextWriter writer)
-    {
-        lock (s_Lock)
-        {
-            s_Out = writer;
-            s_OutputChosen = true;
-        }
-    }
-
-    /// <summary>Reads the commands from reader instead of stdin (tests running the app in-process).</summary>
-    public static void UseInput(TextReader reader) => s_In = reader;
 
     /// <summary>Prints one line of what the person sees (hosts print device messages through it).</summary>
     public static void Print(string line)
@@ -87,12 +72,12 @@ public static class Screen
     }
 
     /// <summary>
-    /// Starts reading commands from input (else the UseInput reader, else stdin) on a thread of its own; each runs on
+    /// Starts reading commands from input (else stdin) on a thread of its own; each runs on
     /// the UI thread of dispatcher. End of input counts as quit.
     /// </summary>
     public static Thread Start(IDispatcher dispatcher, ScreenHooks hooks, TextReader? input = null)
     {
-        var thread = new Thread(() => Run(dispatcher, hooks, input ?? s_In ?? Console.In)) { Name = "TextScreen" };
+        var thread = new Thread(() => Run(dispatcher, hooks, input ?? Console.In)) { Name = "TextScreen" };
         thread.Start();
         return thread;
     }
@@ -229,24 +214,12 @@ public static class Screen
 
     static Window? MainWindow => Application.Current?.Windows.FirstOrDefault();
 
-    static Page? CurrentPage()
-    {
-        var page = MainWindow?.Page;
-        return page switch
-        {
-            // The Shell's CurrentPage would be a modal page over it: the page under the modals.
-            Shell shell => shell.CurrentItem?.CurrentItem is { } section
-                ? section.Stack.Count > 1 ? section.Stack[^1] : ((IShellContentController?)section.CurrentItem)?.Page
-                : null,
-            NavigationPage nav => nav.CurrentPage,
-            _ => page,
-        };
-    }
+    static Page? CurrentPage() => MainWindow?.Page is Shell shell ? shell.CurrentPage : MainWindow?.Page;
 
-    static Page? TopModal()
+    /// <summary>The open popup windows, the topmost last.</summary>
+    static List<Popup> Popups()
     {
-        var stack = MainWindow?.Page?.Navigation.ModalStack;
-        return stack is { Count: > 0 } ? stack[^1] : null;
+        lock (Popup.Shown) return Popup.Shown.ToList();
     }
 
     static List<string> ScreenLines(ScreenHooks hooks)
@@ -256,13 +229,10 @@ public static class Screen
         lines.Add("page: " + (page == null ? "(none)" : Title(page)));
         if (page != null)
             AddLines(lines, Walk(page, 1));
-        var modal = TopModal();
-        if (modal != null)
+        foreach (var popup in Popups())
         {
-            // A popup of the toolkit shows on a page of its own: name the popup.
-            var popup = modal.GetType().GetProperty("Popup")?.GetValue(modal);
-            lines.Add("popup: " + (popup != null ? popup.GetType().Name : Title(modal)));
-            AddLines(lines, Walk(modal, 1));
+            lines.Add("popup: " + popup.GetType().Name);
+            AddLines(lines, Walk(popup, 1));
         }
         if (Shell.Current is { FlyoutIsPresented: true } shell)
         {
@@ -284,20 +254,19 @@ public static class Screen
                 lines.Add(new string(' ', 2 * n.Depth) + n.Line);
     }
 
-    /// <summary>The elements a person can reach now: the popup when one is open, else the flyout
-    /// (when open) and the page.</summary>
-    static List<Node> Reachable()
+    /// <summary>What a person can reach now, nearest first: each open popup (the topmost first), then
+    /// the flyout (when open) and the page.</summary>
+    static IEnumerable<List<Node>> Reachable()
     {
-        var modal = TopModal();
-        if (modal != null)
-            return Walk(modal, 0);
+        foreach (var popup in Enumerable.Reverse(Popups()))
+            yield return Walk(popup, 0);
         var nodes = new List<Node>();
         if (Shell.Current is { FlyoutIsPresented: true } shell)
             nodes.AddRange(FlyoutNodes(shell));
         var page = CurrentPage();
         if (page != null)
             nodes.AddRange(Walk(page, 0));
-        return nodes;
+        yield return nodes;
     }
 
     static List<Node> FlyoutNodes(Shell shell)
@@ -338,7 +307,7 @@ public static class Screen
         var line = Describe(e);
         nodes.Add(new Node(e, depth, line, owner, item));
         var d = line != null ? depth + 1 : depth;
-        if (e is ItemsView or ListView)
+        if (e is ItemsView)
         {
             int i = 0;
             foreach (var (it, view) in Realise(e))
@@ -374,8 +343,7 @@ public static class Screen
     }
 
     static string? Name(Element e)
-        => !string.IsNullOrEmpty(e.StyleId) ? e.StyleId : !string.IsNullOrEmpty(e.AutomationId) ? e.AutomationId
-            : s_FieldNames.TryGetValue(e, out var field) ? field : null;
+        => !string.IsNullOrEmpty(e.StyleId) ? e.StyleId : s_FieldNames.TryGetValue(e, out var field) ? field : null;
 
     static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Element, string> s_FieldNames = new();
 
@@ -406,8 +374,7 @@ public static class Screen
             case ImageButton ib:
                 return head + " " + ImageText(ib.Source) + disabled;
             case Label l:
-                var text = l.FormattedText?.ToString() ?? l.Text;
-                return string.IsNullOrEmpty(text) && Name(e) == null ? null : head + " " + Quote(text);
+                return string.IsNullOrEmpty(l.Text) && Name(e) == null ? null : head + " " + Quote(l.Text);
             case InputView input:
                 return head + " = " + Quote(input.Text) + disabled;
             case Picker p:
@@ -418,21 +385,13 @@ public static class Screen
                 return head + " = " + s.Value.ToString(CultureInfo.InvariantCulture) + disabled;
             case CheckBox c:
                 return head + (c.IsChecked ? " (checked)" : " (unchecked)") + disabled;
-            case Switch sw:
-                return head + (sw.IsToggled ? " (on)" : " (off)") + disabled;
-            case RadioButton r:
-                return head + " " + Quote(r.Content?.ToString()) + (r.IsChecked ? " (checked)" : " (unchecked)") + disabled;
-            case ProgressBar pb:
-                return head + " = " + pb.Progress.ToString(CultureInfo.InvariantCulture);
-            case ActivityIndicator ai:
-                return ai.IsRunning ? head + " (running)" : null;
             case Image img:
                 return img.Source == null ? null : head + " " + ImageText(img.Source);
             case RefreshView rv:
                 return Name(e) == null ? null : head + (rv.IsRefreshing ? " (refreshing)" : "");
-            case ItemsView or ListView:
+            case ItemsView:
                 return head + $" ({Realise(e).Count} items)";
-            case Page or Layout or ContentView or Border or ScrollView or ContentPresenter:
+            case Page or Layout or ContentView or Border or ScrollView:
                 return null;
             case View:
                 return Name(e) == null ? null : head + disabled;
@@ -463,13 +422,6 @@ public static class Screen
 
     static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Element, List<(object Item, View View)>> s_Realised = new();
 
-    static IEnumerable? ItemsSourceOf(Element list) => list switch
-    {
-        ItemsView iv => iv.ItemsSource,
-        ListView lv => lv.ItemsSource,
-        _ => null,
-    };
-
     /// <summary>
     /// One view per item, made from the list's ItemTemplate (or its DataTemplateSelector) with
     /// the item as BindingContext. Views are kept per item, so what was clicked stays the same
@@ -479,7 +431,7 @@ public static class Screen
     {
         var old = s_Realised.TryGetValue(list, out var o) ? o : [];
         var realised = new List<(object, View)>();
-        var source = ItemsSourceOf(list);
+        var source = ((ItemsView)list).ItemsSource;
         if (source != null)
         {
             foreach (var item in source)
@@ -504,76 +456,48 @@ public static class Screen
 
     static View MakeView(Element list, object item)
     {
-        var template = list switch
-        {
-            ItemsView iv => iv.ItemTemplate,
-            ListView lv => lv.ItemTemplate,
-            _ => null,
-        };
+        var template = ((ItemsView)list).ItemTemplate;
         if (template is DataTemplateSelector selector)
             template = selector.SelectTemplate(item, list);
-        var content = template?.CreateContent();
-        return content switch
-        {
-            View v => v,
-            ViewCell cell => cell.View,
-            TextCell text => new Label { Text = text.Text },
-            _ => new Label { Text = item?.ToString() },
-        };
+        return template?.CreateContent() as View ?? new Label { Text = item?.ToString() };
     }
 
-    static bool IsSelected(Element list, object item) => list switch
-    {
-        SelectableItemsView { SelectionMode: SelectionMode.Multiple } s => s.SelectedItems?.Contains(item) == true,
-        SelectableItemsView s => Equals(s.SelectedItem, item),
-        ListView lv => Equals(lv.SelectedItem, item),
-        _ => false,
-    };
+    static bool IsSelected(Element list, object item) => list is SelectableItemsView s && Equals(s.SelectedItem, item);
 
     static void Select(Element list, object item)
     {
-        switch (list)
-        {
-            case SelectableItemsView { SelectionMode: SelectionMode.None }:
-                throw new ScreenException("the list has no selection");
-            case SelectableItemsView { SelectionMode: SelectionMode.Multiple } s:
-                if (s.SelectedItems.Contains(item)) s.SelectedItems.Remove(item);
-                else s.SelectedItems.Add(item);
-                break;
-            case SelectableItemsView s:
-                s.SelectedItem = item;
-                break;
-            case ListView lv:
-                lv.SelectedItem = item;
-                break;
-            default:
-                throw new ScreenException("the list has no selection");
-        }
+        if (list is not SelectableItemsView s || s.SelectionMode == SelectionMode.None)
+            throw new ScreenException("the list has no selection");
+        s.SelectedItem = item;
     }
 
     // ---- finding and acting -----------------------------------------------------------------
 
     /// <summary>
-    /// The reachable element named key (x:Name / StyleId / AutomationId), else the one showing key
+    /// The reachable element named key (x:Name / StyleId), else the one showing key
     /// as its text (exact, then ignoring case).
     /// </summary>
     static Node Find(string key)
     {
         if (string.IsNullOrEmpty(key))
             throw new ScreenException("no name given");
-        // Among elements showing the same text, what can be clicked comes first.
-        var nodes = Reachable().Where(n => !n.IsItem).OrderBy(n => n.E is IButtonController or BaseShellItem ? 0 : 1).ToList();
-        return nodes.FirstOrDefault(n => Name(n.E) == key)
-            ?? nodes.FirstOrDefault(n => string.Equals(TextOf(n.E), key, StringComparison.Ordinal))
-            ?? nodes.FirstOrDefault(n => string.Equals(TextOf(n.E), key, StringComparison.OrdinalIgnoreCase))
-            ?? throw new ScreenException("nothing named or showing " + key);
+        foreach (var layer in Reachable())
+        {
+            // Among elements showing the same text, what can be clicked comes first.
+            var nodes = layer.Where(n => !n.IsItem).OrderBy(n => n.E is IButtonController or BaseShellItem ? 0 : 1).ToList();
+            var found = nodes.FirstOrDefault(n => Name(n.E) == key)
+                ?? nodes.FirstOrDefault(n => string.Equals(TextOf(n.E), key, StringComparison.Ordinal))
+                ?? nodes.FirstOrDefault(n => string.Equals(TextOf(n.E), key, StringComparison.OrdinalIgnoreCase));
+            if (found != null)
+                return found;
+        }
+        throw new ScreenException("nothing named or showing " + key);
     }
 
     static string? TextOf(Element e) => e switch
     {
         Button b => b.Text,
-        Label l => l.FormattedText?.ToString() ?? l.Text,
-        RadioButton r => r.Content?.ToString(),
+        Label l => l.Text,
         BaseShellItem s => s.Title,
         InputView i => i.Placeholder,
         _ => null,
@@ -591,12 +515,6 @@ public static class Screen
                 return;
             case CheckBox c:
                 c.IsChecked = !c.IsChecked;
-                return;
-            case Switch s:
-                s.IsToggled = !s.IsToggled;
-                return;
-            case RadioButton r:
-                r.IsChecked = true;
                 return;
             case IButtonController button:
                 // As the platform does for a click, in its own order.
@@ -642,7 +560,7 @@ public static class Screen
             picker.SelectedIndex = index;
             return;
         }
-        if (e is ItemsView or ListView)
+        if (e is ItemsView)
         {
             var realised = Realise(e);
             var found = realised.FindIndex(r => r.Item?.ToString() == choice

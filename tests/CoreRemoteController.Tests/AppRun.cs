@@ -190,7 +190,7 @@ sealed class ServerRun : IDisposable
     readonly Process m_Process;
     readonly StringBuilder m_Output = new();
 
-    public ServerRun(Ports ports, Func<string, string>? editData = null)
+    public ServerRun(Ports ports, Func<string, string>? editData = null, params string[] settings)
     {
         string dll = AppRun.Built("stubs/CoreAudioServer", "CoreAudioServer");
         string data = Path.Combine(Directory.CreateTempSubdirectory("core-server-").FullName, "data.json");
@@ -203,7 +203,7 @@ sealed class ServerRun : IDisposable
         };
         foreach (var arg in new[] { dll, "--Bind", ports.ServerIP, "--GRPCServicePort", ports.Grpc.ToString(),
                      "--ServerPort", ports.Server.ToString(), "--ClientPort", ports.Client.ToString(),
-                     "--MulticastServerIP", ports.ServerIP, "--MulticastClientIP", "127.0.0.1", "--DataFile", data })
+                     "--MulticastServerIP", ports.ServerIP, "--MulticastClientIP", "127.0.0.1", "--DataFile", data }.Concat(settings))
             start.ArgumentList.Add(arg);
         m_Process = Process.Start(start)!;
         using var ready = new ManualResetEventSlim();

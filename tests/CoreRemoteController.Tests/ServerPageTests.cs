@@ -65,7 +65,8 @@ public class ServerPageTests
     public void J10_J11_IconTiles_StartTheTappedApplicationAfterConfirmation()
     {
         var ports = new Ports();
-        using var server = new ServerRun(ports, Data(d => UISetup(d)["ThirdAppOnlyIcons"] = true));
+        // The server answers a start 3 s after it reports the application running.
+        using var server = new ServerRun(ports, Data(d => UISetup(d)["ThirdAppOnlyIcons"] = true), "--StartSeconds", "3");
         using var app = new AppRun(ports);
         string screen = app.WaitFor("CollectionView cowApplications (3 items)");
         Assert.DoesNotContain("Roon music server and player", screen);
@@ -79,8 +80,13 @@ public class ServerPageTests
         app.WaitFor("Do you want to start Roon?");
         Assert.DoesNotContain("running Roon", server.Output);
         app.Send("click Yes");
-        app.WaitFor("lblRunningApp \"Roon\"");
+        // Running arrives while the start's progress popup is open: the page opens beneath it.
+        Assert.Contains("popup: ProgressIndicatorPopup", app.WaitFor("lblRunningApp \"Roon\""));
         server.WaitFor("running Roon");
+        Assert.Contains("page: ThirdPartyApplicationPage", app.WaitGone("popup:"));
+        app.Send("flyout");
+        app.Send("click SETTINGS");
+        app.WaitFor("page: SettingsPage");
     }
 
     [Fact]
