@@ -81,6 +81,8 @@ namespace Android.App
         /// <summary>The activity goes out of sight (home button or another app in front).</summary>
         internal void Hide()
         {
+            if (State != "resumed")
+                return;
             OnPause();
             OnStop();
             State = "stopped";
@@ -89,6 +91,8 @@ namespace Android.App
         /// <summary>The activity comes back to the front.</summary>
         internal void Show()
         {
+            if (State != "stopped")
+                return;
             OnRestart();
             OnStart();
             Resume();

@@ -53,7 +53,8 @@ namespace CoreAudioServer
         public ValueTask<GRPCSimpleBool> ShutdownOS()
         {
             p_State.EnsureUp();
-            p_State.PowerOff();
+            // Answers before it goes down, as a restart does.
+            _ = Task.Delay(200).ContinueWith(_ => p_State.PowerOff());
             return Done(new GRPCSimpleBool(true));
         }
 

@@ -28,9 +28,10 @@ namespace CoreAudioServer
                 // What runs and the system mode are the server's own, whatever the client last saw.
                 setup.ThirdpartySettings.RunningApplicatonBatch = p_State.Running;
                 setup.ThirdpartySettings.InstalledBatches ??= new();
-                // The web batch is the server's own too: the client leaves it out of what it saves.
+                // The web batch is the server's own too: the client leaves it out of what it saves,
+                // and it keeps its place.
                 if (p_State.Apps.InstalledBatches.FirstOrDefault(b => b.IsWebApp()) is { } web && setup.ThirdpartySettings.GetInstalledBatch(web.Name) == null)
-                    setup.ThirdpartySettings.InstalledBatches.Add(web);
+                    setup.ThirdpartySettings.InstalledBatches.Insert(Math.Min(p_State.Apps.InstalledBatches.IndexOf(web), setup.ThirdpartySettings.InstalledBatches.Count), web);
                 setup.DeviceSettings.OperationMode = p_State.Data.NextSystemMode;
                 p_State.Data.Setup = setup;
             }

@@ -40,11 +40,17 @@ namespace NetCoreRPC
                 var tcp = new TcpClient(ip.AddressFamily) { ReceiveTimeout = 5000, SendTimeout = 5000 };
                 try
                 {
-                    if (!tcp.ConnectAsync(ip, port).Wait(TimeSpan.FromSeconds(2)))
+                    // Connects on this thread, 2 s at most: the callers may hold every pool thread.
+                    tcp.Client.Blocking = false;
+                    try { tcp.Client.Connect(ip, port); }
+                    catch (SocketException e) when (e.SocketErrorCode is SocketError.WouldBlock or SocketError.InProgress) { }
+                    if (!tcp.Client.Poll(2_000_000, SelectMode.SelectWrite)
+                        || (int)tcp.Client.GetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Error)! != 0)
                     {
                         tcp.Dispose();
                         return false;
                     }
+                    tcp.Client.Blocking = true;
                 }
                 catch (Exception)
                 {

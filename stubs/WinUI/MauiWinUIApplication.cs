@@ -62,13 +62,14 @@ namespace Microsoft.Maui
             window.Activated();
 
             var presenter = platformWindow.AppWindow.Presenter;
+            bool stopped = false;
             Screen.Start(dispatcher, new ScreenHooks
             {
                 WindowState = () => presenter.ToString()!,
                 // Minimising and restoring: WinUI deactivates and hides the window, then shows
-                // and activates it again.
-                Stop = () => { window.Deactivated(); window.Stopped(); },
-                Resume = () => { window.Resumed(); window.Activated(); },
+                // and activates it again; only a hidden window comes back.
+                Stop = () => { if (stopped) return; stopped = true; window.Deactivated(); window.Stopped(); },
+                Resume = () => { if (!stopped) return; stopped = false; window.Resumed(); window.Activated(); },
                 Quit = () => { window.Destroying(); Exit(); },
             });
         }

@@ -27,7 +27,7 @@ public class AndroidTests
     public void J29_MappedInstalledPackage_IsLaunched()
     {
         var ports = new Ports();
-        using var server = new ServerRun(ports, Rename("Roon", "ROON"));
+        using var server = new ServerRun(ports);
         using var app = new AppRun(ports, android: Installed("com.roon.mobile"));
         StartAndOpenRemote(app, "Roon");
         Assert.Contains("android: start activity android.intent.action.MAIN package=com.roon.mobile category=android.intent.category.LAUNCHER flags=NewTask", app.Log);
@@ -37,7 +37,7 @@ public class AndroidTests
     public void J29_MappedNotInstalled_InstallRequiredOpensTheStorePage()
     {
         var ports = new Ports();
-        using var server = new ServerRun(ports, Rename("Roon", "ROON"));
+        using var server = new ServerRun(ports);
         using var app = new AppRun(ports, android: Installed());
         StartAndOpenRemote(app, "Roon");
         Assert.Contains("android: start activity android.intent.action.VIEW market://details?id=com.roon.mobile flags=NewTask", app.Log);
@@ -58,9 +58,9 @@ public class AndroidTests
     [Fact]
     public void J29_UnknownName_Fails()
     {
-        // The stock server names its batch "Roon", which the Android mapping (ROON) does not hold.
+        // A batch name the Android mapping does not hold.
         var ports = new Ports();
-        using var server = new ServerRun(ports);
+        using var server = new ServerRun(ports, Rename("ROON", "ROON SERVER"));
         using var app = new AppRun(ports, android: Installed("com.roon.mobile"));
         StartAndOpenRemote(app, "Roon");
         app.WaitFor("Failed to open Roon remote control application!");
@@ -119,7 +119,7 @@ public class AndroidTests
         return data;
     };
 
-    static void StartAndConnect(AppRun app)
+    internal static void StartAndConnect(AppRun app)
     {
         app.Connect("lblServerName \"COREAUDIO-LIVING\"");
         app.WaitFor("page: CoreServerPage");

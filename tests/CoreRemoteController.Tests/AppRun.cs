@@ -170,9 +170,12 @@ sealed class Ports(string serverIP = "127.0.0.1", string? discoveryIP = null)
 {
     public string ServerIP { get; } = serverIP;
     public string DiscoveryIP { get; } = discoveryIP ?? serverIP;
-    public int Grpc { get; } = AppRun.FreePort();
-    public int Server { get; } = AppRun.FreePort(SocketType.Dgram);
-    public int Client { get; } = AppRun.FreePort(SocketType.Dgram);
+    public int Grpc { get; private init; } = AppRun.FreePort();
+    public int Server { get; private init; } = AppRun.FreePort(SocketType.Dgram);
+    public int Client { get; private init; } = AppRun.FreePort(SocketType.Dgram);
+
+    /// <summary>The same ports for a server at another address.</summary>
+    public Ports At(string serverIP) => new(serverIP, DiscoveryIP) { Grpc = Grpc, Server = Server, Client = Client };
 
     public void Apply(IDictionary<string, string?> env)
     {

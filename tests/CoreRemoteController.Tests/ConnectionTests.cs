@@ -89,6 +89,8 @@ public class ConnectionTests
         app.Send("click Disconnect");
         app.WaitFor("page: ConnectionPage");
 
+        // A resume with no stop before it changes nothing.
+        app.Send("resume");
         app.Send("stop");
         app.Send("resume");
         app.Send("flyout");
@@ -112,7 +114,7 @@ public class ConnectionTests
             // The disconnect closes the flyout from a listener thread: open it once that is done.
             app.Send("wait 1");
             app.Send("flyout");
-            app.WaitFor("item: CONNECTION");
+            Assert.DoesNotContain("GRPC ERROR", app.WaitFor("item: CONNECTION"));
         }
     }
 }

@@ -15,7 +15,7 @@ namespace CoreRemoteController.Tests;
 public class ServerPageTests
 {
     /// <summary>The server's data file with a change made to it.</summary>
-    static Func<string, string> Data(Action<JsonNode> edit) => json =>
+    internal static Func<string, string> Data(Action<JsonNode> edit) => json =>
     {
         var data = JsonNode.Parse(json)!;
         edit(data);
@@ -24,7 +24,7 @@ public class ServerPageTests
 
     static JsonNode UISetup(JsonNode data) => data["Setup"]!["DeviceSettings"]!["CoreUISetup"]!;
 
-    static JsonArray Installed(JsonNode data) => data["Setup"]!["ThirdpartySettings"]!["InstalledBatches"]!.AsArray();
+    internal static JsonArray Installed(JsonNode data) => data["Setup"]!["ThirdpartySettings"]!["InstalledBatches"]!.AsArray();
 
     /// <summary>Taps the Roon tile of the server page and confirms the start.</summary>
     static void StartRoon(AppRun app)
@@ -78,11 +78,11 @@ public class ServerPageTests
         app.WaitGone("popup:");
         app.Send("click Roon");
         app.WaitFor("Do you want to start Roon?");
-        Assert.DoesNotContain("running Roon", server.Output);
+        Assert.DoesNotContain("running ROON", server.Output);
         app.Send("click Yes");
         // Running arrives while the start's progress popup is open: the page opens beneath it.
         Assert.Contains("popup: ProgressIndicatorPopup", app.WaitFor("lblRunningApp \"Roon\""));
-        server.WaitFor("running Roon");
+        server.WaitFor("running ROON");
         Assert.Contains("page: ThirdPartyApplicationPage", app.WaitGone("popup:"));
         app.Send("flyout");
         app.Send("click SETTINGS");
@@ -97,7 +97,7 @@ public class ServerPageTests
         using (var first = new AppRun(ports))
         {
             StartRoon(first);
-            server.WaitFor("running Roon");
+            server.WaitFor("running ROON");
         }
         using var app = new AppRun(ports);
         app.WaitFor("lblRunningApp \"Roon\"");
@@ -117,7 +117,7 @@ public class ServerPageTests
             UISetup(d)["ThirdAppOnlyIcons"] = true;
             UISetup(d)["StartAppImmediately"] = true;
             // A batch with nothing in it does not start.
-            Installed(d).First(b => (string)b!["Name"]! == "Roon")!["Batch"] = new JsonArray();
+            Installed(d).First(b => (string)b!["Name"]! == "ROON")!["Batch"] = new JsonArray();
         }));
         using var app = new AppRun(ports);
         app.WaitFor("CollectionView cowApplications (3 items)");
@@ -150,7 +150,7 @@ public class ServerPageTests
         Assert.Contains("window: maximized", screen);
 
         app.Send("click Restart");
-        server.WaitFor("restarted Roon");
+        server.WaitFor("restarted ROON");
 
         // The server is this machine: the remote app is the server's own desktop, so the window
         // steps aside.
@@ -163,7 +163,7 @@ public class ServerPageTests
         app.WaitGone("popup:");
 
         app.Send("click Stop");
-        server.WaitFor("stopped Roon");
+        server.WaitFor("stopped ROON");
         screen = app.WaitFor("window: maximized, borderless, no title bar, always on top");
         Assert.Contains("page: CoreServerPage", screen);
     }

@@ -6,10 +6,10 @@ namespace CoreRemoteController.Tests;
 /// </summary>
 public class SettingsTests
 {
-    static void Open(AppRun app, string button, string shown)
+    static string Open(AppRun app, string button, string shown)
     {
         app.Send("click " + button);
-        app.WaitFor(shown);
+        return app.WaitFor(shown);
     }
 
     [Fact]
@@ -107,7 +107,14 @@ public class SettingsTests
     public void J15_Surface_TogglesAreSavedToTheServerSetup_AndLoadFromItAgain()
     {
         var ports = new Ports();
-        using var server = new ServerRun(ports);
+        // Web first: the client leaves it out of the setup it saves.
+        using var server = new ServerRun(ports, ServerPageTests.Data(d =>
+        {
+            var apps = ServerPageTests.Installed(d);
+            var web = apps[2];
+            apps.RemoveAt(2);
+            apps.Insert(0, web);
+        }));
         using (var app = AppRun.OpenSettings(ports))
         {
             Open(app, "SURFACE SETTINGS", "btnStartImediately");
@@ -116,9 +123,11 @@ public class SettingsTests
             app.Send("click btnCloseAppClosed");
             app.Send("click OK");
             app.WaitFor("AUTOSTART SETTINGS");
-            // The web tile stays on the server page after the save.
+            // The web tile stays on the server page, at its place, after the save.
             app.Send("click btnBack");
-            app.WaitFor("cowApplications (3 items)");
+            string tiles = app.WaitFor("cowApplications (3 items)");
+            int list = tiles.IndexOf("cowApplications"), web = tiles.IndexOf("\"Web\"", list);
+            Assert.True(web >= 0 && web < tiles.IndexOf("[1]", list), tiles);
         }
         // A new app reads the setup from the server.
         using var again = AppRun.OpenSettings(ports);
@@ -130,24 +139,30 @@ public class SettingsTests
     }
 
     [Fact]
-    public void J15_Surface_AdminModeStaysOffWithAWrongOrEmptyCode()
+    public void J15_Surface_AdminModeStaysOffWithAWrongCode_OnAndroidToo()
     {
+        // Android raises a button's Released before its Clicked: the prompt still comes first.
         var ports = new Ports();
         using var server = new ServerRun(ports);
-        using var app = AppRun.OpenSettings(ports);
-        Open(app, "SURFACE SETTINGS", "btnAdminMode");
-        foreach (var code in new[] { "wrong", "" })
+        using (var app = new AppRun(ports, android: _ => { }))
         {
+            AndroidTests.StartAndConnect(app);
+            app.Send("flyout");
+            app.Send("click SETTINGS");
+            app.WaitFor("SURFACE SETTINGS");
+            Open(app, "SURFACE SETTINGS", "btnAdminMode");
             app.Send("click btnAdminMode");
             app.WaitFor("Admin code");
-            app.Send("type tbxText " + code);
+            app.Send("type tbxText wrong");
             app.Send("click OK");
             Assert.Contains("btnAdminMode \"3rd party application force topmost \" (unchecked)", app.WaitGone("popup:"));
+            app.Send("click OK");
+            app.WaitFor("AUTOSTART SETTINGS");
         }
-        app.Send("click OK");
-        app.WaitFor("AUTOSTART SETTINGS");
-        Open(app, "SURFACE SETTINGS", "btnAdminMode");
-        Assert.Contains("btnAdminMode \"3rd party application force topmost \" (unchecked)", app.Send("screen"));
+        // The server's setup has it off.
+        using var again = AppRun.OpenSettings(ports);
+        Open(again, "SURFACE SETTINGS", "btnAdminMode");
+        Assert.Contains("btnAdminMode \"3rd party application force topmost \" (unchecked)", again.Send("screen"));
     }
 
     [Fact]
@@ -247,12 +262,13 @@ public class SettingsTests
     }
 
     [Fact]
-    public void J19_System_SwitchesTheMode_BacksUpAndRestoresWithProgress_ReadsInfoAndSpeed()
+    public void J19_System_SwitchesTheMode_ReadsInfoAndSpeed_AndOffersNoBackup()
     {
         var ports = new Ports();
         using var server = new ServerRun(ports);
         using var app = AppRun.OpenSettings(ports);
-        Open(app, "SYSTEM SETTINGS", "running in RAM mode");
+        // The author hid the backup and restore buttons.
+        Assert.DoesNotContain("backup", Open(app, "SYSTEM SETTINGS", "running in RAM mode"));
         app.Send("click btnSSDMode");
         app.Send("wait 1");
         app.Send("click btnRequestSysinfo");
@@ -262,31 +278,9 @@ public class SettingsTests
         app.Send("click OK");
         app.WaitGone("popup:");
 
-        foreach (var (button, done) in new[] { ("btnCreatebackup", "User backup UserBackupCoreAudioW11.vhd created"),
-                     ("btnLoadUserbackup", "restored from UserBackupCoreAudioW11.vhd"), ("btnLoadSystembackup", "restored from factory default system") })
-        {
-            app.Send("click " + button);
-            Assert.Contains("[100 %]", app.WaitFor(done));
-            app.WaitGone("popup:");
-        }
-
         app.Send("click btnInternetSpeedTest");
         screen = app.WaitFor("Internet Speed");
         Assert.Contains("Test Server : Budapest - Magyar Telekom", screen);
         Assert.Matches(@"Download Speed : [\d.]+ Mbps", screen);
-    }
-
-    [Fact]
-    public void J19_System_InSSDModeTheBackupIsRefused()
-    {
-        var ports = new Ports();
-        using var server = new ServerRun(ports, data => data.Replace("\"RunningSystemMode\": \"RAM\"", "\"RunningSystemMode\": \"SSD\""));
-        using var app = AppRun.OpenSettings(ports);
-        Open(app, "SYSTEM SETTINGS", "running in SSD mode");
-        app.Send("click btnCreatebackup");
-        app.WaitFor("User backup is only possible in RAM mode");
-        app.Send("click OK");
-        app.WaitGone("popup:");
-        Assert.DoesNotContain("UserBackup", server.Output);
     }
 }

@@ -224,5 +224,14 @@ public class ThirdPartySettingsTests
         Assert.Contains("Picker pckTimeZone = \"(UTC+01:00) Amsterdam", screen);
         // The new name is the server's after its restart.
         Assert.Contains("Entry txtServerName = \"COREAUDIO-LIVING\"", screen);
+
+        // The next visit to the settings opens the same view model in a new view, with its values.
+        again.Send("click btnBack");
+        again.WaitFor("page: CoreServerPage");
+        again.Send("flyout");
+        again.Send("click SETTINGS");
+        screen = again.WaitFor("Picker pckRegion = \"Germany\"");
+        Assert.Contains("Picker pckKeyboard = \"de-DE\"", screen);
+        Assert.Contains("Picker pckTimeZone = \"(UTC+01:00) Amsterdam", screen);
     }
 }

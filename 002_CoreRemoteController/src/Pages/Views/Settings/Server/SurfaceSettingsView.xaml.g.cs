@@ -14,6 +14,13 @@ namespace CoreRemoteController.SRC.Pages.Views.Settings.Server
         {
             this.InitializeComponent();
         }
+
+        // Pressed comes before the button's own toggle on every platform (Android raises Released
+        // before Clicked), so the admin-code prompt sees the state as it was.
+        private void btnAdminMode_Pressed(object sender, System.EventArgs e)
+        {
+            ((global::CoreRemoteController.SRC.Pages.ViewModels.Settings.SurfaceSettingsViewModel)BindingContext).ChangeAdminMode();
+        }
     }
 }
 
