@@ -40,14 +40,12 @@ public partial class App : Microsoft.Maui.Controls.Application
 #if WINDOWS
         DependencyService.Register<CoreRemoteController.Platforms.Windows.Native.ExternalAppHandler>();
         DependencyService.Register<WindowControl>();
-        DependencyService.Register<NetworkService>();
-        DependencyService.Register<FileSystemHelper>();
 #elif ANDROID
         DependencyService.Register<CoreRemoteController.Platforms.Android.Native.ExternalAppHandler>();
-        DependencyService.Register<NetworkService>();
-        DependencyService.Register<FileSystemHelper>();
         DependencyService.Register<MulticastEnabler>();
 #endif
+        DependencyService.Register<NetworkService>();
+        DependencyService.Register<FileSystemHelper>();
         DependencyService.Register<DialogService>();
 
 

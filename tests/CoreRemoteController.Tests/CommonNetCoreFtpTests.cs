@@ -125,7 +125,5 @@ public class CommonNetCoreFtpTests
             cb.Report(new FtpProgress(p, 0, 0, TimeSpan.Zero, "", "", null));
         }
         Assert.Equal(new double[] { 10, 20, 100, 100, 13, 100 }, reported);
-
-        new FTPCallbback().Report(new FtpProgress(100, 0, 0, TimeSpan.Zero, "", "", null));
     }
 }

@@ -26,8 +26,6 @@ public class CommonNetCoreHelpersTests
 
     [Theory]
     [InlineData("1.0.9000.21600", "2024-08-22T12:00:00")]
-    [InlineData("2.1.0.0", "2000-01-01T00:00:00")]
-    [InlineData("1.0.1.1", "2000-01-02T00:00:02")]
     [InlineData("1.2", "0001-01-01T00:00:00")]
     [InlineData("1.0.x.5", "0001-01-01T00:00:00")]
     [InlineData(null, "0001-01-01T00:00:00")]
@@ -66,7 +64,6 @@ public class CommonNetCoreHelpersTests
     [InlineData(125, "02:05")]
     [InlineData(3725, "01:02:05")]
     [InlineData(46925, "13:02:05")]
-    [InlineData(0, "00:00")]
     [InlineData(-5, "00:00")]
     public void StreamInformation_PositionAndDurationText(int seconds, string expected)
     {

@@ -58,7 +58,8 @@ public class ServerPageTests
         // The server keeps the order: a newly started app shows it.
         using var again = new AppRun(ports);
         string tiles = again.WaitFor("CollectionView cowApplications (3 items)");
-        Assert.True(tiles.IndexOf("\"Web\"") < tiles.IndexOf("\"Audirvana Studio\"", tiles.IndexOf("cowApplications")), tiles);
+        int list = tiles.IndexOf("cowApplications"), web = tiles.IndexOf("\"Web\"", list), audirvana = tiles.IndexOf("\"Audirvana Studio\"", list);
+        Assert.True(web >= 0 && audirvana >= 0 && web < audirvana, tiles);
     }
 
     [Fact]

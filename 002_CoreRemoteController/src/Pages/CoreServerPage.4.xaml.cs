@@ -1,5 +1,5 @@
 /*
- * Loads the page's markup, logs the host name, and keeps a detailed-app view template.
+ * Keeps the detailed-app view template (the constructor is in CoreServerPage.xaml.cs).
  */
 using System.Diagnostics;
 using System.Net;
