@@ -50,25 +50,27 @@ namespace CoreAudioServer
 
         public ValueTask<GRPCSimpleBool> Hello() => Done(new GRPCSimpleBool(p_State.IsUp));
 
+        /// <summary>Goes down (power off, restart) once the call has been answered.</summary>
+        private static void AfterAnswer(Action p_Down) => _ = Task.Delay(200).ContinueWith(_ => p_Down());
+
         public ValueTask<GRPCSimpleBool> ShutdownOS()
         {
             p_State.EnsureUp();
-            // Answers before it goes down, as a restart does.
-            _ = Task.Delay(200).ContinueWith(_ => p_State.PowerOff());
+            AfterAnswer(p_State.PowerOff);
             return Done(new GRPCSimpleBool(true));
         }
 
         public ValueTask<GRPCSimpleBool> RestartOS()
         {
             p_State.EnsureUp();
-            _ = Task.Delay(200).ContinueWith(_ => p_State.Restart(true));
+            AfterAnswer(() => p_State.Restart(true));
             return Done(new GRPCSimpleBool(true));
         }
 
         public ValueTask<GRPCSimpleBool> RestartSurface()
         {
             p_State.EnsureUp();
-            _ = Task.Delay(200).ContinueWith(_ => p_State.Restart(false));
+            AfterAnswer(() => p_State.Restart(false));
             return Done(new GRPCSimpleBool(true));
         }
 

@@ -24,6 +24,8 @@ namespace CoreAudioServer
         {
             IPAddress Ip(string p_Key) => IPAddress.Parse(p_Config[p_Key] ?? "127.0.0.1");
             int Port(string p_Key, int p_Default) => int.TryParse(p_Config[p_Key], out int v) ? v : p_Default;
+            TimeSpan Seconds(string p_Key, double p_Default) =>
+                TimeSpan.FromSeconds(double.TryParse(p_Config[p_Key], System.Globalization.CultureInfo.InvariantCulture, out double v) ? v : p_Default);
             var settings = new ServerSettings
             {
                 Bind = Ip("Bind"),
@@ -33,8 +35,8 @@ namespace CoreAudioServer
                 MulticastServerIP = Ip("MulticastServerIP"),
                 MulticastClientIP = Ip("MulticastClientIP"),
                 DataFile = p_Config["DataFile"] ?? Path.Combine(AppContext.BaseDirectory, "data.json"),
-                RestartTime = TimeSpan.FromSeconds(double.TryParse(p_Config["RestartSeconds"], System.Globalization.CultureInfo.InvariantCulture, out double s) ? s : 3),
-                StartTime = TimeSpan.FromSeconds(double.TryParse(p_Config["StartSeconds"], System.Globalization.CultureInfo.InvariantCulture, out double start) ? start : 0)
+                RestartTime = Seconds("RestartSeconds", 3),
+                StartTime = Seconds("StartSeconds", 0)
             };
             // The shared statics follow the settings, like on the real server.
             ServerNetworkDeviceInfo.GRPCServicePort = settings.GRPCServicePort;

@@ -75,9 +75,7 @@ public class AndroidTests
         using var server = new ServerRun(ports, data => data.Replace("\"Keyboard\": \"hu-HU\"", "\"Keyboard\": \"no keyboard!\""));
         using var app = new AppRun(ports, android: Installed());
         StartAndConnect(app);
-        app.Send("flyout");
-        app.Send("click SETTINGS");
-        app.WaitFor("USER SETTINGS");
+        app.ShowSettings("USER SETTINGS");
         app.Send("click USER SETTINGS", 5);
         Assert.True(app.WaitForExit(30));
         Assert.Contains("CultureNotFoundException", File.ReadAllText(Path.Combine(app.Downloads, "exception.txt")));

@@ -126,14 +126,20 @@ sealed class AppRun : IDisposable
         Send("click Connect");
     }
 
+    /// <summary>Opens the settings page from the flyout and waits until it shows the text.</summary>
+    public string ShowSettings(string shown = "SURFACE SETTINGS")
+    {
+        Send("flyout");
+        WaitFor("item: SETTINGS");
+        Send("click SETTINGS");
+        return WaitFor(shown);
+    }
+
     /// <summary>Starts the app, which connects to the server on this machine by itself, and opens its settings page.</summary>
     public static AppRun OpenSettings(Ports ports)
     {
         var app = new AppRun(ports);
-        app.Send("flyout");
-        app.WaitFor("item: SETTINGS");
-        app.Send("click SETTINGS");
-        app.WaitFor("SURFACE SETTINGS");
+        app.ShowSettings();
         return app;
     }
 

@@ -85,9 +85,7 @@ public class ServerPageTests
         Assert.Contains("popup: ProgressIndicatorPopup", app.WaitFor("lblRunningApp \"Roon\""));
         server.WaitFor("running ROON");
         Assert.Contains("page: ThirdPartyApplicationPage", app.WaitGone("popup:"));
-        app.Send("flyout");
-        app.Send("click SETTINGS");
-        app.WaitFor("page: SettingsPage");
+        app.ShowSettings("page: SettingsPage");
     }
 
     [Fact]

@@ -147,9 +147,7 @@ public class SettingsTests
         using (var app = new AppRun(ports, android: _ => { }))
         {
             AndroidTests.StartAndConnect(app);
-            app.Send("flyout");
-            app.Send("click SETTINGS");
-            app.WaitFor("SURFACE SETTINGS");
+            app.ShowSettings();
             Open(app, "SURFACE SETTINGS", "btnAdminMode");
             app.Send("click btnAdminMode");
             app.WaitFor("Admin code");

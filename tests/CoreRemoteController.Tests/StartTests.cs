@@ -23,10 +23,7 @@ public class ExceptionLogTests
         var ports = new Ports();
         using var server = new ServerRun(ports, data => data.Replace("\"Keyboard\": \"hu-HU\"", "\"Keyboard\": \"no keyboard!\""));
         using var app = new AppRun(ports);
-        app.Send("flyout");
-        app.WaitFor("item: SETTINGS");
-        app.Send("click SETTINGS");
-        app.WaitFor("USER SETTINGS");
+        app.ShowSettings("USER SETTINGS");
         app.Send("click USER SETTINGS", 5);
         Assert.True(app.WaitForExit(30));
         string log = File.ReadAllText(Path.Combine(app.Downloads, "exception.txt"));

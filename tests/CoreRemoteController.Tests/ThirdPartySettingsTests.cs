@@ -228,9 +228,7 @@ public class ThirdPartySettingsTests
         // The next visit to the settings opens the same view model in a new view, with its values.
         again.Send("click btnBack");
         again.WaitFor("page: CoreServerPage");
-        again.Send("flyout");
-        again.Send("click SETTINGS");
-        screen = again.WaitFor("Picker pckRegion = \"Germany\"");
+        screen = again.ShowSettings("Picker pckRegion = \"Germany\"");
         Assert.Contains("Picker pckKeyboard = \"de-DE\"", screen);
         Assert.Contains("Picker pckTimeZone = \"(UTC+01:00) Amsterdam", screen);
     }
