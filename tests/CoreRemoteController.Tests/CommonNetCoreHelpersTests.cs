@@ -13,6 +13,7 @@ public class CommonNetCoreHelpersTests
 {
     [Theory]
     [InlineData("music/song.mp3", FileType.Music, "song.mp3")]
+    [InlineData("music/SONG.MP3", FileType.Music, "SONG.MP3")]
     [InlineData("C:\\Photos\\holiday.jpg", FileType.Photo, "holiday.jpg")]
     [InlineData("/data/cover.png", FileType.Photo, "cover.png")]
     [InlineData("docs/readme.txt", FileType.Data, "readme.txt")]

@@ -103,13 +103,13 @@ public class FileElement: NotifyBase
             List<string>? pathParts = p_Path.Split(['/', '\\'],StringSplitOptions.RemoveEmptyEntries).ToList();
             if (pathParts != null && pathParts.Count > 0)
             {
-                // Example: "music/song.mp3" has extension ".mp3", which is found in the lowered
-                // audio list, so it becomes Music and PathString becomes "song.mp3".
-                if (AudioFiles.ToLower().Contains(itemName!))
+                // Example: "music/song.MP3" has extension ".MP3", which lowered is found in the
+                // lowered audio list, so it becomes Music and PathString becomes "song.MP3".
+                if (AudioFiles.ToLower().Contains(itemName!.ToLower()))
                 {
                     elt.TypeOfPath = FileType.Music;
                 }
-                else if (ImageFiles.ToLower().Contains(itemName!))
+                else if (ImageFiles.ToLower().Contains(itemName!.ToLower()))
                 {
                     elt.TypeOfPath = FileType.Photo;
                 }

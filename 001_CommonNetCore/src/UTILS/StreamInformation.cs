@@ -82,7 +82,7 @@ public class StreamInformation: NotifyBase
     }
 
     /// <summary>
-    /// Seconds are added to midnight of day one and shown as "hh:mm:ss" once an hour is reached,
+    /// Seconds are added to midnight of day one and shown as "HH:mm:ss" once an hour is reached,
     /// else as "mm:ss". For example, 125 gives "02:05" and 3725 gives "01:02:05", while zero or a
     /// negative value gives "00:00".
     /// </summary>

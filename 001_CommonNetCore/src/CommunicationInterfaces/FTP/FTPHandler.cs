@@ -26,9 +26,10 @@ namespace CommonNetCore.CommunicationInterfaces.FTP
             m_ConnectionChangeCancel = new CancellationTokenSource();
         }
 
+        // The service account comes from the settings CORE_FTP_USER and CORE_FTP_PASSWORD, not from the code.
         public static FTPHandler GetCoreFTPHandler()
         {
-            return new FTPHandler("ftp.files.example", "service@files.example", "<FTP_PASSWORD>");
+            return new FTPHandler("ftp.files.example", Environment.GetEnvironmentVariable("CORE_FTP_USER"), Environment.GetEnvironmentVariable("CORE_FTP_PASSWORD"));
         }
 
         public bool IsConnected => m_Client?.IsConnected ?? false;
@@ -283,9 +284,10 @@ namespace CommonNetCore.CommunicationInterfaces.FTP
         }
         public async void Dispose()
         {
-            m_ConnectionChangeCancel?.Cancel();
             await Disconnect();
+            m_ConnectionChangeCancel?.Cancel();
             m_ConnectionChangeCancel?.Dispose();
+            m_Client?.Dispose();
         }
 
         public async Task<List<FtpListItem>> GetList(string p_Path)
@@ -307,7 +309,8 @@ namespace CommonNetCore.CommunicationInterfaces.FTP
             catch (Exception ex)
             {
                 Logger.WriteLog(LogLevel.ERROR, ex.Message);
-
+                // null tells a failed listing from an empty folder.
+                res = null;
             }
 
             return res;
@@ -351,7 +354,8 @@ namespace CommonNetCore.CommunicationInterfaces.FTP
             catch (Exception ex)
             {
                 Logger.WriteLog(LogLevel.ERROR, ex.Message);
-
+                // null tells a failed listing from an empty folder.
+                res = null;
             }
 
             return res;
