@@ -63,7 +63,7 @@ namespace CoreRemoteController
                 await GlobalModel.Instance.GRPC.CallFunction(async () =>
                 {
                     var result = await GlobalModel.Instance.GRPC.ServerDeviceControl.RestartOS();
-                    if (result != null)
+                    if (result != null && result.Value)
                     {
                         GlobalModel.Instance.GRPC.DisconnectFromServer(true);
                     }
@@ -78,11 +78,12 @@ namespace CoreRemoteController
             {
                 await GlobalModel.Instance.GRPC.CallFunction(async () =>
                 {
-                    CancellationTokenSource canceltoken = new CancellationTokenSource();
+                    using CancellationTokenSource canceltoken = new CancellationTokenSource();
                     GlobalModel.Instance.DialogService.ShowProgressIndicatorPopup("Website opening ... ", "Please wait while the " + url.Name + " website is opening.", canceltoken.Token, null, null, "Cancel", false);
 
-                    GRPCSimpleBool result = await GlobalModel.Instance.GRPC.ThirdParty.StartWebApplication(url.Item.ToString());
-                    canceltoken.Cancel();
+                    GRPCSimpleBool result;
+                    try { result = await GlobalModel.Instance.GRPC.ThirdParty.StartWebApplication(url.Item.ToString()); }
+                    finally { canceltoken.Cancel(); }
                     if (!result.Value)
                     {
                         await GlobalModel.Instance.DialogService.ShowMessageBoxAsync("Start Website Error ", $"{url.Name} is not started successfully ...", "OK", null, null, false, false);

@@ -275,6 +275,30 @@ public class ServerPageTests
     /// A releases page and its newest installers (Windows and Android) served over HTTPS on
     /// 127.0.0.1 (the page's links are https ones); the app trusts its certificate through SSL_CERT_FILE.
     /// </summary>
+    [Fact]
+    public void J9_Rdp_ADownloadThatFails_IsReported()
+    {
+        using var site = new ReleasesSite("1.4.9");
+        var ports = new Ports("127.0.0.2");
+        using var server = new ServerRun(ports);
+        using var app = new AppRun(ports, env: new Dictionary<string, string>
+        {
+            ["CORE_RDP_RELEASES_URL"] = site.Url + "releases",
+            ["SSL_CERT_FILE"] = site.CertificateFile,
+        });
+        app.Connect("127.0.0.2");
+        app.Send("flyout");
+        app.WaitFor("item: SERVER");
+        app.Send("click RDP");
+        app.WaitFor("IP address : 127.0.0.2");
+        app.Send("click OK");
+        app.WaitFor("Do you want to download it ?");
+        app.Send("click Yes");
+        // The newest release listed (1.4.9) is not there.
+        app.WaitFor("404");
+        Assert.Contains("/download/1.4.9/rustdesk-1.4.9-x86_64.exe", site.Requests);
+    }
+
     internal sealed class ReleasesSite : IDisposable
     {
         public static readonly byte[] Installer = Encoding.ASCII.GetBytes("MZ installer of rustdesk 1.4.4");
@@ -287,8 +311,12 @@ public class ServerPageTests
         public string CertificateFile { get; } = Path.GetTempFileName();
         public string[] Requests { get { lock (m_Requests) return m_Requests.ToArray(); } }
 
-        public ReleasesSite()
+        readonly string m_Missing;
+
+        /// <param name="missing">a newer release the page lists but the site does not serve</param>
+        public ReleasesSite(string missing = "")
         {
+            m_Missing = missing;
             using var key = RSA.Create(2048);
             var request = new CertificateRequest("CN=127.0.0.1", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
             var names = new SubjectAlternativeNameBuilder();
@@ -306,7 +334,8 @@ public class ServerPageTests
         string Page => string.Join("\n",
             $"<a href=\"{Url}download/1.4.3/rustdesk-1.4.3-x86_64.exe\">rustdesk-1.4.3-x86_64.exe</a>",
             $"<a href=\"{Url}download/1.4.4/rustdesk-1.4.4-aarch64-signed.apk\">rustdesk-1.4.4-aarch64-signed.apk</a>",
-            $"<a href=\"{Url}download/1.4.4/rustdesk-1.4.4-x86_64.exe\">rustdesk-1.4.4-x86_64.exe</a>");
+            $"<a href=\"{Url}download/1.4.4/rustdesk-1.4.4-x86_64.exe\">rustdesk-1.4.4-x86_64.exe</a>",
+            m_Missing == "" ? "" : $"<a href=\"{Url}download/{m_Missing}/rustdesk-{m_Missing}-x86_64.exe\">rustdesk-{m_Missing}-x86_64.exe</a>");
 
         async Task Serve()
         {

@@ -259,7 +259,7 @@ namespace CoreRemoteController.SRC.Communication
                 await RegisterToCallbacks();
 
                 //GetServerSetup
-                GlobalModel.Instance.ConnectedServersetup = GlobalModel.Instance.GRPC.ServerSetup.GetServerSetup().Result;
+                GlobalModel.Instance.ConnectedServersetup = await GlobalModel.Instance.GRPC.ServerSetup.GetServerSetup();
                 
                 // The server setup fetched just above decides the window mode here, so it has to
                 // be loaded before this check.
@@ -279,8 +279,7 @@ namespace CoreRemoteController.SRC.Communication
                             GlobalModel.Instance.WindowControl?.SetAlwaysOnTop(true);
                         }
                     }
-                    // Connected becomes true only on a positive Hello; a false answer leaves the
-                    // listeners running and returns false.
+                    // Connected becomes true only on a positive Hello; a false answer returns false.
                     GlobalModel.Instance.GRPC.Connected = true;
                 }
                 else
@@ -294,6 +293,12 @@ namespace CoreRemoteController.SRC.Communication
                 // logged and reported as false.
                 Console.WriteLine(Logger.CreateExceptionMessage(ex, $"{nameof(ConnectToServer)}"));
                 v_Return = false;
+            }
+            if (!v_Return)
+            {
+                // A failed connect stops the listeners it started and releases its channel, so
+                // none of them can later tear down the next connection.
+                DisconnectFromServer(GlobalModel.Instance.ServerConnectionPageModel.UserDisconect);
             }
             return v_Return;
         }
@@ -359,11 +364,13 @@ namespace CoreRemoteController.SRC.Communication
             await Task.Factory.StartNew(async () =>
             {
                 //Get the sateam cq changes
+                CancellationToken token = m_cancellationTokenSource.Token;
                 m_responseRefreshServerDeviceSates = GlobalModel.Instance.GRPC.ServerDeviceCallbackControl.RefreshServerDeviceSates();
-                await CallbackRefreshServerDeviceSates(m_cancellationTokenSource.Token);
-                // When the device-state stream ends or fails, the whole connection is torn down
-                // with UserDisconect set to true.
-                DisconnectFromServer(true);
+                await CallbackRefreshServerDeviceSates(token);
+                // When the device-state stream ends or fails on its own, the whole connection is
+                // torn down with UserDisconect set to true; after a disconnect it is already down.
+                if (!token.IsCancellationRequested)
+                    DisconnectFromServer(true);
             });
             await Task.Factory.StartNew(async () =>
             {

@@ -127,8 +127,9 @@ namespace CoreRemoteController.SRC.Models
             {
                 if (disposing)
                 {
-                    // Only the static reference is cleared; the next Instance access builds a
-                    // fresh model and restarts discovery.
+                    // The reply listener is stopped and the static reference cleared; the next
+                    // Instance access builds a fresh model and restarts discovery.
+                    GRPCManager?.StopMulticastServerCallback();
                     m_instance = null;
                 }
 

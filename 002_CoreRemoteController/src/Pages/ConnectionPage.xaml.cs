@@ -306,7 +306,7 @@ namespace CoreRemoteController.SRC.Pages
         /// </summary>
         private static IPStatus Ping(IPAddress p_IPAddress, int timeout = 0)
         {
-            Ping p = new Ping();
+            using Ping p = new Ping();
             PingReply reply = null;
             if (timeout != 0)
             {

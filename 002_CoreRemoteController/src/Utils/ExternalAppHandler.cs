@@ -32,7 +32,7 @@ namespace CoreRemoteController.SRC.Utils
                         var openResult = await GlobalModel.Instance.DialogService.ShowConfirmationAsync("Remote controller download required", "RDP controller does not installaed. Do you want to download it ?");
                         if (openResult == Pages.Views.QueryViewResult.OK)
                         {
-                            DownloadAndInstallApp(await RustdeskExtensions.GetLastVersionDownloadLink());
+                            await DownloadAndInstallApp(await RustdeskExtensions.GetLastVersionDownloadLink());
                             IsInstalled = true;
                         }
                     }
@@ -57,7 +57,7 @@ namespace CoreRemoteController.SRC.Utils
             }
         }
 
-        public static async void DownloadAndInstallApp(string downloadLink)
+        public static async Task DownloadAndInstallApp(string downloadLink)
         {
             string downloadPath = "";
             if (DeviceInfo.Current.Platform == DevicePlatform.Android)

@@ -50,7 +50,7 @@ public static class RustdeskExtensions
 
         if (versions.Keys.Count > 0)
         {
-            var lastVersion = versions.Keys.ToList().OrderDescending().ToList().First();
+            var lastVersion = versions.Keys.ToList().OrderByDescending(v => Version.TryParse(v, out var parsed) ? parsed : new Version()).ToList().First();
 
             downloadLink = versions[lastVersion];
             
@@ -74,9 +74,9 @@ public static class RustdeskExtensions
             CancellationTokenSource cancellationToken = new();
             GlobalModel.Instance.DialogService.ShowProgressIndicatorPopup("Starting RDP connection ...", "Please wait until RDP starts successfully!", cancellationToken.Token);
             
-            var result = await GlobalModel.Instance.GRPC.ThirdParty.StartLocalRDPApp();
-            
-            cancellationToken.Cancel();
+            GRPCSimpleBool result;
+            try { result = await GlobalModel.Instance.GRPC.ThirdParty.StartLocalRDPApp(); }
+            finally { cancellationToken.Cancel(); }
             
             if (result.Value == true)
             {

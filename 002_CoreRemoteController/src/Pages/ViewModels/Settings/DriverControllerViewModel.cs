@@ -76,19 +76,19 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings {
             // The field is set before GetVersions runs, because GetVersions reads it to build its
             // request.
             m_InstallType = CoreSystemInstallerType.CBPA_CORE_INSTALL;
-            await GetVersions();
+            await GlobalModel.Instance.GRPC.CallFunction(GetVersions);
         }
 
         [RelayCommand]
         public async void GetLocalDrivers() {
             m_InstallType = CoreSystemInstallerType.CBPA_CORE_LOCAL_INSTALL;
-            await GetVersions();
+            await GlobalModel.Instance.GRPC.CallFunction(GetVersions);
         }
 
         [RelayCommand]
         public async void GetUninstallDrivers() {
             m_InstallType = CoreSystemInstallerType.CBPA_CORE_ATTEMPTED_UNINSTALL;
-            await GetVersions();
+            await GlobalModel.Instance.GRPC.CallFunction(GetVersions);
         }
 
         async Task GetVersions() {
@@ -105,7 +105,9 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings {
         [RelayCommand]
         public async void InstallDriver(PopupItemViewModel p_SelectedDriver) {
 
-            SystemInfo l_Info = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetSytemInfo(new GRPCSimpleGeneric<bool>(true));
+            SystemInfo l_Info = null;
+            await GlobalModel.Instance.GRPC.CallFunction(async () => l_Info = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetSytemInfo(new GRPCSimpleGeneric<bool>(true)));
+            if (l_Info == null) return;
             // The mode check runs before the selection check, so outside SSD mode the dialog
             // appears even when no driver is selected.
             if (l_Info.RunningSystemMode != OpMode.SSD) {

@@ -58,6 +58,7 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
         {
             GlobalModel.Instance.ConnectedServersetup.DeviceSettings.CoreUISetup.CloseIconWindowIfAppClosed = CloseIconWindowIfAppClosed;
             GlobalModel.Instance.ConnectedServersetup.DeviceSettings.CoreUISetup.HideIconWindowIfAppStarted = HideIconWindowIfAppStarted;
+            GlobalModel.Instance.ConnectedServersetup.DeviceSettings.CoreUISetup.ThirdAppOnlyIcons = ThirdAppOnlyIcons;
             GlobalModel.Instance.ConnectedServersetup.DeviceSettings.CoreUISetup.SurfaceAdminMode = SurfaceAdminMode;
             GlobalModel.Instance.ConnectedServersetup.DeviceSettings.CoreUISetup.StartAppImmediately = StartAppImmediately;
         }

@@ -84,20 +84,23 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
 
         public async void LoadfromUISetup()
         {
-            RunningSysInfo = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetSytemInfo(new GRPCSimpleGeneric<bool>(true));
-
-            var res = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetSytemInfo(new GRPCSimpleGeneric<bool>(false));
-            switch (res.RunningSystemMode)
+            await GlobalModel.Instance.GRPC.CallFunction(async () =>
             {
-                case OpMode.RAM:
-                    RAMmode = true;
-                    SSDmode = false;
-                    break;
-                case OpMode.SSD:
-                    RAMmode = false;
-                    SSDmode = true;
-                    break;
-            }
+                RunningSysInfo = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetSytemInfo(new GRPCSimpleGeneric<bool>(true));
+
+                var res = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetSytemInfo(new GRPCSimpleGeneric<bool>(false));
+                switch (res.RunningSystemMode)
+                {
+                    case OpMode.RAM:
+                        RAMmode = true;
+                        SSDmode = false;
+                        break;
+                    case OpMode.SSD:
+                        RAMmode = false;
+                        SSDmode = true;
+                        break;
+                }
+            });
         }
 
         public void UpdateUISetup()
@@ -109,7 +112,7 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
         {
             await GlobalModel.Instance.GRPC.CallFunction(async () =>
             {
-                if (RunningSysInfo.RunningSystemMode == OpMode.RAM)
+                if (RunningSysInfo?.RunningSystemMode == OpMode.RAM)
                 {
                     /*-- 1. Backup operation --*/
                     CancellationTokenSource cancel_token = new CancellationTokenSource();
@@ -130,10 +133,10 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
                             progress.Message = $"{operation.ProgressMessage} {Environment.NewLine} [{operation.ProgressValue} %]";
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-                        //-- Operation was cancelled
-                        progress.Message = $"Cancelled ...";
+                        //-- Operation was cancelled by the user, or failed
+                        progress.Message = cancel_token.IsCancellationRequested ? $"Cancelled ..." : ex.Message;
                     }
 
                     await Task.Delay(3000);
@@ -174,10 +177,10 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
                         progress.Message = $"{operation.ProgressMessage} {Environment.NewLine} [{operation.ProgressValue} %]";
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    //-- Operation was cancelled
-                    progress.Message = $"Cancelled ...";
+                    //-- Operation was cancelled by the user, or failed
+                    progress.Message = cancel_token.IsCancellationRequested ? $"Cancelled ..." : ex.Message;
                 }
 
                 await Task.Delay(5000);
@@ -209,10 +212,10 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
                         progress.Message = $"{operation.ProgressMessage} {Environment.NewLine} [{operation.ProgressValue} %]";
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    //-- Operation was cancelled
-                    progress.Message = $"Cancelled ...";
+                    //-- Operation was cancelled by the user, or failed
+                    progress.Message = cancel_token.IsCancellationRequested ? $"Cancelled ..." : ex.Message;
                 }
 
                 await Task.Delay(5000);
@@ -227,7 +230,8 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
             canceltoken.CancelAfter(30000);
             GlobalModel.Instance.DialogService.ShowProgressIndicatorPopup("Request Systeminfo ... ", "Please wait while the sytem info is generating.", canceltoken.Token);
 
-            var res = await GlobalModel.Instance.GRPC.ServerDeviceControl.SendSystemInfo();
+            GRPCSimpleString res = null;
+            await GlobalModel.Instance.GRPC.CallFunction(async () => res = await GlobalModel.Instance.GRPC.ServerDeviceControl.SendSystemInfo());
             canceltoken.Cancel();
             if (res != null && !string.IsNullOrEmpty(res.Value))
             {
@@ -247,11 +251,16 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
             canceltoken.CancelAfter(30000);
             GlobalModel.Instance.DialogService.ShowProgressIndicatorPopup("Request internet speed ... ", "Please wait while the internet speed is testing.", canceltoken.Token);
 
-            var res = await GlobalModel.Instance.GRPC.ServerDeviceControl.RequestInternetSpeed();
-            canceltoken.Cancel();
-            if (res != null && !string.IsNullOrEmpty(res.Value))
+            SpeedTestResult? speedtest_res = null;
+            await GlobalModel.Instance.GRPC.CallFunction(async () =>
             {
-                SpeedTestResult? speedtest_res  = JsonSerializer.Deserialize<SpeedTestResult>(res.Value);
+                var res = await GlobalModel.Instance.GRPC.ServerDeviceControl.RequestInternetSpeed();
+                if (res != null && !string.IsNullOrEmpty(res.Value))
+                    speedtest_res = JsonSerializer.Deserialize<SpeedTestResult>(res.Value);
+            });
+            canceltoken.Cancel();
+            if (speedtest_res != null)
+            {
 
                 string msg = $"Test Server : {speedtest_res.server}\nHost : {speedtest_res.host}\nLatency : {speedtest_res.latencyMs} ms" +
                     $"\nDownload Speed : {speedtest_res.downloadMbps} Mbps" +

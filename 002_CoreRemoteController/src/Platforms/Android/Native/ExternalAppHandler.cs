@@ -76,11 +76,12 @@ namespace CoreRemoteController.Platforms.Android.Native
 				if (launchIntent != null)
 				{
 					launchIntent.AddFlags(ActivityFlags.NewTask);
+					global::Android.App.Application.Context.StartActivity(launchIntent);
+
+					return ExternalAppLauncherStatus.Success;
 				}
 
-				global::Android.App.Application.Context.StartActivity(launchIntent);
-
-				return ExternalAppLauncherStatus.Success;
+				return ExternalAppLauncherStatus.Failed;
 			}
 			else
 			{ 
@@ -205,7 +206,8 @@ namespace CoreRemoteController.Platforms.Android.Native
 
 					Context context = Platform.AppContext;
 					File filePath = new File(packagePath);
-					filePath.Exists();
+					if (!filePath.Exists())
+						return false;
 
 					Intent promptInstall = new Intent(Intent.ActionView)
 					 .SetDataAndType(FileProvider.GetUriForFile(context,
@@ -217,10 +219,9 @@ namespace CoreRemoteController.Platforms.Android.Native
 					promptInstall.PutExtra(Intent.ExtraNotUnknownSource, true)
 					.PutExtra("apkPath", packagePath);
 					Platform.CurrentActivity.StartActivityForResult(promptInstall, 1);
+					installed = true;
 				}
 
-
-				installed = true;
 			}
 			catch (System.Exception e)
             {

@@ -103,6 +103,8 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings.Server
             }
             if (AutoStartBatchUIName !="None")
                 m_selectedApp = ApplicationBatches.Where(b => b.Name == autoApp!.Name).FirstOrDefault();
+            if (m_selectedApp != null)
+                m_selectedApp.IsSelected = true;
 
         }
 

@@ -35,7 +35,9 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings.ThirdApp
         [RelayCommand]
         public async void Update(ApplicationBatch p_Batch)
         {
-            var ss = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetSytemInfo(new CommonNetCore.CommunicationInterfaces.GRPCServices.GRPCSimpleGeneric<bool>(true));
+            CommonNetCore.Devices.SystemInfo ss = null;
+            await GlobalModel.Instance.GRPC.CallFunction(async () => ss = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetSytemInfo(new CommonNetCore.CommunicationInterfaces.GRPCServices.GRPCSimpleGeneric<bool>(true)));
+            if (ss == null) return;
             if (ss.RunningSystemMode == CommonNetCore.UTILS.OpMode.SSD)
             {
 

@@ -23,15 +23,18 @@ public partial class DriverControllerView : BaseQueryView {
     private void btnOnlineUpdate_Clicked(object sender, EventArgs e) {
         this.ClearChecked();
         this.Install = "Install";
+        btnInstallVersion.Text = Install + " selected Driver ";
     }
 
     private void btnLocalUpdate_Clicked(object sender, EventArgs e) {
         this.ClearChecked();
         this.Install = "Install";
+        btnInstallVersion.Text = Install + " selected Driver ";
     }
 
     private void btnUninstall_Clicked(object sender, EventArgs e) {
         this.ClearChecked();
         this.Install = "Uninstall";
+        btnInstallVersion.Text = Install + " selected Driver ";
     }
 }

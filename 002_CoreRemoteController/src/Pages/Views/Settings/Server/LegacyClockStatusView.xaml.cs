@@ -15,7 +15,7 @@ public partial class LegacyClockStatusView : ContentView {
     public static readonly BindableProperty ClockNameProperty =
         BindableProperty.Create(
             nameof(ClockName),
-            typeof(string),typeof(OCXOClockStatusView),
+            typeof(string),typeof(LegacyClockStatusView),
             defaultValue: default(string),
             defaultBindingMode: BindingMode.OneWay,
             propertyChanged: ClockNameChanged

@@ -11,14 +11,6 @@ public partial class RefOCXOClockStatusView
     private readonly RefOCXOClockStatusViewModel _viewModel = new();
 
     /// <summary>
-    /// Initializes a new instance of the <see cref="RefOCXOClockStatusView"/> class.
-    /// </summary>
-    public RefOCXOClockStatusView()
-    {
-        InitializeComponent();
-    }
-
-    /// <summary>
     /// Called when the view is added to the visual tree.
     /// </summary>
     private async void RefOCXOClockStatusView_OnLoaded(object? sender, EventArgs e)
@@ -44,6 +36,7 @@ public partial class RefOCXOClockStatusView
     /// </summary>
     private void RefOCXOClockStatusView_OnUnloaded(object? sender, EventArgs e)
     {
+        SizeChanged -= OnSizeChanged_Orientation;
         _viewModel.OnDisappearing();
     }
 }

@@ -32,7 +32,7 @@ public partial class AffinityPropertyView : ContentView
 
 			int AffValue = 1 << core & p_Affinity;
 
-			CheckedButton btn = CreateButton(core, AffValue > 0);
+			CheckedButton btn = CreateButton(core, AffValue != 0);
 			m_Cores.Add(btn);
 			Grid.SetColumn(btn, core % MaxInRow);
 			Grid.SetRow(btn, core / MaxInRow);
