@@ -130,6 +130,7 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
 
         public async void OKCommand()
         {
+            GlobalModel.Instance.ConnectedServerDeviceDescriptorChanged -= OnConnectedServerDeviceDescriptorChanged;
             m_NavigateService.NavigateBack();
         }
 
@@ -141,7 +142,7 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
 
         public void CancelCommand()
         {
-
+            GlobalModel.Instance.ConnectedServerDeviceDescriptorChanged -= OnConnectedServerDeviceDescriptorChanged;
             m_NavigateService.NavigateBack();
         }
 
