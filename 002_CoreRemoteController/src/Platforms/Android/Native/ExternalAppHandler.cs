@@ -206,8 +206,7 @@ namespace CoreRemoteController.Platforms.Android.Native
 
 					Context context = Platform.AppContext;
 					File filePath = new File(packagePath);
-					if (!filePath.Exists())
-						return false;
+					filePath.Exists();
 
 					Intent promptInstall = new Intent(Intent.ActionView)
 					 .SetDataAndType(FileProvider.GetUriForFile(context,
@@ -219,9 +218,10 @@ namespace CoreRemoteController.Platforms.Android.Native
 					promptInstall.PutExtra(Intent.ExtraNotUnknownSource, true)
 					.PutExtra("apkPath", packagePath);
 					Platform.CurrentActivity.StartActivityForResult(promptInstall, 1);
-					installed = true;
 				}
 
+
+				installed = true;
 			}
 			catch (System.Exception e)
             {
