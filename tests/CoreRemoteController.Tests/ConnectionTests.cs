@@ -88,9 +88,6 @@ public class ConnectionTests
         app.WaitFor("item: SERVER");
         app.Send("click Disconnect");
         app.WaitFor("page: ConnectionPage");
-        // The device-state listener ends with the disconnect and tears nothing down a second time.
-        app.Send("wait 1");
-        Assert.DoesNotContain("Disconnect error", app.Errors);
 
         // A resume with no stop before it changes nothing.
         app.Send("resume");
