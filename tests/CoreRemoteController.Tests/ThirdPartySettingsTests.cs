@@ -110,8 +110,8 @@ public class ThirdPartySettingsTests
         app.Send("click btnInstall");
         app.WaitFor("INSTALL APPLICATION ...");
         app.WaitFor("[100 %]");
-        string screen = app.WaitFor("CollectionView cvItems (3 items)");
-        Assert.DoesNotContain("JRiver", screen);
+        app.WaitFor("CollectionView cvItems (3 items)");
+        Assert.DoesNotContain("JRiver", app.WaitGone("popup:"));
 
         app.Send("click btnBack");
         Assert.Contains("JRiver Media Center", app.WaitFor("cowApplications (4 items)"));
@@ -128,8 +128,9 @@ public class ThirdPartySettingsTests
         app.WaitFor("Do you want to uninstall Audirvana Studio?");
         app.Send("click Yes");
         app.WaitFor("Audirvana Studio uninstalled.");
-        string screen = app.WaitFor("CollectionView cvItems (2 items)");
-        Assert.DoesNotContain("Audirvana", screen);
+        app.WaitFor("CollectionView cvItems (2 items)");
+        // The list reloads just before the progress popup closes.
+        Assert.DoesNotContain("Audirvana", app.WaitGone("popup:"));
 
         app.Send("click btnBack");
         Assert.DoesNotContain("Audirvana", app.WaitFor("cowApplications (2 items)"));
