@@ -1,5 +1,5 @@
 /*
- * Keeps the detailed-app view template (the constructor is in CoreServerPage.xaml.cs).
+ * Keeps the detailed-app view template (the constructor is in CoreServerPage.cs).
  */
 using System.Diagnostics;
 using System.Net;
