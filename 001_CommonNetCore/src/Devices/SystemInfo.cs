@@ -21,7 +21,7 @@ namespace CommonNetCore.Devices
         public OpMode RunningSystemMode { get; set; }
 
         /// <summary>
-        /// Gets or sets the running system descripblue => pull / push etc ...
+        /// Gets or sets the running system descriptor => pull / push etc ...
         /// </summary>
         [DataMember(Order = 3)]
         public int RunningSystemID { get; set; }

@@ -16,9 +16,9 @@ namespace CommonNetCore.CommunicationInterfaces.FTP
             m_CallbackProgressDistance = 1;
         }
 
-        public FTPCallbback(Action<FtpProgress> ReportCallback, double p_CallbackProgressDistance = 10, bool p_LogProgress = false)
+        public FTPCallbback(Action<FtpProgress> p_ReportCallback, double p_CallbackProgressDistance = 10, bool p_LogProgress = false)
         {
-            m_ReportCallback = ReportCallback;
+            m_ReportCallback = p_ReportCallback;
             m_LogProgress = p_LogProgress;
             m_CallbackProgressDistance = p_CallbackProgressDistance;
         }

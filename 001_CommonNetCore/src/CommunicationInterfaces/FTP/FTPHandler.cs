@@ -11,7 +11,7 @@ namespace CommonNetCore.CommunicationInterfaces.FTP
     {
         AsyncFtpClient m_Client;
         CancellationTokenSource m_ConnectionChangeCancel;
-        FTPCallbback m_PogressCallback;
+        FTPCallbback m_ProgressCallback;
 
         public AsyncFtpClient Client { get => m_Client; }
 
@@ -39,7 +39,7 @@ namespace CommonNetCore.CommunicationInterfaces.FTP
             bool res = true;
             try
             {
-                m_PogressCallback = new FTPCallbback(ReportCallback, 1, true);
+                m_ProgressCallback = new FTPCallbback(ReportCallback, 1, true);
                 await m_Client.AutoConnect(m_ConnectionChangeCancel.Token);
             }
             catch (Exception ex)
@@ -123,7 +123,7 @@ namespace CommonNetCore.CommunicationInterfaces.FTP
             {
                 if (IsConnected)
                 {
-                    await m_Client.UploadDirectory(p_LocalPath, p_RemotePath, FtpFolderSyncMode.Mirror, p_Force ? FtpRemoteExists.Overwrite : FtpRemoteExists.Skip, FtpVerify.None, null, m_PogressCallback, m_ConnectionChangeCancel.Token);
+                    await m_Client.UploadDirectory(p_LocalPath, p_RemotePath, FtpFolderSyncMode.Mirror, p_Force ? FtpRemoteExists.Overwrite : FtpRemoteExists.Skip, FtpVerify.None, null, m_ProgressCallback, m_ConnectionChangeCancel.Token);
                 }
                 else
                 {
@@ -146,7 +146,7 @@ namespace CommonNetCore.CommunicationInterfaces.FTP
             {
                 if (IsConnected)
                 {
-                    await m_Client.DownloadDirectory(p_LocalPath, p_RemotePath, FtpFolderSyncMode.Mirror, p_Force ? FtpLocalExists.Overwrite : FtpLocalExists.Skip, FtpVerify.None, null, m_PogressCallback, m_ConnectionChangeCancel.Token);
+                    await m_Client.DownloadDirectory(p_LocalPath, p_RemotePath, FtpFolderSyncMode.Mirror, p_Force ? FtpLocalExists.Overwrite : FtpLocalExists.Skip, FtpVerify.None, null, m_ProgressCallback, m_ConnectionChangeCancel.Token);
                 }
                 else
                 {
@@ -192,7 +192,7 @@ namespace CommonNetCore.CommunicationInterfaces.FTP
             {
                 if (IsConnected)
                 {
-                    await m_Client.UploadFile(p_LocalPath, p_RemotePath, p_Overwrite ? FtpRemoteExists.Overwrite : FtpRemoteExists.Skip, false, FtpVerify.None, m_PogressCallback, m_ConnectionChangeCancel.Token);
+                    await m_Client.UploadFile(p_LocalPath, p_RemotePath, p_Overwrite ? FtpRemoteExists.Overwrite : FtpRemoteExists.Skip, false, FtpVerify.None, m_ProgressCallback, m_ConnectionChangeCancel.Token);
                 }
                 else
                 {
@@ -215,7 +215,7 @@ namespace CommonNetCore.CommunicationInterfaces.FTP
             {
                 if (IsConnected)
                 {
-                    await m_Client.UploadStream(p_Stream, p_RemotePath, p_Overwrite ? FtpRemoteExists.Overwrite : FtpRemoteExists.Skip, false, m_PogressCallback, m_ConnectionChangeCancel.Token);
+                    await m_Client.UploadStream(p_Stream, p_RemotePath, p_Overwrite ? FtpRemoteExists.Overwrite : FtpRemoteExists.Skip, false, m_ProgressCallback, m_ConnectionChangeCancel.Token);
 
                 }
                 else
@@ -239,7 +239,7 @@ namespace CommonNetCore.CommunicationInterfaces.FTP
             {
                 if (IsConnected)
                 {
-                    await m_Client.DownloadFile(p_LocalPath, p_RemotePath, p_Force ? FtpLocalExists.Overwrite : FtpLocalExists.Skip, FtpVerify.None, m_PogressCallback, p_CancelToken);
+                    await m_Client.DownloadFile(p_LocalPath, p_RemotePath, p_Force ? FtpLocalExists.Overwrite : FtpLocalExists.Skip, FtpVerify.None, m_ProgressCallback, p_CancelToken);
                 }
                 else
                 {

@@ -61,23 +61,23 @@ namespace CommonNetCore.CommunicationInterfaces.GRPCServices.ServerDevice
         /// </summary>
         public static DateTime GetBuildDateOFVersionString(string p_versionStr)
         {
-            DateTime _d = new DateTime(1, 1, 1);
+            DateTime buildDate = new DateTime(1, 1, 1);
             try
             {
                 string[] _versionSplit = p_versionStr.Split(new char[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
                 int day = System.Convert.ToInt32(_versionSplit[2]);
                 int secondes = System.Convert.ToInt32(_versionSplit[3]);
 
-                DateTime _basa = new DateTime(2000, 1, 1);
-                _basa = _basa.AddDays(day);
-                _d = _basa.AddSeconds(secondes * 2); // seconds / 2
+                DateTime baseDate = new DateTime(2000, 1, 1);
+                baseDate = baseDate.AddDays(day);
+                buildDate = baseDate.AddSeconds(secondes * 2); // seconds / 2
             }
             catch (Exception Ex)
             {
                 Logger.WriteLog(Ex, "GetBuildDateOFVersionString - " + p_versionStr);
             }
 
-            return _d;
+            return buildDate;
         }
     }
 }
