@@ -79,7 +79,7 @@ public partial class App : Microsoft.Maui.Controls.Application
         try
         {
             StringBuilder sb = new();
-            sb.AppendLine($"{message}");
+            sb.AppendLine(message);
             var thread = Thread.CurrentThread;
             if(thread != null)
                 sb.AppendLine($"  Thread  : {thread.Name}({thread.ManagedThreadId}), State: {thread.ThreadState}");
@@ -148,13 +148,13 @@ public partial class App : Microsoft.Maui.Controls.Application
 
     private void Window_Resumed(object? sender, EventArgs e)
     {
-        var lastIpPort = GlobalModel.Instance.ClientSetup.LastConnectedServer;
+        var lastServerIp = GlobalModel.Instance.ClientSetup.LastConnectedServer;
 
         // Reconnects only when a server address was saved, a stop came before this resume, and the
         // gRPC client is not connected. A resume without an earlier stop does nothing.
-        if (!string.IsNullOrWhiteSpace(lastIpPort) && _hadStopped && !GlobalModel.Instance.GRPC.Connected)
+        if (!string.IsNullOrWhiteSpace(lastServerIp) && _hadStopped && !GlobalModel.Instance.GRPC.Connected)
         {
-            ConnectionPage.TryConnectToServer(lastIpPort);
+            ConnectionPage.TryConnectToServer(lastServerIp);
         }
 
         _hadStopped = false;

@@ -134,12 +134,12 @@ namespace CoreRemoteController.SRC.Communication
         {
             try
             {
-                await foreach (var sd in m_responseThirdPartyAppStateChanged.WithCancellation(token))
+                await foreach (var appState in m_responseThirdPartyAppStateChanged.WithCancellation(token))
                 {
-                    switch (sd.States)
+                    switch (appState.States)
                     {
                         case ApplicationStates.Running:
-                            GlobalModel.Instance.ConnectedServersetup.ThirdpartySettings.RunningApplicatonBatch = sd.App;
+                            GlobalModel.Instance.ConnectedServersetup.ThirdpartySettings.RunningApplicatonBatch = appState.App;
                             ShowRunningAppByName();
                             break;
                         case ApplicationStates.ProsessTerminated:
@@ -291,7 +291,7 @@ namespace CoreRemoteController.SRC.Communication
             {
                 // Any failure in channel creation, registration, setup retrieval or Hello is
                 // logged and reported as false.
-                Console.WriteLine(Logger.CreateExceptionMessage(ex, $"{nameof(ConnectToServer)}"));
+                Console.WriteLine(Logger.CreateExceptionMessage(ex, nameof(ConnectToServer)));
                 v_Return = false;
             }
             if (!v_Return)

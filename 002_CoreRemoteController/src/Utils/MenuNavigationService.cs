@@ -12,13 +12,13 @@ namespace CoreRemoteController.SRC.Utils
         {
             MenuHistory = new List<BaseViewModel>();
         }
-        public void Naviagte(BaseViewModel p_View)
+        public void Naviagte(BaseViewModel p_ViewModel)
         {
-            if (null != p_View)
+            if (null != p_ViewModel)
             {
-                MenuHistory.Add(p_View);
+                MenuHistory.Add(p_ViewModel);
             }
-            CurrentSettingsViewModel = p_View;
+            CurrentSettingsViewModel = p_ViewModel;
         }
 
         public void NavigateBack()

@@ -50,7 +50,7 @@ public static class RustdeskExtensions
 
         if (versions.Keys.Count > 0)
         {
-            var lastVersion = versions.Keys.ToList().OrderByDescending(v => Version.TryParse(v, out var parsed) ? parsed : new Version()).ToList().First();
+            var lastVersion = versions.Keys.OrderByDescending(v => Version.TryParse(v, out var parsed) ? parsed : new Version()).First();
 
             downloadLink = versions[lastVersion];
             

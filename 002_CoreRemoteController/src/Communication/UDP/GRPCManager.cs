@@ -37,10 +37,10 @@ namespace CoreRemoteController.SRC.Communication.UDP
         {
             m_UDPGRPCFinderCallbackChannel = new GRPCServerFinderCallbacker();
             m_UDPGRPCFinderCallbackChannel.StartListening(ServerNetworkDeviceInfo.MulticastClientIP, ServerNetworkDeviceInfo.ClientPort);
-            m_UDPGRPCFinderCallbackChannel.OnServerInfoReceived += M_UDPClient_OnServerInfoReceived;
+            m_UDPGRPCFinderCallbackChannel.OnServerInfoReceived += CallbackChannel_OnServerInfoReceived;
         }
 
-        private void M_UDPClient_OnServerInfoReceived(ServerInfo info)
+        private void CallbackChannel_OnServerInfoReceived(ServerInfo info)
         {
             // Posted to the main thread because the list is bound to the UI and replies arrive on
             // network threads.
@@ -87,7 +87,7 @@ namespace CoreRemoteController.SRC.Communication.UDP
                 if (v_ServerInfo != null)
                 {
                     // A successful answer is added to the list just like a multicast reply.
-                    M_UDPClient_OnServerInfoReceived(v_ServerInfo);
+                    CallbackChannel_OnServerInfoReceived(v_ServerInfo);
                 }
             }
             return v_ServerInfo;

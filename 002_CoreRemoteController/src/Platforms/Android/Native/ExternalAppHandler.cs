@@ -205,13 +205,13 @@ namespace CoreRemoteController.Platforms.Android.Native
 				{
 
 					Context context = Platform.AppContext;
-					File filePath = new File(packagePath);
-					filePath.Exists();
+					File apkFile = new File(packagePath);
+					apkFile.Exists();
 
 					Intent promptInstall = new Intent(Intent.ActionView)
 					 .SetDataAndType(FileProvider.GetUriForFile(context,
 					 context.ApplicationContext.PackageName +
-					 ".fileProvider", filePath), "application/vnd.android.package-archive")
+					 ".fileProvider", apkFile), "application/vnd.android.package-archive")
 					 .AddFlags(ActivityFlags.GrantReadUriPermission)
 					 .AddFlags(ActivityFlags.ClearTop)
 					 .AddFlags(ActivityFlags.NewTask);

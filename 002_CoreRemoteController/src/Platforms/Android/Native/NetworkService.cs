@@ -23,13 +23,10 @@ namespace CoreRemoteController.Platforms.Android.Native
 			var ipAddress = wifiManager?.ConnectionInfo?.IpAddress;
 			if (ipAddress == null) return null;
 
-			int ip = (int)wifiManager.ConnectionInfo.IpAddress;
+			int ip = wifiManager.ConnectionInfo.IpAddress;
 			var ipString = $"{ip & 0xff}.{ip >> 8 & 0xff}.{ip >> 16 & 0xff}.{ip >> 24 & 0xff}";
 
-			List<String> btlist = new List<string>();
-			btlist.Add(ipString);
-
-			return btlist;
+			return new List<string> { ipString };
 
 		}
 	}

@@ -99,13 +99,13 @@ namespace CoreRemoteController.Platforms.Windows.Native
         public static bool VerifyLocalServerConnection()
         {
             bool isLocal = false;
-            string ip = GlobalModel.Instance.ConnectedServerDeviceDescriptor.NetworkInfo.ServerIPAddress;
+            string serverIP = GlobalModel.Instance.ConnectedServerDeviceDescriptor.NetworkInfo.ServerIPAddress;
 
-            string HostName = Dns.GetHostName();
-            Console.WriteLine(HostName);
-            foreach (IPAddress ip2 in Dns.GetHostByName(HostName).AddressList)
+            string hostName = Dns.GetHostName();
+            Console.WriteLine(hostName);
+            foreach (IPAddress localAddress in Dns.GetHostByName(hostName).AddressList)
             {
-                if (ip == ip2.ToString())
+                if (serverIP == localAddress.ToString())
                 {
                     isLocal = true;
                     break;
