@@ -145,10 +145,10 @@ namespace CoreRemoteController.SRC.Pages
             // changes the shared server list and selection.
             if(GlobalModel.Instance.GRPC.Connected==false&& DeviceInfo.Current.Platform == DevicePlatform.WinUI)
             {
-                Application.Current?.Dispatcher.Dispatch((Action)(() =>
+                Application.Current?.Dispatcher.Dispatch(() =>
                 {
                     TryConnectToServer(IPAddress.Loopback.ToString());
-                }));
+                });
             }
         }
 
@@ -169,10 +169,10 @@ namespace CoreRemoteController.SRC.Pages
                     if (newServer != null)
                     {
                         GlobalModel.Instance.ServerConnectionPageModel.SelectedServerViewModel = newServer;
-                        Application.Current?.Dispatcher.Dispatch((Action)(async () =>
+                        Application.Current?.Dispatcher.Dispatch(async () =>
                         {
                             await ConnectToSelectedServer();
-                        }));
+                        });
                         
                     }
                 }
@@ -283,13 +283,13 @@ namespace CoreRemoteController.SRC.Pages
                             }
 
                             Interlocked.Increment(ref m_FinishedServer);
-                            Dispatcher.Dispatch((Action)(() =>
+                            Dispatcher.Dispatch(() =>
                             {
 
                                 // The count is read when the dispatched action runs and divided by
                                 // 255, so after all 254 pings it shows 99.61%.
                                 lblStatus.Text = "Searching : " + ((double)m_FinishedServer / 255 * 100).ToString("0.00") + "%";
-                            }));
+                            });
 
 
 

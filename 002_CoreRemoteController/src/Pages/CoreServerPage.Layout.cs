@@ -13,12 +13,9 @@ public partial class CoreServerPage : ContentPage
     private Button btnSaveAppOrder;
 
     public bool IsLandscape { get; set; } = false;
-    public Boolean UseSimpleList = true;
+    public bool UseSimpleList = true;
     public void OrderAppsPerWidth(double width)
     {
-        var states = VisualStateManager.GetVisualStateGroups(this);
-
-        var group = System.Linq.Enumerable.FirstOrDefault(states, g => g.Name == "OrientationStates");
         // Determine if the orientation is landscape or portrait
         if (width > 500)
         {
@@ -35,17 +32,17 @@ public partial class CoreServerPage : ContentPage
         cowApplications.ItemsLayout = ButtonsLayout;
     }
 
-    private void ELogClick(Object? sender, System.EventArgs e)
+    private void ELogClick(object? sender, EventArgs e)
     {
 
     }
 
-    private void CLogClick(Object? sender, System.EventArgs e)
+    private void CLogClick(object? sender, EventArgs e)
     {
 
     }
 
-    private void SettingsClick(Object? sender, System.EventArgs e)
+    private void SettingsClick(object? sender, EventArgs e)
     {
 
     }

@@ -47,7 +47,7 @@ namespace CoreRemoteController.SRC.Pages.PopUp
             await CloseAsync(QueryViewResult.OK);
         }
 
-        public async System.Threading.Tasks.Task CloseAsyncPopup()
+        public async Task CloseAsyncPopup()
         {
             // Closing with Unknown separates a close made from code from any of the button
             // choices.

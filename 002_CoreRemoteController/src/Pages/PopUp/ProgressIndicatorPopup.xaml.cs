@@ -16,11 +16,11 @@ public partial class ProgressIndicatorPopup : BasePopup
 	{
 		InitializeComponent();
 	}
-	public ProgressIndicatorPopup(ProgressIndicatorPopupViewModel p_MessageboxModel, CancellationTokenSource cancellationTokenSource, CancellationToken p_CancellToken):base( p_MessageboxModel )
+	public ProgressIndicatorPopup(ProgressIndicatorPopupViewModel p_ViewModel, CancellationTokenSource cancellationTokenSource, CancellationToken p_CancellToken):base( p_ViewModel )
 	{
 		InitializeComponent();
 
-		BindingContext = p_MessageboxModel;
+		BindingContext = p_ViewModel;
 		m_cancellationTokenSource = cancellationTokenSource;
 		m_CancellToken = p_CancellToken;
 		// Stopping the animation on cancel makes the pending RotateTo return early, so the loop

@@ -36,10 +36,10 @@ internal partial class CheckedButton : Button
 
     private static void DoCheckChanged(BindableObject p_Bindable, object p_OldValue, object p_NewValue)
     {
-        var l_Checked = (CheckedButton)p_Bindable;
-        l_Checked.BorderColor = l_Checked.IsChecked ? l_Checked.CheckedColor : l_Checked.UnCheckedColor; 
-        if(l_Checked.UnCheckedColorText != null && l_Checked.CheckedColorText != null)
-            l_Checked.TextColor = l_Checked.IsChecked ? l_Checked.CheckedColorText : l_Checked.UnCheckedColorText;
+        var l_Button = (CheckedButton)p_Bindable;
+        l_Button.BorderColor = l_Button.IsChecked ? l_Button.CheckedColor : l_Button.UnCheckedColor; 
+        if(l_Button.UnCheckedColorText != null && l_Button.CheckedColorText != null)
+            l_Button.TextColor = l_Button.IsChecked ? l_Button.CheckedColorText : l_Button.UnCheckedColorText;
     }
 
     public static readonly BindableProperty IsCheckedProperty = BindableProperty.Create(nameof(IsChecked), typeof(bool), typeof(CheckedButton), false, propertyChanged: DoCheckChanged);

@@ -26,8 +26,8 @@ namespace CoreRemoteController.SRC.Pages.Views.Settings
 
         private void cvItems_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var v = e.CurrentSelection;
-            btnInstallVersion.Text = "Install selected Version " + (v.Count > 0 ? "-=- " + (v.First() as ViewModels.PopupItemViewModel)?.Name : "");
+            var selection = e.CurrentSelection;
+            btnInstallVersion.Text = "Install selected Version " + (selection.Count > 0 ? "-=- " + (selection.First() as ViewModels.PopupItemViewModel)?.Name : "");
         }
 
         // called from the onClicked Events

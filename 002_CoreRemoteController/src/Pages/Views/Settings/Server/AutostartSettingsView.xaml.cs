@@ -23,10 +23,10 @@ public partial class AutostartSettingsView : BaseQueryView
         {
             // 取消所有
             autostartSettings.ApplicationBatches.Select(n => n.IsSelected = false).ToList();
-            ApplicationBatch? autoStartBatchName = autostartSettings.ApplicationBatches.Where(n => n.Name == autostartSettings.AutoStartBatchName).FirstOrDefault();
-            if (autoStartBatchName != null)
+            ApplicationBatch? autoStartBatch = autostartSettings.ApplicationBatches.Where(n => n.Name == autostartSettings.AutoStartBatchName).FirstOrDefault();
+            if (autoStartBatch != null)
             {
-                autoStartBatchName.IsSelected = true;
+                autoStartBatch.IsSelected = true;
             }
         }
     }

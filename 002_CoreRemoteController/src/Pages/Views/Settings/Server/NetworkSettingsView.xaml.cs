@@ -9,7 +9,7 @@ public partial class NetworkSettingsView : BaseQueryView
 
     private void cvItems_BindingContextChanged(object? sender, EventArgs e)
     {
-		var model = base.BindingContext as ViewModels.Settings.Server.NetworkSettingsViewModel;
+		var model = BindingContext as ViewModels.Settings.Server.NetworkSettingsViewModel;
 		if (model != null)
 		{
 			foreach (var network in model.ServerNetworks)

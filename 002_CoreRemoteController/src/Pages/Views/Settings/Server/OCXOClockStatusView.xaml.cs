@@ -25,5 +25,5 @@ public partial class OCXOClockStatusView : ContentView
     {
         ((OCXOClockStatusView)bindable).SetClockName((string)newValue);
     }
-    public static readonly BindableProperty ClockNameProperty = BindableProperty.Create("ClockName", typeof(string), typeof(OCXOClockStatusView), default, BindingMode.OneWay, null, ClockNameChanged, null, null, null);
+    public static readonly BindableProperty ClockNameProperty = BindableProperty.Create(nameof(ClockName), typeof(string), typeof(OCXOClockStatusView), defaultBindingMode: BindingMode.OneWay, propertyChanged: ClockNameChanged);
 }

@@ -25,5 +25,5 @@ public partial class RefOCXOClockStatusView : ContentView
     {
         ((RefOCXOClockStatusView)bindable).SetClockName((string)newValue);
     }
-    public static readonly BindableProperty ClockNameProperty = BindableProperty.Create("ClockName", typeof(string), typeof(RefOCXOClockStatusView), default, BindingMode.OneWay, null, ClockNameChanged, null, null, null);
+    public static readonly BindableProperty ClockNameProperty = BindableProperty.Create(nameof(ClockName), typeof(string), typeof(RefOCXOClockStatusView), defaultBindingMode: BindingMode.OneWay, propertyChanged: ClockNameChanged);
 }

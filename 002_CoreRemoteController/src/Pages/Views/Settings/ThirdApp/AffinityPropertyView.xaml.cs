@@ -50,10 +50,10 @@ public partial class AffinityPropertyView : ContentView
 		};
 
 		btn.Margin = 10;
-		btn.CheckedColor = Application.Current.Resources["CoreColorGold"] as Microsoft.Maui.Graphics.Color;
-		btn.CheckedColorText = Application.Current.Resources["CoreColorGold"] as Microsoft.Maui.Graphics.Color;
-		btn.UnCheckedColor = Application.Current.Resources["CoreColorLightGray"] as Microsoft.Maui.Graphics.Color;
-		btn.UnCheckedColorText = Application.Current.Resources["CoreColorLightGray"] as Microsoft.Maui.Graphics.Color;
+		btn.CheckedColor = Application.Current.Resources["CoreColorGold"] as Color;
+		btn.CheckedColorText = Application.Current.Resources["CoreColorGold"] as Color;
+		btn.UnCheckedColor = Application.Current.Resources["CoreColorLightGray"] as Color;
+		btn.UnCheckedColorText = Application.Current.Resources["CoreColorLightGray"] as Color;
 		btn.IsChecked = p_CPUUsed;
 		btn.CornerRadius = 50;
 
