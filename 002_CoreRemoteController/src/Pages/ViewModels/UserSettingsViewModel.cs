@@ -65,21 +65,21 @@ namespace CoreRemoteController.SRC.Pages.ViewModels
             UserMail = GlobalModel.Instance.ConnectedServersetup.DeviceSettings.UserSettings.UserMail;
             MachineName = GlobalModel.Instance.ConnectedServerDeviceDescriptor.DeviceInfo.ServerName;
 
-            var LocalizationInfo = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetLocalizationInfo();
+            var localizationInfo = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetLocalizationInfo();
             var regions = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetRegionInfos();
-            var Timezones = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetTimeZones();
+            var timeZones = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetTimeZones();
 
             Regions = new ObservableCollection<string>(regions.Select(r => r.EnglisName));
             Keyboards = new ObservableCollection<string>(regions.Select(r => r.LanguageCode).OrderBy(x => x));
-            TimeZones = new ObservableCollection<string>(Timezones.Select(t => t.DisplayName));
+            TimeZones = new ObservableCollection<string>(timeZones.Select(t => t.DisplayName));
 
-            Region = LocalizationInfo.Region;
-            Culture = LocalizationInfo.Culture;
+            Region = localizationInfo.Region;
+            Culture = localizationInfo.Culture;
 
-            CultureInfo cinfo = CultureInfo.CreateSpecificCulture(LocalizationInfo.Keyboard);
-            Keyboard = cinfo.Name;
+            CultureInfo keyboardCulture = CultureInfo.CreateSpecificCulture(localizationInfo.Keyboard);
+            Keyboard = keyboardCulture.Name;
 
-            TimeZone = LocalizationInfo.TimeZonName;
+            TimeZone = localizationInfo.TimeZonName;
         }
 
         public void UpdateUISetup()

@@ -73,25 +73,25 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings {
 
         [RelayCommand]
         public async void GetOnlineDrivers() {
-            // The field is set before GetVersions runs, because GetVersions reads it to build its
+            // The field is set before LoadDrivers runs, because LoadDrivers reads it to build its
             // request.
             m_InstallType = CoreSystemInstallerType.CBPA_CORE_INSTALL;
-            await GlobalModel.Instance.GRPC.CallFunction(GetVersions);
+            await GlobalModel.Instance.GRPC.CallFunction(LoadDrivers);
         }
 
         [RelayCommand]
         public async void GetLocalDrivers() {
             m_InstallType = CoreSystemInstallerType.CBPA_CORE_LOCAL_INSTALL;
-            await GlobalModel.Instance.GRPC.CallFunction(GetVersions);
+            await GlobalModel.Instance.GRPC.CallFunction(LoadDrivers);
         }
 
         [RelayCommand]
         public async void GetUninstallDrivers() {
             m_InstallType = CoreSystemInstallerType.CBPA_CORE_ATTEMPTED_UNINSTALL;
-            await GlobalModel.Instance.GRPC.CallFunction(GetVersions);
+            await GlobalModel.Instance.GRPC.CallFunction(LoadDrivers);
         }
 
-        async Task GetVersions() {
+        async Task LoadDrivers() {
             // The current installer type is wrapped in a generic request, and the server returns
             // the matching descriptors.
             List<ApplicationDescriptor> list = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetDriverDescriptor(new GRPCSimpleGeneric<CoreSystemInstallerType>(m_InstallType));
@@ -192,7 +192,7 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings {
                 }
                 // The list is reloaded with the same installer type so that it reflects the
                 // change.
-                await GetVersions();
+                await LoadDrivers();
             });
             return;
 

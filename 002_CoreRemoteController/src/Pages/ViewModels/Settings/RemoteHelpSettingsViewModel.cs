@@ -101,7 +101,7 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
                     var remoteID = await GlobalModel.Instance.GRPC.ThirdParty.StartRemoteRDPApp();
                     if (!string.IsNullOrEmpty(remoteID))
                     {
-                        await GlobalModel.Instance.GRPC.ServerSetup.SendMail(new CommonNetCore.CommunicationInterfaces.GRPCServices.ServerDevice.EmailContent("support@helpdesk.example",
+                        await GlobalModel.Instance.GRPC.ServerSetup.SendMail(new EmailContent("support@helpdesk.example",
                         "Remote request from " + GlobalModel.Instance.ConnectedServersetup.DeviceSettings.UserSettings.UserName + " - " + GlobalModel.Instance.ConnectedServersetup.DeviceSettings.UserSettings.UserMail + Environment.NewLine + 
                         "Remote Request ID : " + remoteID,
                         "Start Remote Assistance : "));
@@ -125,13 +125,13 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
                 await GlobalModel.Instance.GRPC.CallFunction(async () =>
                 {
                     var remarks = RemoteHelpDescription.Replace("\r", Environment.NewLine);
-                    var sendmail = "Dear " + GlobalModel.Instance.ConnectedServersetup.DeviceSettings.UserSettings.UserName + " !" + Environment.NewLine + "Thank you for contacting us. We have received your message and will start processing it soon."
+                    var mailBody = "Dear " + GlobalModel.Instance.ConnectedServersetup.DeviceSettings.UserSettings.UserName + " !" + Environment.NewLine + "Thank you for contacting us. We have received your message and will start processing it soon."
                         +Environment.NewLine + Environment.NewLine + " \" " +
                         remarks + " \"";
-                    var rec = await GlobalModel.Instance.GRPC.ServerSetup.SendMail(new CommonNetCore.CommunicationInterfaces.GRPCServices.ServerDevice.EmailContent(GlobalModel.Instance.ConnectedServersetup.DeviceSettings.UserSettings.UserMail,
-                    sendmail,
+                    var reply = await GlobalModel.Instance.GRPC.ServerSetup.SendMail(new EmailContent(GlobalModel.Instance.ConnectedServersetup.DeviceSettings.UserSettings.UserMail,
+                    mailBody,
                     "Request Remote Assistance"));
-                    RemoteHelpSucces = rec;
+                    RemoteHelpSucces = reply;
                 });
                 tokenSource.Cancel();
             }

@@ -114,7 +114,7 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
             {
                 if (RunningSysInfo?.RunningSystemMode == OpMode.RAM)
                 {
-                    /*-- 1. Backup operation --*/
+                    /*-- Backup operation --*/
                     CancellationTokenSource cancel_token = new CancellationTokenSource();
                     Grpc.Core.CallOptions call_options = new Grpc.Core.CallOptions(cancellationToken: cancel_token.Token);
 
@@ -146,9 +146,8 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings
                 }
                 else
                 {
-                    var res = GlobalModel.Instance.DialogService.ShowMessageBoxAsync("CREATE USER BACKUP", "User backup is only possible in RAM mode. " +
+                    await GlobalModel.Instance.DialogService.ShowMessageBoxAsync("CREATE USER BACKUP", "User backup is only possible in RAM mode. " +
                         "Set to RAM mode, then restart the server and try to create the backup again.", "OK", null, null, false, false);
-                    await res;
                 }
             });
         }

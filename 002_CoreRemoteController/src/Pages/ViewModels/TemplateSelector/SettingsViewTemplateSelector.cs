@@ -51,56 +51,56 @@ public class SettingsViewTemplateSelector : DataTemplateSelector
 
     protected override DataTemplate OnSelectTemplate(object p_ViewModel, BindableObject container)
     {
-        DataTemplate _returnCase = null;
+        DataTemplate template = null;
 
         switch (p_ViewModel)
         {
             case UserSettingsViewModel _:
-                _returnCase = m_SettingsUserViewTemplate;
+                template = m_SettingsUserViewTemplate;
                 break;
             case VersionUpdaterViewModel _:
-                _returnCase = m_SettingsVersionUpdaterViewTemplate;
+                template = m_SettingsVersionUpdaterViewTemplate;
                 break;
             case ThirdPartyAppSettingsViewModel _:
-                _returnCase = m_SettingsThirdAppViewTemplate;
+                template = m_SettingsThirdAppViewTemplate;
                 break;
             case SurfaceSettingsViewModel _:
-                _returnCase = m_SettingsSurfaceViewTemplate;
+                template = m_SettingsSurfaceViewTemplate;
                 break;
             case AutostartSettingsViewModel _:
-                _returnCase = m_SettingsAutostartViewTemplate;
+                template = m_SettingsAutostartViewTemplate;
                 break;
             case NetworkSettingsViewModel _:
-                _returnCase = m_SettingsNetworkViewTemplate;
+                template = m_SettingsNetworkViewTemplate;
                 break;
             case RemoteHelpSettingsViewModel _:
-                _returnCase = m_SettingsRemoteHelpViewTemplate;
+                template = m_SettingsRemoteHelpViewTemplate;
                 break;
             case SystemSettingsViewModel _:
-                _returnCase = m_SettingsSystemViewTemplate;
+                template = m_SettingsSystemViewTemplate;
                 break;
             case SystemControllerSettingsViewModel _:
-                _returnCase = m_SettingsSystemControllerViewTemplate;
+                template = m_SettingsSystemControllerViewTemplate;
                 break;
             case DriverControllerViewModel _:
-                _returnCase = m_SettingsDriverControllerTemplate;
+                template = m_SettingsDriverControllerTemplate;
                 break;
             case ServerSettingsViewModel _:
-                _returnCase = m_SettingsServerViewTemplate;
+                template = m_SettingsServerViewTemplate;
                 break;
             case InstallSettingsViewModel _:
-                _returnCase = m_SettingsInstallViewTemplate;
+                template = m_SettingsInstallViewTemplate;
                 break;
             case UnInstallSettingsViewModel _:
-                _returnCase = m_SettingsUnInstallViewTemplate;
+                template = m_SettingsUnInstallViewTemplate;
                 break;
             case UpdateSettingsViewModel _:
-                _returnCase = m_SettingsUpdateViewTemplate;
+                template = m_SettingsUpdateViewTemplate;
                 break;
             case ThirdAppSetupSettingsViewModel _:
-                _returnCase = m_SettingsSetupViewTemplate;
+                template = m_SettingsSetupViewTemplate;
                 break;
         }
-        return _returnCase;
+        return template;
     }
 }

@@ -39,19 +39,19 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings.ThirdApp
                          {
 
 
-                             var p_CancelationTokenSource = new CancellationTokenSource();
+                             var l_CancelationTokenSource = new CancellationTokenSource();
 
-                             var ct = p_CancelationTokenSource.Token;
+                             var ct = l_CancelationTokenSource.Token;
                              var options = new Grpc.Core.CallOptions(cancellationToken: ct);
                              var progess_vm = new ProgressIndicatorPopupViewModel("INSTALL APPLICATION ...", $"Installing {p_Batch.UIName} application ...");
 
                              bool l_RDPRequiered = false;
-                             GlobalModel.Instance.DialogService.ShowProgressIndicatorPopup(progess_vm, p_CancelationTokenSource, p_CancelationTokenSource.Token);
+                             GlobalModel.Instance.DialogService.ShowProgressIndicatorPopup(progess_vm, l_CancelationTokenSource, l_CancelationTokenSource.Token);
                              try
                              {
 
-                                 var app = GlobalModel.Instance.GRPC.ThirdParty.InstallApplication(p_Batch, new ProtoBuf.Grpc.CallContext(options));
-                                 await foreach (var progressMessage in app)
+                                 var progressStream = GlobalModel.Instance.GRPC.ThirdParty.InstallApplication(p_Batch, new ProtoBuf.Grpc.CallContext(options));
+                                 await foreach (var progressMessage in progressStream)
                                  {
                                      progess_vm.Message = $"{progressMessage.ProgressMessage} {Environment.NewLine} [{progressMessage.ProgressValue} %]";
                                      if (progressMessage.RDPRequiered && !ExternalAppHandler.VerifyLocalServerConnection())
@@ -78,7 +78,7 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings.ThirdApp
                              finally
                              {
 
-                                 p_CancelationTokenSource.Cancel();
+                                 l_CancelationTokenSource.Cancel();
                              }
 
                              if (l_RDPRequiered)
@@ -88,7 +88,7 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings.ThirdApp
                          }
                          else
                          {
-                             if (await GlobalModel.Instance.DialogService.ShowMessageBoxAsync("SSD mode is required ...", $"The installation can only be performed in SSD mode.To install, go to CoreSettings → System Settings → System Mode, select SSD mode, and then restart the server.", "OK", "Cancel") == Pages.Views.QueryViewResult.OK)
+                             if (await GlobalModel.Instance.DialogService.ShowMessageBoxAsync("SSD mode is required ...", $"The installation can only be performed in SSD mode.To install, go to CoreSettings → System Settings → System Mode, select SSD mode, and then restart the server.", "OK", "Cancel") == QueryViewResult.OK)
                              {
                                  try
                                  {

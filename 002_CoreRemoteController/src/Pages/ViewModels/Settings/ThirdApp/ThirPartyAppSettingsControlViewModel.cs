@@ -25,7 +25,7 @@ public partial class ThirPartyAppSettingsControlViewModel : ObservableObject
         ParentBatch = p_Application.Parent;
         BatchDescriptor = ParentBatch.BatchDescriptor;
         CPUAffinity = p_Application.CPUAffinity;
-        Priorities = Enum.GetValues(typeof(System.Diagnostics.ProcessPriorityClass)).Cast<ProcessPriorityClass>().ToList();
+        Priorities = Enum.GetValues(typeof(ProcessPriorityClass)).Cast<ProcessPriorityClass>().ToList();
         Priority = p_Application.Priority;
         InstalledApplications = new List<ApplicationDescriptor>();
         foreach (ApplicationBatch l_Batch in GlobalModel.Instance.ConnectedServersetup.ThirdpartySettings.InstalledBatches)
@@ -41,7 +41,7 @@ public partial class ThirPartyAppSettingsControlViewModel : ObservableObject
     public async void SetAffinity()
     {
         var l_Control = new AffinityPropertyView(CPUAffinity, GlobalModel.Instance.ConnectedServerDeviceDescriptor.DeviceInfo.CPUCoreCount);
-        var l_Result = await GlobalModel.Instance.DialogService.ShowUserBoxAsync(ParentBatch.UIName + " APPLICATION CPU AFFINITY", l_Control, null, null, "Back");
+        await GlobalModel.Instance.DialogService.ShowUserBoxAsync(ParentBatch.UIName + " APPLICATION CPU AFFINITY", l_Control, null, null, "Back");
         CPUAffinity = l_Control.GetAffinity();
     }
 

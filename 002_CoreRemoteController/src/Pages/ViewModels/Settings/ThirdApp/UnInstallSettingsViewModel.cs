@@ -64,7 +64,7 @@ public partial class UnInstallSettingsViewModel : SettingsViewModel, iBaseQuerry
                             LoadfromUISetup();
                         }
                     }
-                    catch (RpcException p_Ex) when (p_Ex.StatusCode == StatusCode.Cancelled)
+                    catch (RpcException ex) when (ex.StatusCode == StatusCode.Cancelled)
                     {
                     }
                     catch (Exception ex)

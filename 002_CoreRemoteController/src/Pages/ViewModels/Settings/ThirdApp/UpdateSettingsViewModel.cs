@@ -35,29 +35,28 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings.ThirdApp
         [RelayCommand]
         public async void Update(ApplicationBatch p_Batch)
         {
-            CommonNetCore.Devices.SystemInfo ss = null;
-            await GlobalModel.Instance.GRPC.CallFunction(async () => ss = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetSytemInfo(new CommonNetCore.CommunicationInterfaces.GRPCServices.GRPCSimpleGeneric<bool>(true)));
-            if (ss == null) return;
-            if (ss.RunningSystemMode == CommonNetCore.UTILS.OpMode.SSD)
+            CommonNetCore.Devices.SystemInfo l_Info = null;
+            await GlobalModel.Instance.GRPC.CallFunction(async () => l_Info = await GlobalModel.Instance.GRPC.ServerDeviceControl.GetSytemInfo(new CommonNetCore.CommunicationInterfaces.GRPCServices.GRPCSimpleGeneric<bool>(true)));
+            if (l_Info == null) return;
+            if (l_Info.RunningSystemMode == CommonNetCore.UTILS.OpMode.SSD)
             {
 
 
 
-                bool pm = p_Batch.UpdateVersion != p_Batch.Version;
-                if (!pm)
+                bool l_UpdateRequested = p_Batch.UpdateVersion != p_Batch.Version;
+                if (!l_UpdateRequested)
                 {
-                    pm = await GlobalModel.Instance.DialogService.ShowMessageBoxAsync("Update application ... ", $"You do not need to update the {p_Batch.UIName} application because it is up to date. Do you want to update it ?", "OK", null, "Cancel") == QueryViewResult.OK;
+                    l_UpdateRequested = await GlobalModel.Instance.DialogService.ShowMessageBoxAsync("Update application ... ", $"You do not need to update the {p_Batch.UIName} application because it is up to date. Do you want to update it ?", "OK", null, "Cancel") == QueryViewResult.OK;
                 }
 
-                if (pm == true)
+                if (l_UpdateRequested == true)
                 {
                     await GlobalModel.Instance.GRPC.CallFunction(async () =>
                     {
 
                         var cancellationTokenSource = new CancellationTokenSource();
 
-                        var T = cancellationTokenSource.Token;
-                        var OPT = new Grpc.Core.CallOptions(cancellationToken: T);
+                        var callOptions = new Grpc.Core.CallOptions(cancellationToken: cancellationTokenSource.Token);
                         try
                         {
 
@@ -66,20 +65,16 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings.ThirdApp
                             GlobalModel.Instance.DialogService.ShowProgressIndicatorPopup(dialog, cancellationTokenSource, cancellationTokenSource.Token);
 
 
-                            await using (var asyncEnumerator = GlobalModel.Instance.GRPC.ThirdParty.UpdateApplication(p_Batch, OPT).GetAsyncEnumerator(default))
+                            await foreach (var message in GlobalModel.Instance.GRPC.ThirdParty.UpdateApplication(p_Batch, callOptions))
                             {
-                                while (await asyncEnumerator.MoveNextAsync())
-                                {
-                                    var message = asyncEnumerator.Current;
-                                    dialog.Message = $"{message.ProgressMessage} {Environment.NewLine} [{message.ProgressValue} %]";
-                                }
+                                dialog.Message = $"{message.ProgressMessage} {Environment.NewLine} [{message.ProgressValue} %]";
                             }
                             await Task.Delay(3000);
                             LoadfromUISetup();
                             dialog = null;
 
                         }
-                        catch (Grpc.Core.RpcException i) when (i.StatusCode == Grpc.Core.StatusCode.Cancelled)
+                        catch (Grpc.Core.RpcException ex) when (ex.StatusCode == Grpc.Core.StatusCode.Cancelled)
                         {
                             // done
                         }
@@ -149,12 +144,12 @@ namespace CoreRemoteController.SRC.Pages.ViewModels.Settings.ThirdApp
             {
                 if (!iBatch.LinkedBatch)
                 {
-                    var lv = await GlobalModel.Instance.GRPC.ThirdParty.IsUpTodate(iBatch);
-                    if (string.IsNullOrEmpty(lv))
+                    var updateVersion = await GlobalModel.Instance.GRPC.ThirdParty.IsUpTodate(iBatch);
+                    if (string.IsNullOrEmpty(updateVersion))
                     {
-                        lv = iBatch.Version;
+                        updateVersion = iBatch.Version;
                     }
-                    iBatch.UpdateVersion = lv;
+                    iBatch.UpdateVersion = updateVersion;
                     InstalledApplications.Add(iBatch);
                 }
             }
