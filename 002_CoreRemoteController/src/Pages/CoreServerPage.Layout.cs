@@ -93,6 +93,17 @@ public partial class CoreServerPage : ContentPage
         return label;
     }
 
+    private static Grid CreateDeviceInfoGrid() => new Grid
+    {
+        HorizontalOptions = LayoutOptions.FillAndExpand,
+        VerticalOptions = LayoutOptions.FillAndExpand,
+        ColumnDefinitions =
+        {
+            new ColumnDefinition(GridLength.Star),
+            new ColumnDefinition(GridLength.Star),
+        },
+    };
+
     [System.Diagnostics.CodeAnalysis.MemberNotNull(nameof(btnSettings), nameof(imgSystemMode), nameof(lblServerTime), nameof(slDeviceInfo), nameof(cowApplications), nameof(ButtonsLayout), nameof(btnSaveAppOrder))]
     private void InitializeComponent()
     {
@@ -250,16 +261,7 @@ public partial class CoreServerPage : ContentPage
         var freeMemCaption = CreateCaptionLabel(1);
         freeMemCaption.Text = "FREE MEM:";
 
-        var performanceGrid = new Grid
-        {
-            HorizontalOptions = LayoutOptions.FillAndExpand,
-            VerticalOptions = LayoutOptions.FillAndExpand,
-            ColumnDefinitions =
-            {
-                new ColumnDefinition(GridLength.Star),
-                new ColumnDefinition(GridLength.Star),
-            },
-        };
+        var performanceGrid = CreateDeviceInfoGrid();
         performanceGrid.Children.Add(cpuCaption);
         performanceGrid.Children.Add(CreateValueLabel(0, "ConnectedServerDeviceDescriptor.PerformnaceInfo.CPUUsage", "{0:0.00} %"));
         performanceGrid.Children.Add(freeMemCaption);
@@ -270,16 +272,7 @@ public partial class CoreServerPage : ContentPage
         var startupCaption = CreateCaptionLabel(1);
         startupCaption.Text = "STARTUP:";
 
-        var networkGrid = new Grid
-        {
-            HorizontalOptions = LayoutOptions.FillAndExpand,
-            VerticalOptions = LayoutOptions.FillAndExpand,
-            ColumnDefinitions =
-            {
-                new ColumnDefinition(GridLength.Star),
-                new ColumnDefinition(GridLength.Star),
-            },
-        };
+        var networkGrid = CreateDeviceInfoGrid();
         networkGrid.Children.Add(networkCardCaption);
         networkGrid.Children.Add(CreateValueLabel(0, "ConnectedServerDeviceDescriptor.NetworkInfo.ServerIPAddress", "{0}"));
         networkGrid.Children.Add(startupCaption);
