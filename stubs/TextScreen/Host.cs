@@ -1,8 +1,8 @@
 // Stands in for what the WinUI and the Android host stand-ins do alike (one copy for both): MAUI's
 // dispatcher, timer and SynchronizationContext over the host's UI thread, the Essentials both
 // set the same way (Clipboard kept in memory and printed, MainThread), the window's services with
-// the animation manager the platform layer gives each window, and the Shell's current page
-// materialised after each navigation, as the platform's Shell renderer does.
+// the animation manager the platform layer gives each window (ticking on the UI thread), and the
+// Shell's current page materialised after each navigation, as the platform's Shell renderer does.
 using System.Reflection;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
@@ -139,14 +139,36 @@ sealed class HostClipboard : IClipboard
 
 /// <summary>
 /// The window scope's services plus the animation manager the platform layer gives each window
-/// (its ticker runs animations such as RotateTo).
+/// (its ticker runs animations such as RotateTo). Made on the UI thread.
 /// </summary>
 public sealed class HostWindowServices(IServiceProvider scope) : IServiceProvider
 {
-    readonly Microsoft.Maui.Animations.AnimationManager m_Animations = new(new Microsoft.Maui.Animations.Ticker());
+    readonly Microsoft.Maui.Animations.AnimationManager m_Animations = new(new HostTicker(Dispatcher.GetForCurrentThread()!));
 
     public object? GetService(Type serviceType) =>
         serviceType == typeof(Microsoft.Maui.Animations.IAnimationManager) ? m_Animations : scope.GetService(serviceType);
+}
+
+/// <summary>
+/// The window's ticker: fires on the UI thread through the host's dispatcher timer, as a platform
+/// ticker does (MAUI's base Ticker fires on a pool thread, racing the UI thread's CancelAnimations).
+/// </summary>
+sealed class HostTicker : Microsoft.Maui.Animations.Ticker
+{
+    readonly IDispatcherTimer m_Timer;
+
+    public HostTicker(IDispatcher dispatcher)
+    {
+        m_Timer = dispatcher.CreateTimer();
+        m_Timer.Interval = TimeSpan.FromSeconds(1.0 / MaxFps);
+        m_Timer.Tick += (_, _) => Fire?.Invoke();
+    }
+
+    public override bool IsRunning => m_Timer.IsRunning;
+
+    public override void Start() => m_Timer.Start();
+
+    public override void Stop() => m_Timer.Stop();
 }
 
 /// <summary>Makes the page of the Shell's current ShellContent, the way the Shell renderer makes it.</summary>
